@@ -402,7 +402,7 @@ public class FtueModFloatingChest : FtueModBase
 					RectTransform rectTransform = LookUpHook(ControllerFtue.eScreenHook.CENTER_PLAY_AREA);
 					if (rectTransform != null)
 					{
-						ScreenLayerFtue2.TargetCentreAndShow(rectTransform);						
+						ScreenLayerFtue2.TargetCentreAndShow(rectTransform, true);						
 					}
 
 					// msg explain

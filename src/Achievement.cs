@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One achievement (GameData._achievements, filled from Data/Achievements.json): what it counts, the
+/// count to reach (0 for a one-off), the one-based id of the achievement that must be complete
+/// first (0 for none), the localisation key of its text and the coins its claim pays.
+/// </summary>
+[Serializable]
+public class Achievement
+{
+    [SerializeField] private ControllerAchievements.eAchievementType _achievementType;
+    [SerializeField] private int _count;
+    [SerializeField] private int _dependencyId;
+    [SerializeField] private string _textKey;
+    [SerializeField] private double _rewardCoins;
+
+    public ControllerAchievements.eAchievementType _pAchievementType { get { return _achievementType; } }
+    public int _pCount { get { return _count; } }
+    public int _pDependencyId { get { return _dependencyId; } }
+    /// <summary>
+    /// Its text; "(X)" in it stands for the count.
+    /// </summary>
+    public string _pTextKey { get { return _textKey; } }
+    public double _pRewardCoins { get { return _rewardCoins; } }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace _Scripts._Screens
+{
+    /// <summary>
+    /// The monsters (nommies) on the board: the active objects under ControllerWaves' "Nommers".
+    /// </summary>
+    public static class ActorDataMonster
+    {
+        #region Public_Methods
+        /// <summary>
+        /// The mean position of the active monsters; Vector3.zero when there are none.
+        /// </summary>
+        public static Vector3 GetAverageMonsterPosition()
+        {
+            Transform monstersTransform = ControllerWaves._pMonstersParentTrans;
+            if (monstersTransform == null)
+            {
+                return Vector3.zero;
+            }
+
+            Vector3 sum = Vector3.zero;
+            int count = 0;
+            foreach (Transform child in monstersTransform)
+            {
+                if (!child.gameObject.activeSelf)
+                {
+                    continue;
+                }
+                sum += child.position;
+                count++;
+            }
+
+            if (count == 0)
+            {
+                return Vector3.zero;
+            }
+            return sum / count;
+        }
+        #endregion Public_Methods
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+
+/// <summary>
+/// Float helpers in the manner of Mathf, usable as static methods or as extension methods on float
+/// (e.g. t.Clamp01(), a.Approximately(b), t.Repeat(length)).
+/// </summary>
+public static class MathProject
+{
+	/// <summary>
+	/// True when a and b are equal within a small relative tolerance (as Mathf.Approximately).
+	/// </summary>
+	public static bool Approximately(this float a, float b)
+	{
+		return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+	}
+
+	/// <summary>
+	/// The value limited to 0..1.
+	/// </summary>
+	public static float Clamp01(this float value)
+	{
+		if (value < 0f) { return 0f; }
+		if (value > 1f) { return 1f; }
+		return value;
+	}
+
+	/// <summary>
+	/// Loops t so that it stays within 0..length (as Mathf.Repeat), e.g. 5.5 with length 2 gives 1.5.
+	/// </summary>
+	public static float Repeat(this float t, float length)
+	{
+		float result = t - (float)Math.Floor(t / length) * length;
+		if (result < 0f) { return 0f; }
+		if (result > length) { return length; }
+		return result;
+	}
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's own rules around interstitial adverts: after an offer screen closes the next
+/// interstitial is held back for a while, and a bought no-ads item stops them for good (kept in
+/// PlayerPrefs).
+/// </summary>
+public class ProjectAdFacade : MonoBehaviour
+{
+    #region Constants
+
+    private const string DEBUG_LOG_PREFIX = "[ProjectAdFacade] ";
+    private const string PREFS_KEY_ADS_REMOVED = "PAF_ADS_REMOVED";
+
+    #endregion
+
+    #region Fields
+
+    private static ProjectAdFacade _instance;
+
+    [SerializeField] private float _interstitialDelaySeconds = 60f;
+
+    private float _interstitialAllowedTime;
+
+    #endregion
+
+    #region Properties
+
+    public static ProjectAdFacade _pInstance { get { return _instance; } }
+
+    public bool _pAdsRemoved { get { return PlayerPrefs.GetInt(PREFS_KEY_ADS_REMOVED, 0) == 1; } }
+
+    /// <summary>
+    /// False while an interstitial is held back or once ads were removed.
+    /// </summary>
+    public bool _pCanShowInterstitial { get { return !_pAdsRemoved && Time.time >= _interstitialAllowedTime; } }
+
+    #endregion
+
+    #region MonoBehaviour
+
+    private void Awake()
+    {
+        _instance = this;
+        _interstitialAllowedTime = 0f;
+    }
+
+    private void OnDestroy()
+    {
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+    }
+
+    #endregion
+
+    #region Public_Methods
+
+    /// <summary>
+    /// Holds the next interstitial back for the delay from now.
+    /// </summary>
+    public void DelayNextInterstitial()
+    {
+        _interstitialAllowedTime = Time.time + _interstitialDelaySeconds;
+        Debug.Log(DEBUG_LOG_PREFIX + "Next interstitial held back until " + _interstitialAllowedTime.ToString("0.0"));
+    }
+
+    /// <summary>
+    /// Stops interstitials for good (a bought no-ads item).
+    /// </summary>
+    public void RemoveAds()
+    {
+        PlayerPrefs.SetInt(PREFS_KEY_ADS_REMOVED, 1);
+        PlayerPrefs.Save();
+        Debug.Log(DEBUG_LOG_PREFIX + "Ads removed");
+    }
+
+    #endregion
+}

@@ -1,0 +1,64 @@
+using UnityEngine;
+
+/// <summary>
+/// The popup telling the player that no video advert is available right now. It closes with
+/// BtnClose or the back button.
+/// </summary>
+public class Screen_NoAdvert : ScreenBaseProject
+{
+	private const string DEBUG_LOG_PREFIX = "[Screen_NoAdvert] ";
+
+	private static Screen_NoAdvert _instance;
+
+	public static Screen_NoAdvert _pInstance
+	{
+		get { return _instance; }
+	}
+
+	#region Public_Methods
+
+	public void BtnClose()
+	{
+		if (SoundFacade._pExists)
+		{
+			SoundFacade._pInstance.PlayOneShotSFX("GuiBack");
+		}
+
+		EndFlow();
+	}
+
+	#endregion
+
+	#region ScreenBase
+
+	protected override void OnShowScreen()
+	{
+		base.OnShowScreen();
+
+		Debug.Log(DEBUG_LOG_PREFIX + "No advert available");
+	}
+
+	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
+	{
+		if (isHandled)
+		{
+			return;
+		}
+
+		isHandled = true;
+		BtnClose();
+	}
+
+	#endregion
+
+	#region MonoBehaviour
+
+	protected override void Awake()
+	{
+		_instance = this;
+
+		base.Awake();
+	}
+
+	#endregion
+}

@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The premium (gem) shop. Its list can be snapped to an element before it opens through
+/// _OnSnapToElementIndex; it closes with BtnClose or the back button.
+/// </summary>
+public class Screen_PremiumShop : ScreenBaseProject
+{
+	private const string DEBUG_LOG_PREFIX = "[Screen_PremiumShop] ";
+
+	/// <summary>
+	/// Snaps the shop's list to the element of that index; the shop listens while it exists.
+	/// </summary>
+	public static Action<int> _OnSnapToElementIndex;
+
+	private static Screen_PremiumShop _instance;
+
+	private Camera _uiCamera = null;
+	private int _snapElementIndex;
+
+	public static Screen_PremiumShop _pInstance
+	{
+		get { return _instance; }
+	}
+
+	public Camera _pUiCamera
+	{
+		get { return _uiCamera; }
+	}
+
+	#region Public_Methods
+
+	public void BtnClose()
+	{
+		if (SoundFacade._pExists)
+		{
+			SoundFacade._pInstance.PlayOneShotSFX("GuiBack");
+		}
+
+		EndFlow();
+	}
+
+	#endregion
+
+	#region ScreenBase
+
+	protected override void OnShowScreen()
+	{
+		base.OnShowScreen();
+
+		Debug.Log(DEBUG_LOG_PREFIX + "Shown at element " + _snapElementIndex);
+	}
+
+	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
+	{
+		if (isHandled)
+		{
+			return;
+		}
+
+		isHandled = true;
+		BtnClose();
+	}
+
+	#endregion
+
+	#region Private_Methods
+
+	private void SnapToElementIndex(int index)
+	{
+		_snapElementIndex = Mathf.Max(0, index);
+
+		Debug.Log(DEBUG_LOG_PREFIX + "Snap to element " + _snapElementIndex);
+	}
+
+	#endregion
+
+	#region MonoBehaviour
+
+	protected override void Awake()
+	{
+		_instance = this;
+
+		base.Awake();
+
+		GameObject uiCamera = GameObject.Find("UICamera");
+		if (uiCamera != null)
+		{
+			_uiCamera = uiCamera.GetComponent<Camera>();
+		}
+
+		_OnSnapToElementIndex -= SnapToElementIndex;
+		_OnSnapToElementIndex += SnapToElementIndex;
+	}
+
+	private void OnDestroy()
+	{
+		_OnSnapToElementIndex -= SnapToElementIndex;
+
+		if (_instance == this)
+		{
+			_instance = null;
+		}
+	}
+
+	#endregion
+}

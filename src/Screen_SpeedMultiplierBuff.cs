@@ -1,0 +1,53 @@
+using UnityEngine;
+
+/// <summary>
+/// Holder of the speed-boost reward panel (ClaimRewardSpeedBuff sits under it): the prize sizes and
+/// how the current boost was paid for, which the coin payout reports as its currency type.
+/// </summary>
+public class Screen_SpeedMultiplierBuff : MonoBehaviour
+{
+    public enum eRewardType
+    {
+        SMALL,
+        MEDIUM,
+        LARGE,
+    }
+
+    private const string DEBUG_LOG_PREFIX = "[Screen_SpeedMultiplierBuff] ";
+
+    private static Screen_SpeedMultiplierBuff _instance;
+
+    private eEventCurrencyType _currentPaymentMethod = eEventCurrencyType.FREE;
+
+    public static Screen_SpeedMultiplierBuff _pInstance { get { return _instance; } }
+
+    /// <summary>
+    /// How the current speed boost was paid for (free unless the boost was bought another way).
+    /// </summary>
+    public eEventCurrencyType _pCurrentPaymentMethod
+    {
+        get { return _currentPaymentMethod; }
+        set
+        {
+            _currentPaymentMethod = value;
+            Debug.Log(DEBUG_LOG_PREFIX + "Payment method: " + value);
+        }
+    }
+
+    #region MonoBehaviour
+
+    private void Awake()
+    {
+        _instance = this;
+    }
+
+    private void OnDestroy()
+    {
+        if (_instance == this)
+        {
+            _instance = null;
+        }
+    }
+
+    #endregion
+}

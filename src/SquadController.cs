@@ -1,0 +1,103 @@
+using UnityEngine;
+
+namespace Facades
+{
+    /// <summary>
+    /// The two squads on the board: the enemy squad (the live fruit, from ActorDataEnemy) and the
+    /// monster squad (the nommies under "Nommers"), each against its maximum from the data.
+    /// </summary>
+    public class SquadController : MonoBehaviour
+    {
+        private const string DEBUG_LOG_PREFIX = "[SquadController] ";
+
+        private const string NAME_GO_MONSTERS = "Nommers";
+
+        private static SquadController _instance = null;
+        private static Squad _squadEnemy = null;
+        private static Squad _squadMonster = null;
+
+        [SerializeField]
+        private int _maxEnemies = 1;
+        [SerializeField]
+        private int _maxMonsters = 1;
+
+        private Transform _monstersTransform;
+
+        #region Properties
+        public static SquadController _pInstance { get { return _instance; } }
+        public static Squad _pSquadEnemy { get { return _squadEnemy; } }
+        public static Squad _pSquadMonster { get { return _squadMonster; } }
+        #endregion Properties
+
+        #region MonoBehaviour
+        private void Awake()
+        {
+            if (_instance != null && _instance != this)
+            {
+                Debug.LogWarning(DEBUG_LOG_PREFIX + "instance already exists, there should only ever be one....");
+                Destroy(gameObject);
+                return;
+            }
+
+            _instance = this;
+
+            _squadEnemy = new Squad("Enemies", CountLiveEnemies, _maxEnemies);
+            _squadMonster = new Squad("Monsters", CountMonsters, _maxMonsters);
+
+            Debug.Log(DEBUG_LOG_PREFIX + "Squads set up: enemies up to " + _maxEnemies + ", monsters up to " + _maxMonsters);
+        }
+
+        private void OnDestroy()
+        {
+            if (_instance == this)
+            {
+                _instance = null;
+                _squadEnemy = null;
+                _squadMonster = null;
+            }
+        }
+        #endregion MonoBehaviour
+
+        #region Private_Methods
+        private int CountLiveEnemies()
+        {
+            int count = 0;
+            for (int i = 0; i < ActorDataEnemy._pListEnemys.Count; i++)
+            {
+                ActorLogicEnemy enemy = ActorDataEnemy._pListEnemys[i];
+                if (enemy != null && enemy._pIsAlive)
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Every active object directly under "Nommers" is one monster.
+        /// </summary>
+        private int CountMonsters()
+        {
+            if (_monstersTransform == null)
+            {
+                GameObject monstersGo = GameObject.Find(NAME_GO_MONSTERS);
+                if (monstersGo == null)
+                {
+                    return 0;
+                }
+                _monstersTransform = monstersGo.transform;
+            }
+
+            int count = 0;
+            foreach (Transform child in _monstersTransform)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+        #endregion Private_Methods
+    }
+}

@@ -1,0 +1,14 @@
+namespace GameDefines
+{
+	/// <summary>
+	/// Stages of a nomball, in order; the value is the index of its sprite in Nomball._iconSprites.
+	/// </summary>
+	public enum eNomballState
+	{
+		LOCKED,
+		EGG,
+		HATCHING,
+		BALL,
+		MAX_LEVEL
+	}
+}

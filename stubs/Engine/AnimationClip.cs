@@ -1,0 +1,57 @@
+// Stand-in for the Unity engine: UnityEngine.AnimationClip, a clip's name, length (settable in the stand-in,
+// as there are no curves to measure), wrap mode and events kept in time order.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class AnimationClip : Object
+    {
+        List<AnimationEvent> m_Events = new List<AnimationEvent>();
+
+        public float length { get; set; }
+        public float frameRate { get; set; } = 60f;
+        public WrapMode wrapMode { get; set; } = WrapMode.Default;
+        public bool legacy { get; set; } = true;
+
+        public AnimationClip()
+        {
+        }
+
+        public AnimationEvent[] events
+        {
+            get { return m_Events.ToArray(); }
+            set
+            {
+                m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]);
+                Sort();
+            }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            if (evt == null)
+                return;
+            m_Events.Add(evt);
+            Sort();
+        }
+
+        internal List<AnimationEvent> EventList
+        {
+            get { return m_Events; }
+        }
+
+        void Sort()
+        {
+            // Stable: events at the same time keep the order they were added in.
+            List<AnimationEvent> sorted = new List<AnimationEvent>(m_Events);
+            m_Events.Clear();
+            foreach (AnimationEvent e in sorted)
+            {
+                int i = m_Events.Count;
+                while (i > 0 && m_Events[i - 1].time > e.time)
+                    i--;
+                m_Events.Insert(i, e);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for DOTween (DG.Tweening): imported by the game but no tween is used, so the namespace only holds
+// this empty type for the using directive.
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+    }
+}

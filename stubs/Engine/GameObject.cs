@@ -1,0 +1,342 @@
+// Stand-in for the Unity engine: UnityEngine.GameObject, a named holder of components with a Transform, an
+// active flag and the hierarchy-aware component searches; scene objects are tracked by EngineLoop.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal Transform m_Transform;
+        internal bool m_ActiveSelf = true;
+        internal bool m_InScene;
+        internal bool m_IsPrefabRoot;
+
+        public string tag = "Untagged";
+        public int layer;
+
+        #region Constructors
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, Type.EmptyTypes)
+        {
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            m_Name = name ?? "";
+            bool rect = false;
+            if (components != null)
+                foreach (Type t in components)
+                    if (t == typeof(RectTransform))
+                        rect = true;
+            m_Transform = rect ? new RectTransform() : new Transform();
+            m_Transform.m_GameObject = this;
+            m_Components.Add(m_Transform);
+            EngineLoop.RegisterGameObject(this);
+            if (components != null)
+                foreach (Type t in components)
+                    if (!typeof(Transform).IsAssignableFrom(t))
+                        AddComponent(t);
+        }
+
+        // Used by Instantiate: an empty object that is not yet part of the scene.
+        internal GameObject(bool forClone)
+        {
+        }
+
+        #endregion
+
+        #region Properties
+
+        public override string name
+        {
+            get { return m_Name; }
+            set { m_Name = value; }
+        }
+
+        public Transform transform
+        {
+            get { return m_Transform; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public bool activeSelf
+        {
+            get { return m_ActiveSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (!m_ActiveSelf || m_Destroyed)
+                    return false;
+                Transform p = m_Transform != null ? m_Transform.m_Parent : null;
+                return p == null || p.m_GameObject.activeInHierarchy;
+            }
+        }
+
+        #endregion
+
+        #region Public_Methods
+
+        public void SetActive(bool value)
+        {
+            if (m_ActiveSelf == value)
+                return;
+            bool wasActive = activeInHierarchy;
+            m_ActiveSelf = value;
+            bool nowActive = activeInHierarchy;
+            if (!m_InScene || wasActive == nowActive)
+                return;
+            if (nowActive)
+                EngineLoop.ActivateHierarchy(this);
+            else
+                EngineLoop.DeactivateHierarchy(this);
+        }
+
+        public bool CompareTag(string tag)
+        {
+            return this.tag == tag;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType))
+            {
+                Debug.LogError("AddComponent asking for invalid type " + componentType);
+                return null;
+            }
+            if (typeof(Transform).IsAssignableFrom(componentType))
+            {
+                if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform))
+                    ReplaceTransformWithRectTransform();
+                if (componentType.IsInstanceOfType(m_Transform))
+                    return m_Transform;
+                Debug.LogError("Can't add component '" + componentType.Name + "' to " + m_Name + " because such a component is already added.");
+                return null;
+            }
+            if (componentType.IsAbstract)
+            {
+                Debug.LogError("Cannot add component of abstract type " + componentType.Name + " to " + m_Name);
+                return null;
+            }
+            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
+            {
+                Debug.LogError("Can't add '" + componentType.Name + "' to " + m_Name + " because a '" + componentType.Name + "' is already added to the game object!");
+                return null;
+            }
+            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (t != null && GetComponent(t) == null)
+                        AddComponent(t);
+            }
+            Component c = (Component)Activator.CreateInstance(componentType, true);
+            c.m_GameObject = this;
+            m_Components.Add(c);
+            if (m_InScene)
+            {
+                EngineLoop.RegisterComponent(c);
+                if (activeInHierarchy)
+                    c.EngineActivate();
+            }
+            return c;
+        }
+
+        public T GetComponent<T>()
+        {
+            Component c = GetComponent(typeof(T));
+            return c is T t ? t : default(T);
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                    return c;
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> list = new List<T>();
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && c is T t)
+                    list.Add(t);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            List<Component> list = new List<Component>();
+            foreach (Component c in m_Components)
+                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                    list.Add(c);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            Component c = GetComponentInChildren(typeof(T), includeInactive);
+            return c is T t ? t : default(T);
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        {
+            List<Component> found = new List<Component>();
+            CollectInChildren(this, type, includeInactive, found, true);
+            return found.Count > 0 ? found[0] : null;
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<Component> found = new List<Component>();
+            CollectInChildren(this, typeof(T), includeInactive, found, false);
+            List<T> list = new List<T>();
+            foreach (Component c in found)
+                if (c is T t)
+                    list.Add(t);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            List<Component> found = new List<Component>();
+            CollectInChildren(this, type, includeInactive, found, false);
+            return found.ToArray();
+        }
+
+        public T GetComponentInParent<T>(bool includeInactive = false)
+        {
+            Component c = GetComponentInParent(typeof(T), includeInactive);
+            return c is T t ? t : default(T);
+        }
+
+        public Component GetComponentInParent(Type type, bool includeInactive = false)
+        {
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+            {
+                if (!includeInactive && !t.m_GameObject.activeInHierarchy)
+                    continue;
+                Component c = t.m_GameObject.GetComponent(type);
+                if (c != null)
+                    return c;
+            }
+            return null;
+        }
+
+        public void SendMessage(string methodName)
+        {
+            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName, null, options);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!activeInHierarchy)
+                return;
+            bool received = false;
+            foreach (Component c in m_Components.ToArray())
+            {
+                if (c.m_Destroyed || !(c is MonoBehaviour))
+                    continue;
+                MethodInfo m = Messages.FindForValue(c.GetType(), methodName, value);
+                if (m == null)
+                    continue;
+                received = true;
+                Messages.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public static GameObject Find(string name)
+        {
+            return EngineLoop.FindGameObject(name);
+        }
+
+        #endregion
+
+        #region Private_Methods
+
+        static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> found, bool firstOnly)
+        {
+            if (!includeInactive && !go.activeInHierarchy)
+                return;
+            foreach (Component c in go.m_Components)
+            {
+                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                {
+                    found.Add(c);
+                    if (firstOnly)
+                        return;
+                }
+            }
+            foreach (Transform child in go.m_Transform.m_Children)
+            {
+                if (child.m_Destroyed)
+                    continue;
+                CollectInChildren(child.m_GameObject, type, includeInactive, found, firstOnly);
+                if (firstOnly && found.Count > 0)
+                    return;
+            }
+        }
+
+        void ReplaceTransformWithRectTransform()
+        {
+            Transform old = m_Transform;
+            RectTransform rt = new RectTransform();
+            rt.m_GameObject = this;
+            rt.m_LocalPosition = old.m_LocalPosition;
+            rt.m_LocalRotation = old.m_LocalRotation;
+            rt.m_LocalScale = old.m_LocalScale;
+            rt.m_Parent = old.m_Parent;
+            rt.m_Children.AddRange(old.m_Children);
+            foreach (Transform child in rt.m_Children)
+                child.m_Parent = rt;
+            if (old.m_Parent != null)
+            {
+                int i = old.m_Parent.m_Children.IndexOf(old);
+                old.m_Parent.m_Children[i] = rt;
+            }
+            m_Components[m_Components.IndexOf(old)] = rt;
+            m_Transform = rt;
+            old.m_Destroyed = true;
+            if (m_InScene)
+                EngineLoop.RegisterComponent(rt);
+        }
+
+        #endregion
+    }
+}

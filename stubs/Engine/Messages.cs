@@ -1,0 +1,135 @@
+// Stand-in for the Unity engine: the engine's message dispatch. Finds a script's message methods (Awake,
+// Update, ...) by name through reflection, private and inherited ones included, caches them per type, and
+// calls them so that an exception is logged (like Unity) instead of stopping the frame loop.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Messages
+    {
+        internal sealed class MessageSet
+        {
+            public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit;
+        }
+
+        const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        static readonly Dictionary<Type, MessageSet> s_Sets = new Dictionary<Type, MessageSet>();
+        static readonly Dictionary<(Type, string), MethodInfo[]> s_ByName = new Dictionary<(Type, string), MethodInfo[]>();
+        static readonly object s_Lock = new object();
+
+        internal static MessageSet For(Type type)
+        {
+            lock (s_Lock)
+            {
+                if (s_Sets.TryGetValue(type, out MessageSet set))
+                    return set;
+                set = new MessageSet
+                {
+                    Awake = Find(type, "Awake", Type.EmptyTypes),
+                    OnEnable = Find(type, "OnEnable", Type.EmptyTypes),
+                    Start = Find(type, "Start", Type.EmptyTypes),
+                    Update = Find(type, "Update", Type.EmptyTypes),
+                    LateUpdate = Find(type, "LateUpdate", Type.EmptyTypes),
+                    OnDisable = Find(type, "OnDisable", Type.EmptyTypes),
+                    OnDestroy = Find(type, "OnDestroy", Type.EmptyTypes),
+                    OnApplicationPause = Find(type, "OnApplicationPause", new[] { typeof(bool) }),
+                    OnApplicationQuit = Find(type, "OnApplicationQuit", Type.EmptyTypes),
+                };
+                s_Sets[type] = set;
+                return set;
+            }
+        }
+
+        static bool IsEngineBase(Type t)
+        {
+            return t == null || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(Behaviour)
+                || t == typeof(Component) || t == typeof(Object) || t == typeof(object);
+        }
+
+        // The most derived method with that name and parameter list (any visibility).
+        internal static MethodInfo Find(Type type, string name, Type[] parameters)
+        {
+            for (Type t = type; !IsEngineBase(t); t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(name, FLAGS, null, parameters, null);
+                if (m != null)
+                    return m;
+            }
+            return null;
+        }
+
+        // Every method with that name declared by the most derived class that declares one.
+        internal static MethodInfo[] FindByName(Type type, string name)
+        {
+            lock (s_Lock)
+            {
+                if (s_ByName.TryGetValue((type, name), out MethodInfo[] found))
+                    return found;
+                found = Array.Empty<MethodInfo>();
+                for (Type t = type; !IsEngineBase(t); t = t.BaseType)
+                {
+                    List<MethodInfo> list = new List<MethodInfo>();
+                    foreach (MethodInfo m in t.GetMethods(FLAGS))
+                        if (m.Name == name && !m.IsGenericMethodDefinition)
+                            list.Add(m);
+                    if (list.Count > 0)
+                    {
+                        found = list.ToArray();
+                        break;
+                    }
+                }
+                s_ByName[(type, name)] = found;
+                return found;
+            }
+        }
+
+        // A method taking no parameter, used by Invoke.
+        internal static MethodInfo FindNoArgs(Type type, string name)
+        {
+            foreach (MethodInfo m in FindByName(type, name))
+                if (m.GetParameters().Length == 0)
+                    return m;
+            return null;
+        }
+
+        // The method SendMessage calls: one taking the value (or no parameter).
+        internal static MethodInfo FindForValue(Type type, string name, object value)
+        {
+            MethodInfo noArgs = null;
+            foreach (MethodInfo m in FindByName(type, name))
+            {
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 0)
+                    noArgs = noArgs ?? m;
+                else if (ps.Length == 1 && value != null && ps[0].ParameterType.IsInstanceOfType(value))
+                    return m;
+                else if (ps.Length == 1 && value == null && !ps[0].ParameterType.IsValueType)
+                    return m;
+            }
+            return noArgs;
+        }
+
+        internal static object Send(object target, MethodInfo method)
+        {
+            if (method == null)
+                return null;
+            return Call(target, method, null);
+        }
+
+        internal static object Call(object target, MethodInfo method, object[] args)
+        {
+            try
+            {
+                return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return null;
+            }
+        }
+    }
+}

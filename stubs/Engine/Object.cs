@@ -1,0 +1,216 @@
+// Stand-in for the Unity engine: UnityEngine.Object, the base of every engine object (name, instance id,
+// "destroyed equals null" comparisons, Instantiate, Destroy, FindObjectOfType).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int s_NextInstanceId;
+
+        internal string m_Name = "";
+        internal bool m_Destroyed;
+        internal int m_InstanceId = ++s_NextInstanceId;
+
+        public virtual string name
+        {
+            get { return m_Name; }
+            set { m_Name = value; }
+        }
+
+        public int GetInstanceID()
+        {
+            return m_InstanceId;
+        }
+
+        internal static bool IsNullOrDestroyed(Object o)
+        {
+            return ReferenceEquals(o, null) || o.m_Destroyed;
+        }
+
+        // Called on a fresh copy made by Instantiate, after its fields were copied and remapped.
+        internal virtual void OnCloned()
+        {
+        }
+
+        internal Object ShallowCopy()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.m_InstanceId = ++s_NextInstanceId;
+            copy.m_Destroyed = false;
+            return copy;
+        }
+
+        #region Operators
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = IsNullOrDestroyed(x);
+            bool yNull = IsNullOrDestroyed(y);
+            if (xNull || yNull)
+                return xNull && yNull;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !(x == y);
+        }
+
+        public static implicit operator bool(Object exists)
+        {
+            return !IsNullOrDestroyed(exists);
+        }
+
+        public override bool Equals(object other)
+        {
+            if (other != null && !(other is Object))
+                return false;
+            return this == (other as Object);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_InstanceId;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        #endregion
+
+        #region Instantiate
+
+        public static Object Instantiate(Object original)
+        {
+            return ObjectCloner.Clone(original, null, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent)
+        {
+            return ObjectCloner.Clone(original, parent, false, null, null);
+        }
+
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            return ObjectCloner.Clone(original, parent, instantiateInWorldSpace, null, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return ObjectCloner.Clone(original, null, true, position, rotation);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+        {
+            return ObjectCloner.Clone(original, parent, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)ObjectCloner.Clone(original, null, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)ObjectCloner.Clone(original, parent, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return (T)ObjectCloner.Clone(original, parent, worldPositionStays, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)ObjectCloner.Clone(original, null, true, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)ObjectCloner.Clone(original, parent, true, position, rotation);
+        }
+
+        #endregion
+
+        #region Destroy
+
+        public static void Destroy(Object obj)
+        {
+            Destroy(obj, 0f);
+        }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNullOrDestroyed(obj))
+                return;
+            if (obj is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                return;
+            }
+            EngineLoop.ScheduleDestroy(obj, t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNullOrDestroyed(obj))
+                return;
+            EngineLoop.DestroyNow(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            // There is a single scene that is never unloaded, so every object already survives.
+        }
+
+        #endregion
+
+        #region Find
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T), includeInactive);
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectOfType(type, false);
+        }
+
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (Object o in EngineLoop.FindAll(type, includeInactive))
+                return o;
+            return null;
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return FindObjectsOfType<T>(false);
+        }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            List<T> list = new List<T>();
+            foreach (Object o in EngineLoop.FindAll(typeof(T), includeInactive))
+                list.Add((T)o);
+            return list.ToArray();
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return new List<Object>(EngineLoop.FindAll(type, false)).ToArray();
+        }
+
+        #endregion
+    }
+}

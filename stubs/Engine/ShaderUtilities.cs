@@ -1,0 +1,12 @@
+// Stand-in for TextMesh Pro: TMPro.ShaderUtilities, the ids of the TMP shader properties the game sets.
+using UnityEngine;
+
+namespace TMPro
+{
+    public static class ShaderUtilities
+    {
+        public static int ID_UnderlayColor = Shader.PropertyToID("_UnderlayColor");
+        public static int ID_FaceColor = Shader.PropertyToID("_FaceColor");
+        public static int ID_OutlineColor = Shader.PropertyToID("_OutlineColor");
+    }
+}
