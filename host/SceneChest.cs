@@ -58,10 +58,10 @@ public partial class SceneBuilder
 		SerializedFields.Set(actorVisual, "_fxRewardClaimed", Make("RewardBurst", visual.transform).AddComponent<ParticleSystem>());
 
 		GameObject target = Make("Target", chest.transform);
-		target.transform.localPosition = new Vector3(0.0f, 0.5f, 0.0f);
+		target.transform.localPosition = new Vector3(0.0f, 50.0f, 0.0f);
 
 		GameObject bubble = Make("ThoughtBubble", chest.transform);
-		bubble.transform.localPosition = new Vector3(0.0f, 1.5f, 0.0f);
+		bubble.transform.localPosition = new Vector3(0.0f, 150.0f, 0.0f);
 		bubble.AddComponent<ThoughtBubble>();
 
 		SerializedFields.Set(logic, "_animation", animation);

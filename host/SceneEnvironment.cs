@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Rendering;
 using Zenmetor.DataManagement;
 
 public partial class SceneBuilder
@@ -19,6 +20,9 @@ public partial class SceneBuilder
 
 	public void BuildEnvironment()
 	{
+		// The scene's lighting settings: the themes write sky, equator and ground colours, which need trilight ambient.
+		RenderSettings.ambientMode = AmbientMode.Trilight;
+
 		BuildEnviroMill();
 		BuildEnvironmentGrid();
 		WireRewardBanner();

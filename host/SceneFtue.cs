@@ -2,6 +2,7 @@
 // messages are data), the HUD elements the modules point at, the tutorial overlay's message positions
 // and text-box animations, and ControllerPlayerLevel.
 using UnityEngine;
+using UnityEngine.UI;
 
 public partial class SceneBuilder
 {
@@ -66,7 +67,8 @@ public partial class SceneBuilder
 	}
 
 	/// <summary>
-	/// The overlay's message positions, top to bottom, and its text box's open and close animations.
+	/// The overlay's message positions, top to bottom, its dismiss button, and its text box's open and
+	/// close animations.
 	/// </summary>
 	void BuildFtueOverlay()
 	{
@@ -84,6 +86,12 @@ public partial class SceneBuilder
 			positions[i].anchoredPosition = new Vector2(0f, 750f - i * 300f);
 		}
 		SerializedFields.Set(overlay, "_messagePositions", positions);
+
+		Button dismiss = (Button)SerializedFields.Get(overlay, "_btnTextDismiss");
+		if (dismiss != null)
+		{
+			dismiss.onClick.AddListener(overlay.OnBtnTextPopUpDismiss);
+		}
 
 		Animation textBox = (Animation)SerializedFields.Get(overlay, "_animTextBox");
 		if (textBox != null)

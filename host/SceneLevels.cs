@@ -68,6 +68,7 @@ public partial class SceneBuilder
 		Animator animator = prefab.AddComponent<Animator>();
 		animator.AddStateClip(LEVELS_BUSH_STATE_GROW, LevelsClip("SpawnBush_Grow", LEVELS_BUSH_GROW_LENGTH, LEVELS_BUSH_GROW_SPAWN_TIME, "StartSpawn"));
 		animator.AddStateClip(LEVELS_BUSH_STATE_LEAVE, LevelsClip("SpawnBush_Leave", LEVELS_BUSH_LEAVE_LENGTH, LEVELS_BUSH_LEAVE_LENGTH, "Dispose"));
+		animator.AddBoolTransition(SpawnBush.ANIMBOOL_LEAVING, true, LEVELS_BUSH_STATE_LEAVE);
 		Add<SpawnBush>(prefab);
 		Resources.Register("SpawnBush", prefab);
 	}

@@ -169,7 +169,6 @@ public partial class SceneBuilder
 			}
 
 			GameObject prefab = new GameObject(prefabName, typeof(RectTransform));
-			prefab.SetActive(false);
 			GameObject model = new GameObject("Model", typeof(RectTransform));
 			model.transform.SetParent(prefab.transform, false);
 			Animator animator = model.AddComponent<Animator>();

@@ -218,12 +218,8 @@ public partial class SceneBuilder
 			return;
 		}
 
-		VideoClip normal = new VideoClip();
-		normal.name = "IntroVid";
-		normal.length = INTRO_VIDEO_SECONDS;
-		VideoClip lowRes = new VideoClip();
-		lowRes.name = "IntroVidLowRes";
-		lowRes.length = INTRO_VIDEO_SECONDS;
+		VideoClip normal = new VideoClip("IntroVid", INTRO_VIDEO_SECONDS);
+		VideoClip lowRes = new VideoClip("IntroVidLowRes", INTRO_VIDEO_SECONDS);
 
 		SerializedFields.Set(intro, "_vidNormal", normal);
 		SerializedFields.Set(intro, "_vidLowRes", lowRes);

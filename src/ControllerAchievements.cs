@@ -174,12 +174,20 @@ public class ControllerAchievements : MonoBehaviour
         PlayerPrefs.SetInt(PREFS_KEY_STAT + type, count);
     }
 
-    private void OnEnemyKilled(int id)
+    /// <summary>
+    /// Kills with no killer (-1: enemies swept away when a level ends) are not the player's.
+    /// </summary>
+    private void OnEnemyKilled(int killerId)
     {
+        if (killerId < 0)
+        {
+            return;
+        }
+
         AddStat(eAchievementType.KILL_ENEMIES, 1);
     }
 
-    private void OnBossKilled(int id)
+    private void OnBossKilled(int killerId)
     {
         AddStat(eAchievementType.KILL_BOSSES, 1);
         PlayerPrefs.Save();

@@ -199,8 +199,16 @@ public class ControllerDailyMissions : MonoBehaviour
         Debug.Log(DEBUG_LOG_PREFIX + "New day of missions: " + today);
     }
 
-    private void OnEnemyKilled(int id)
+    /// <summary>
+    /// Kills with no killer (-1: enemies swept away when a level ends) are not the player's.
+    /// </summary>
+    private void OnEnemyKilled(int killerId)
     {
+        if (killerId < 0)
+        {
+            return;
+        }
+
         AddProgress(eDmType.KILL_ENEMIES, 1);
     }
 

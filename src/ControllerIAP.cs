@@ -177,6 +177,15 @@ public class ControllerIAP : MonoBehaviour
             return;
         }
 
+        // earnings are what the board made before the bundle's gift nommies join it
+        for (int i = 0; i < bundle._pRewards.Length; i++)
+        {
+            if (bundle._pRewards[i] != null && bundle._pRewards[i]._pBundleItem == ControllerBundles.eBundleItem.EARNINGS)
+            {
+                GrantEarnings(bundle._pRewards[i]._pValue);
+            }
+        }
+
         for (int i = 0; i < bundle._pRewards.Length; i++)
         {
             BundleReward reward = bundle._pRewards[i];
@@ -201,10 +210,6 @@ public class ControllerIAP : MonoBehaviour
 
                 case ControllerBundles.eBundleItem.DAILY_GIFT:
                     GrantGiftNommies(reward._pValue, GameData._pInstance._storeLevelFromHighestDiscoveredForAds);
-                    break;
-
-                case ControllerBundles.eBundleItem.EARNINGS:
-                    GrantEarnings(reward._pValue);
                     break;
 
                 case ControllerBundles.eBundleItem.NO_ADS:

@@ -505,6 +505,16 @@ public class GameData : MonoBehaviour
 		if (section != null && _nomballData != null)
 		{
 			_nomballData.Configure(section);
+			if (_nomballData._pNomballs != null)
+			{
+				foreach (Nomball nomball in _nomballData._pNomballs)
+				{
+					if (nomball != null)
+					{
+						Debug.Log(DEBUG_LOG_PREFIX + "nomball " + nomball._pItemName + " (" + nomball._pRewardRarity + "): " + nomball._pTimeAsBall + " s as ball, shards " + nomball._pShardUpgradeBase + " + " + nomball._pShardUpgradeMultiplier + " a level");
+					}
+				}
+			}
 		}
 
 		_enviroThemeData = GetRemoteSection(REMOTE_CONFIG_KEY_ENVIRO_THEME_DATA);

@@ -6,7 +6,8 @@ using UnityEngine;
 /// Which game features are switched on. CheckPermission and SetPermission work on the values in
 /// memory; SavePermissions writes them to PlayerPrefs (also done when the app pauses or quits).
 /// When the scene's GameFeaturePermissions wakes it loads the saved values; a feature never saved
-/// starts as its data says (_featuresAllowedAtStart).
+/// starts as its data says (_featuresAllowedAtStart); only features that were set (now or in an
+/// earlier run) are saved, the others keep following the data.
 /// </summary>
 public class GameFeaturePermissions : MonoBehaviour
 {
@@ -20,6 +21,8 @@ public class GameFeaturePermissions : MonoBehaviour
 	#region Private_Variables
 	private static GameFeaturePermissions _instance;
 	private static Dictionary<eFeature, bool> _permissions = new Dictionary<eFeature, bool>();
+	// Features set by the game (now or in an earlier run): the ones SavePermissions writes.
+	private static HashSet<eFeature> _setFeatures = new HashSet<eFeature>();
 	#endregion
 
 	#region Accessors
@@ -69,6 +72,7 @@ public class GameFeaturePermissions : MonoBehaviour
 	{
 		bool previous = CheckPermission(feature);
 		_permissions[feature] = allowed;
+		_setFeatures.Add(feature);
 
 		if (previous != allowed)
 		{
@@ -77,16 +81,16 @@ public class GameFeaturePermissions : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Writes every feature's value to PlayerPrefs and saves them.
+	/// Writes the value of every feature that was set to PlayerPrefs and saves them.
 	/// </summary>
 	public static void SavePermissions()
 	{
-		foreach (KeyValuePair<eFeature, bool> permission in _permissions)
+		foreach (eFeature feature in _setFeatures)
 		{
-			PlayerPrefs.SetInt(PREFS_PREFIX + permission.Key, permission.Value ? 1 : 0);
+			PlayerPrefs.SetInt(PREFS_PREFIX + feature, CheckPermission(feature) ? 1 : 0);
 		}
 		PlayerPrefs.Save();
-		Debug.Log(DEBUG_LOG_PREFIX + "saved " + _permissions.Count + " permissions");
+		Debug.Log(DEBUG_LOG_PREFIX + "saved " + _setFeatures.Count + " permissions");
 	}
 	#endregion
 
@@ -94,6 +98,7 @@ public class GameFeaturePermissions : MonoBehaviour
 	private void LoadPermissions()
 	{
 		_permissions = new Dictionary<eFeature, bool>();
+		_setFeatures = new HashSet<eFeature>();
 
 		foreach (eFeature feature in Enum.GetValues(typeof(eFeature)))
 		{
@@ -102,6 +107,7 @@ public class GameFeaturePermissions : MonoBehaviour
 			if (PlayerPrefs.HasKey(key))
 			{
 				allowed = PlayerPrefs.GetInt(key, 0) != 0;
+				_setFeatures.Add(feature);
 			}
 			else
 			{

@@ -13,7 +13,7 @@ public class MoveChestSpawn : MonoBehaviour
     /// Where the chest comes from, relative to where it will float.
     /// </summary>
     [SerializeField]
-    private Vector3 _startOffset = new Vector3( 0f, 6f, 0f );
+    private Vector3 _startOffset = new Vector3( 0f, 600f, 0f );
 
     [SerializeField]
     private float _moveTime = 1.5f;

@@ -108,6 +108,9 @@ public class ScreenInRoom : ScreenBaseProject
 	private readonly List<UIReward> _rewards = new List<UIReward>();
 	private readonly List<UIRewardFX> _rewardFXs = new List<UIRewardFX>();
 
+	private bool _hasTheme;
+	private eEnviroTheme _theme;
+
 	private Vector3 _levelLabelScale = Vector3.one;
 	private float _levelPulseTimer;
 
@@ -236,7 +239,7 @@ public class ScreenInRoom : ScreenBaseProject
 	}
 
 	/// <summary>
-	/// Tints the theme images with the colour of theme.
+	/// Tints the theme images with the colour of theme (called on every frame of a theme's fade).
 	/// </summary>
 	public void UpdateCurrentTheme(eEnviroTheme theme)
 	{
@@ -270,7 +273,12 @@ public class ScreenInRoom : ScreenBaseProject
 			}
 		}
 
-		Debug.Log(DEBUG_LOG_PREFIX + "Theme " + theme + ", HUD colour " + themeColour._colour);
+		if (!_hasTheme || _theme != theme)
+		{
+			_hasTheme = true;
+			_theme = theme;
+			Debug.Log(DEBUG_LOG_PREFIX + "Theme " + theme + ", HUD colour " + themeColour._colour);
+		}
 	}
 
 	#endregion

@@ -53,6 +53,8 @@ public class Screen_NommieCollect : ScreenBase
 		base.OnShowScreen();
 
 		Refresh();
+
+		Debug.Log(DEBUG_LOG_PREFIX + "Nommie collected: " + ((_txtName != null) ? _txtName.text : string.Empty) + " (level " + (_level + 1) + (_cameFromTimedGift ? ", timed gift)" : ")"));
 	}
 
 	#endregion
@@ -110,8 +112,6 @@ public class Screen_NommieCollect : ScreenBase
 		{
 			_imgIcon.sprite = GameData._pInstance.GetMonsterIconSprite(_level);
 		}
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Nommie collected: " + name + " (level " + (_level + 1) + (_cameFromTimedGift ? ", timed gift)" : ")"));
 	}
 
 	#endregion

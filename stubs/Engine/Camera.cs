@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.Camera, a camera's settings; nothing is rendered. World x,y map
 // straight to screen pixels (z is kept). Camera.main is the first enabled camera tagged "MainCamera" or
 // named "Main Camera", else the first enabled camera.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -13,23 +15,36 @@ namespace UnityEngine
         public float depth;
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
+        // Enabled cameras of the scene in creation order (kept by OnEnable/OnDisable).
+        static readonly List<Camera> s_Enabled = new List<Camera>();
+
         public static Camera main
         {
             get
             {
-                Camera first = null;
-                foreach (Object o in EngineLoop.FindAll(typeof(Camera), false))
-                {
-                    Camera cam = (Camera)o;
-                    if (!cam.enabled)
-                        continue;
+                foreach (Camera cam in s_Enabled)
                     if (cam.gameObject.CompareTag("MainCamera") || cam.gameObject.name == "Main Camera")
                         return cam;
-                    if (first == null)
-                        first = cam;
-                }
-                return first;
+                return s_Enabled.Count > 0 ? s_Enabled[0] : null;
             }
+        }
+
+        public static Camera[] allCameras
+        {
+            get { return s_Enabled.ToArray(); }
+        }
+
+        internal override void OnEngineEnable()
+        {
+            int i = s_Enabled.Count;
+            while (i > 0 && s_Enabled[i - 1].m_InstanceId > m_InstanceId)
+                i--;
+            s_Enabled.Insert(i, this);
+        }
+
+        internal override void OnEngineDisable()
+        {
+            s_Enabled.Remove(this);
         }
 
         public int pixelWidth { get { return Screen.width; } }

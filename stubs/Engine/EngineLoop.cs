@@ -106,8 +106,11 @@ namespace UnityEngine
             }
             s_QuitRequested = false;
             foreach (MonoBehaviour mb in LiveAwokenBehaviours())
-                if (!mb.m_Destroyed)
-                    Messages.Call(mb, Messages.For(mb.GetType()).OnApplicationPause, new object[] { true });
+            {
+                System.Reflection.MethodInfo pause = Messages.For(mb.GetType()).OnApplicationPause;
+                if (pause != null && !mb.m_Destroyed)
+                    Messages.Call(mb, pause, new object[] { true });
+            }
             foreach (MonoBehaviour mb in LiveAwokenBehaviours())
                 if (!mb.m_Destroyed)
                     Messages.Send(mb, Messages.For(mb.GetType()).OnApplicationQuit);
@@ -184,8 +187,7 @@ namespace UnityEngine
             {
                 if (!(s_Components[i] is MonoBehaviour mb) || !mb.m_Started || !mb.m_EnabledState || mb.m_Destroyed)
                     continue;
-                Messages.MessageSet set = Messages.For(mb.GetType());
-                Messages.Send(mb, late ? set.LateUpdate : set.Update);
+                mb.SendFrameMessage(late);
             }
         }
 
@@ -352,16 +354,18 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
         {
+            List<Object> found = new List<Object>();
             if (type.IsAssignableFrom(typeof(GameObject)))
-                foreach (GameObject go in s_Objects.ToArray())
+                foreach (GameObject go in s_Objects)
                     if (!go.m_Destroyed && go.m_InScene && (includeInactive || go.activeInHierarchy))
-                        yield return go;
-            foreach (Component c in s_Components.ToArray())
+                        found.Add(go);
+            foreach (Component c in s_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c) && c.m_GameObject.m_InScene && (includeInactive || c.m_GameObject.activeInHierarchy))
-                    yield return c;
-            foreach (ScriptableObject so in s_ScriptableObjects.ToArray())
+                    found.Add(c);
+            foreach (ScriptableObject so in s_ScriptableObjects)
                 if (!so.m_Destroyed && type.IsInstanceOfType(so))
-                    yield return so;
+                    found.Add(so);
+            return found;
         }
 
         #endregion

@@ -89,6 +89,47 @@ namespace UnityEngine
 
         #region Engine_Lifecycle
 
+        bool m_FrameCallsResolved;
+        System.Action m_Update;
+        System.Action m_LateUpdate;
+
+        // Update/LateUpdate as delegates bound to this instance (resolved once), called with exceptions logged.
+        internal void SendFrameMessage(bool late)
+        {
+            if (!m_FrameCallsResolved)
+            {
+                m_FrameCallsResolved = true;
+                Messages.MessageSet set = Messages.For(GetType());
+                m_Update = Bind(set.Update);
+                m_LateUpdate = Bind(set.LateUpdate);
+            }
+            System.Action call = late ? m_LateUpdate : m_Update;
+            if (call == null)
+                return;
+            try
+            {
+                call();
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        System.Action Bind(MethodInfo m)
+        {
+            if (m == null || m.ReturnType != typeof(void))
+                return m == null ? null : () => Messages.Send(this, m);
+            return (System.Action)System.Delegate.CreateDelegate(typeof(System.Action), this, m);
+        }
+
+        internal override void OnCloned()
+        {
+            m_FrameCallsResolved = false;
+            m_Update = null;
+            m_LateUpdate = null;
+        }
+
         internal override void OnEngineAwake()
         {
             Messages.Send(this, Messages.For(GetType()).Awake);

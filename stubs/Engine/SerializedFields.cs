@@ -47,7 +47,7 @@ namespace UnityEngine
 
         internal static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsNotSerialized)
+            if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
                 return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro: TMPro.ShaderUtilities, the ids of the TMP shader properties the game sets.
+// Stand-in for the Unity engine: TextMesh Pro's TMPro.ShaderUtilities, the ids of the TMP shader properties the game sets.
 using UnityEngine;
 
 namespace TMPro

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro: TMPro.TMP_Text, a text element's state: text, colour/alpha, font size and font
+// Stand-in for the Unity engine: TextMesh Pro's TMPro.TMP_Text, a text element's state: text, colour/alpha, font size and font
 // material (an instance copied from the shared font material on first use, as TMP does). Nothing is drawn.
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,28 +1,10 @@
-// Stand-in for the Unity engine: UnityEngine.Events.UnityEvent / UnityEvent<T0> and the UnityAction delegates:
-// a list of listeners called in order by Invoke (a copy made by Instantiate starts without runtime listeners,
-// as in Unity).
+// Stand-in for the Unity engine: UnityEngine.Events.UnityEvent and UnityEvent<T0>, a list of listeners called
+// in order by Invoke.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-    [Serializable]
-    public abstract class UnityEventBase
-    {
-        public abstract void RemoveAllListeners();
-        public abstract int GetListenerCount();
-
-        internal UnityEventBase CopyForInstantiate()
-        {
-            return (UnityEventBase)Activator.CreateInstance(GetType(), true);
-        }
-    }
-
     [Serializable]
     public class UnityEvent : UnityEventBase
     {

@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: UnityEngine.HeaderAttribute, an inspector heading above a field (the text is only kept).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public readonly string header;
+        public HeaderAttribute(string header) { this.header = header; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: UnityEngine.PropertyAttribute, the base of the inspector field attributes.
+using System;
+
+namespace UnityEngine
+{
+    public abstract class PropertyAttribute : Attribute
+    {
+        public int order { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine: UnityEngine.Events.UnityEventBase, the base of UnityEvents (a copy made by
+// Instantiate starts without runtime listeners, as in Unity).
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        public abstract void RemoveAllListeners();
+        public abstract int GetListenerCount();
+
+        internal UnityEventBase CopyForInstantiate()
+        {
+            return (UnityEventBase)Activator.CreateInstance(GetType(), true);
+        }
+    }
+}
