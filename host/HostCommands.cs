@@ -87,9 +87,10 @@ public class HostCommands
 	{
 		ScreenFacade facade = Facades<ScreenFacade>.Instance;
 		ScreenBase current = facade != null ? facade._pCurrentScreen : null;
-		return string.Format(CultureInfo.InvariantCulture, "where: location={0} screen={1} level={2} coins={3} gems={4} dust={5}",
+		return string.Format(CultureInfo.InvariantCulture, "where: location={0} screen={1} level={2} coins={3} gems={4} dust={5} fruit={6}",
 			facade != null ? facade._pCurrentLocation : "", current != null ? current.name : "none",
-			ControllerLevel._pLevelCurrent, ControllerCurrency._pCoins, ControllerCurrency._pGems, ControllerCurrency._pDusts);
+			ControllerLevel._pLevelCurrent, ControllerCurrency._pCoins, ControllerCurrency._pGems, ControllerCurrency._pDusts,
+			ControllerWaves._pInstance != null ? SerializedFields.Get(ControllerWaves._pInstance, "_numEnemiesForLevelCount") : 0);
 	}
 
 	string Call(string target, List<string> args)

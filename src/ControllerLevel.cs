@@ -55,11 +55,11 @@ public class ControllerLevel : MonoBehaviour
     }
 
     /// <summary>
-    /// The index of the highest nommie level placed so far (saved); 0, the first level, at the start.
+    /// The index of the highest nommie level placed so far (saved); -1 before the first nommie is placed.
     /// </summary>
     public static int _pHighestMonsterIndexSeen
     {
-        get { return PlayerPrefs.GetInt(PREFS_KEY_HIGHEST_MONSTER_INDEX_SEEN, 0); }
+        get { return PlayerPrefs.GetInt(PREFS_KEY_HIGHEST_MONSTER_INDEX_SEEN, -1); }
     }
 
     private static int _pLevelsPerZone
