@@ -23,6 +23,12 @@ public partial class SceneBuilder
 		// The scene's lighting settings: the themes write sky, equator and ground colours, which need trilight ambient.
 		RenderSettings.ambientMode = AmbientMode.Trilight;
 
+		// The mill's statics start as a fresh app has them: no pause, and no listeners left by the objects of an earlier
+		// scene (ControllerWaves drops its own only once a move completes). Every listener subscribes in Start or later.
+		ControllerEnviroMill._pIsPausingLevelTransition = false;
+		ControllerEnviroMill._OnSceneChangeChosen = null;
+		ControllerEnviroMill._OnSceneChangeComplete = null;
+
 		BuildEnviroMill();
 		BuildEnvironmentGrid();
 		WireRewardBanner();

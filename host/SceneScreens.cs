@@ -15,8 +15,9 @@ public partial class SceneBuilder
 
 	/// <summary>
 	/// Screen depths: flows and screens are ordered by them, the deepest on top. The main flow's screens sit at 0;
-	/// the HUD's tutorial layer, the reward banner and the darken layer over the HUD; popups over those, and the
-	/// popups that other popups open over them.
+	/// the HUD's tutorial layer and the reward banner over the HUD; popups over those, and the popups that other
+	/// popups open over them; the darken layer over the popups (the watch-ad tutorial darkens the chest popup and
+	/// lifts its button above the darkening).
 	/// </summary>
 	static readonly Dictionary<string, int> SCREEN_DEPTHS = new Dictionary<string, int>
 	{
@@ -26,7 +27,6 @@ public partial class SceneBuilder
 		{ "ScreenInRoom", 0 },
 		{ "ScreenLayerFtue2", 10 },
 		{ "ScreenRewardBanner", 20 },
-		{ "ScreenLayer_Darken", 50 },
 		{ "ScreenLevelComplete", 100 },
 		{ "ScreenNommieDiscovered", 100 },
 		{ "Screen_BundleOffer", 100 },
@@ -39,6 +39,7 @@ public partial class SceneBuilder
 		{ "Screen_NommieCollect", 110 },
 		{ "Screen_GemPurchasePopup", 120 },
 		{ "Screen_NoAdvert", 120 },
+		{ "ScreenLayer_Darken", 140 },
 		{ "Screen_BMSOverlay", 150 },
 		{ "Screen_PurchaseSpinner", 200 },
 	};

@@ -575,6 +575,10 @@ public class Screen_ChestNothingFree : ScreenBaseProject
                     rewardToSetUp = rewardToSetUp/3;
                     SetUpScreen(_dustSprite, _goldRays1, _goldRays2, _goldGlow, rewardToSetUp);
                     break;
+                case GameDefines.eChestRewards.DIAMOND:
+                    rewardToSetUp = rewardToSetUp/5;
+                    SetUpScreen(_gemsSprite, _gemsRays1, _gemsRays2, _gemsGlow, rewardToSetUp, false, true);
+                    break;
                 case GameDefines.eChestRewards.CRATES:
 
                     SetUpScreen(_cratesSprite, _goldenRays1, _goldenRays2, _goldenGlow, rewardToSetUp, true);
