@@ -131,6 +131,23 @@ public partial class SceneBuilder
 
 		GameObject videoButton = SerializedFields.Get(screen, "_gameObjectVideoButton") as GameObject;
 		GameObject gemsButton = SerializedFields.Get(screen, "_gameObjectGemsButton") as GameObject;
+
+		// The buttons as the popup held them: each button inside its fading group (hiding the group hides the button),
+		// the watch-video press and its "free" / "watch" faces on the video button.
+		SetParent(gemsButton, SerializedFields.Get(screen, "_btnGemsCanvasGroup") as Component);
+		SetParent(videoButton, SerializedFields.Get(screen, "_videoButtonCanvas") as Component);
+		if (videoButton != null)
+		{
+			foreach (string field in new string[] { "_watchVideoButton", "_adFreeObj", "_adWatchObj" })
+			{
+				object part = SerializedFields.Get(screen, field);
+				GameObject partObject = part is Component component ? component.gameObject : part as GameObject;
+				if (partObject != null)
+				{
+					partObject.transform.SetParent(videoButton.transform, false);
+				}
+			}
+		}
 		SetShine(screen, "_btnVideoShine", videoButton != null ? videoButton.transform : screen.transform);
 		SetShine(screen, "_btnGemsShine", gemsButton != null ? gemsButton.transform : screen.transform);
 
@@ -155,6 +172,14 @@ public partial class SceneBuilder
 		AddPress(SerializedFields.Get(screen, "_gameObjectCollectButton") as GameObject, screen.OnCollectPressed);
 		AddPress(SerializedFields.Get(screen, "_gameObjectDriectCollectButton") as GameObject, screen.OnDirectCollectPress);
 		AddPress(SerializedFields.Get(screen, "_gameObjectCloseText") as GameObject, screen.OnClosePressed);
+	}
+
+	static void SetParent(GameObject child, Component parent)
+	{
+		if (child != null && parent != null && parent.gameObject != child)
+		{
+			child.transform.SetParent(parent.transform, false);
+		}
 	}
 
 	static void SetSprite(object target, string field, string spriteName)

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The player's level, taken from their progress: the highest nommie level they have seen (shown
-/// from 1). A feature unlocks once the player level reaches the level the data names for it; the
-/// tutorial modules read these when GameData._pUsePlayerLevelFeature is on.
+/// from 1; 0 before the first nommie is placed). A feature unlocks once the player level reaches
+/// the level the data names for it; the tutorial modules read these when
+/// GameData._pUsePlayerLevelFeature is on.
 /// </summary>
 public class ControllerPlayerLevel : MonoBehaviour
 {
@@ -26,7 +27,7 @@ public class ControllerPlayerLevel : MonoBehaviour
 	#region Properties
 
 	/// <summary>
-	/// The highest nommie level seen, counted from 1.
+	/// The highest nommie level seen, counted from 1; 0 while none has been seen (index -1).
 	/// </summary>
 	public int _pPlayerLevel
 	{

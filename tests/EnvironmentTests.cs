@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+public class EnvironmentTests
+{
+	static float Intensity(GameRun run)
+	{
+		return run.Get<Light>("_light", ControllerEnviroMill._pInstance).intensity;
+	}
+
+	static string Config(string themes)
+	{
+		JsonData config = JsonMapper.ToObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RemoteConfig.json")));
+		config["ENVIRO_THEME_DATA"] = JsonMapper.ToObject(themes);
+		string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, config.ToJson());
+		return path;
+	}
+
+	[Fact]
+	public void LevelEndMovesToTheNextSeasonWithBlendLightFadeMusicAndBanner()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "call ControllerLevel.IncrementLevel", "call ControllerLevel.IncrementLevel");
+			Assert.Contains("Starting theme: SUMMER_DAY", run.Log);
+			Assert.Equal("RGBA(0.550, 0.750, 1.000, 1.000)", RenderSettings.ambientSkyColor.ToString());
+			Assert.Equal(1f, Intensity(run));
+
+			run.Do("call ControllerWaves.EndLevel", "wait 1", "call ScreenLevelComplete.onBtnExit");
+			while (!run.Log.Contains("Initiating Environment Change"))
+			{
+				run.Do("wait 0.1");
+			}
+			Assert.Contains("SUMMER_NIGHT next piece SUMMER_NIGHT_Piece1 prepared at (33.00, 0.00, 0.00) with blend Blend_SUMMER_DAY_NIGHT", run.Log);
+			Assert.True(ScreenRewardBanner._pInstance._pIsShowing);
+			Assert.Contains("shows \"Summer 1-4\"", run.Log);
+
+			// SUMMER_NIGHT fades from intensity 1 to 0.5 over its 3 s.
+			run.Do("wait 1.5");
+			Assert.InRange(Intensity(run), 0.72f, 0.76f);
+			Assert.False(ControllerWaves._pInstance._pLevelActive);
+
+			string where = run.Do("wait 2", "where", "call ControllerEnviroMill._pThemeCurrent");
+			Assert.Equal(0.5f, Intensity(run));
+			Assert.Equal("RGBA(0.150, 0.200, 0.450, 1.000)", RenderSettings.ambientSkyColor.ToString());
+			Assert.Contains("_pThemeCurrent = SUMMER_NIGHT", where);
+			Assert.Contains("level=4", where);
+			Assert.Contains("Play music SUMMER", run.Log);
+			Assert.True(ControllerWaves._pInstance._pLevelActive);
+			Assert.False(ScreenRewardBanner._pInstance._pIsShowing);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void PauseHoldsTheMoveUntilClearedAndAThemeThatStillFitsMovesOnItsNextPiece()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "set ControllerEnviroMill._pIsPausingLevelTransition true", "call ControllerWaves.StartNextLevel true", "wait 8");
+			Assert.Contains("no change: SUMMER_DAY", run.Log);
+			Assert.Contains("SUMMER_DAY next piece SUMMER_DAY_Piece2 prepared at (33.00, 0.00, 0.00) with blend Blend_SUMMER_DAY_DAY", run.Log);
+			Assert.DoesNotContain("Initiating Environment Change", run.Log);
+			Assert.False(ControllerWaves._pInstance._pLevelActive);
+
+			run.Do("set ControllerEnviroMill._pIsPausingLevelTransition false", "wait 6");
+			Assert.Contains("SUMMER_DAY new level on piece SUMMER_DAY_Piece2", run.Log);
+			Transform characters = run.Get<Transform>("_goCharRoot", ControllerEnviroMill._pInstance);
+			Assert.Equal(1, characters.childCount);
+			Assert.Equal("SUMMER_DAY_Critter2", characters.GetChild(0).name);
+			Assert.Contains("Environment Movement Complete", run.Log);
+			Assert.True(ControllerWaves._pInstance._pLevelActive);
+		}
+	}
+
+	[Fact]
+	public void GridWalkStepsToANeighbouringAreaEachTimeAndReportsArrival()
+	{
+		using (GameRun run = new GameRun())
+		{
+			int arrived = 0;
+			Action done = delegate { arrived++; };
+			ControllerEnvironment._OnSceneChangeComplete += done;
+			try
+			{
+				Transform root = ControllerEnvironment._pInstance._environmentRoot;
+				Vector3 last = root.position;
+				for (int i = 0; i < 10; i++)
+				{
+					run.Do("call ControllerEnvironment.SetNextEnvironmentPos 0", "wait 4");
+					Assert.Equal(i + 1, arrived);
+					Vector3 step = (root.position - last) / 20f;
+					int dx = Mathf.RoundToInt(step.x), dz = Mathf.RoundToInt(step.z);
+					Assert.True(Mathf.Abs(dx) <= 1 && Mathf.Abs(dz) <= 1 && (dx != 0 || dz != 0), "step " + step);
+					Assert.InRange(root.position.x, -40.01f, 0.01f);
+					Assert.InRange(root.position.z, -40.01f, 0.01f);
+					last = root.position;
+				}
+			}
+			finally
+			{
+				ControllerEnvironment._OnSceneChangeComplete -= done;
+			}
+		}
+	}
+
+	[Fact]
+	public void CoinsBannerShowsAndHidesItselfAfter2Point2Seconds()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject overlay = run.Get<GameObject>("_transGoldOverlay", ScreenRewardBanner._pInstance);
+			run.Do("wait 20", "show ScreenRewardBanner", "call ScreenRewardBanner.SetupRewardBanner COINS", "wait 2.1");
+			Assert.True(overlay.activeSelf);
+			Assert.True(ScreenRewardBanner._pInstance._pIsShowing);
+			run.Do("wait 0.2");
+			Assert.False(overlay.activeSelf);
+			Assert.False(ScreenRewardBanner._pInstance._pIsShowing);
+		}
+	}
+
+	[Fact]
+	public void HostedThemesReplaceTheSceneListDropInvalidOnesAndSetTheCycle()
+	{
+		string hosted = Config("[{\"ThemeName\":\"SUMMER_DAY\",\"FirstLevelUsedIn\":1,\"LastLevelUsedIn\":1},"
+			+ "{\"ThemeName\":\"AUTUMN_DAY\",\"FirstLevelUsedIn\":2,\"LastLevelUsedIn\":20,\"LightIntensity\":0.3,\"LightingChangeDuration\":1},"
+			+ "{\"ThemeName\":\"WINTER_DAY\",\"FirstLevelUsedIn\":9,\"LastLevelUsedIn\":2},{\"ThemeName\":\"SPRING\"}]");
+		using (GameRun run = new GameRun(null, hosted))
+		{
+			run.Do("wait 20");
+			Assert.Equal(20, ControllerEnviroMill._pInstance._pLevelsInThemeCycle);
+			Assert.Contains("INVALID THEME FOUND, index: 2", run.Log);
+
+			// No blend exists for summer day to autumn day: the default piece is used.
+			run.Do("call ControllerWaves.StartNextLevel true", "wait 6", "where");
+			Assert.Contains("no valid blend found for theme transition, using default", run.Log);
+			Assert.Contains("with blend Blend_SUMMER_TO_AUTUMN", run.Log);
+			Assert.Contains("shows \"Autumn 1-2\"", run.Log);
+			Assert.Equal(0.3f, Intensity(run));
+		}
+
+		// Hosted data that is not an array leaves the scene's six themes and their 15-level cycle.
+		using (GameRun run = new GameRun(null, Config("{\"ThemeName\":\"AUTUMN_DAY\"}")))
+		{
+			run.Do("wait 1");
+			Assert.Equal(15, ControllerEnviroMill._pInstance._pLevelsInThemeCycle);
+			Assert.DoesNotContain("Configured from hosted data", run.Log);
+		}
+	}
+
+	[Fact]
+	public void RestartSetsUpTheSavedLevelsThemeAndTheCycleWrapsBackToSummer()
+	{
+		using (GameRun run = new GameRun())
+		{
+			for (int i = 0; i < 14; i++)
+			{
+				run.Do("call ControllerLevel.IncrementLevel");
+			}
+			run.Restart();
+			run.Do("wait 20");
+			Assert.Contains("Starting theme: WINTER_NIGHT", run.Log);
+			Assert.Equal(0.5f, Intensity(run));
+			Assert.Equal("RGBA(0.120, 0.180, 0.400, 1.000)", RenderSettings.ambientSkyColor.ToString());
+
+			run.Do("call ControllerWaves.StartNextLevel true", "wait 6");
+			Assert.Contains("theme blend to use: WINTER_TO_SUMMER", run.Log);
+			Assert.Contains("shows \"Summer 2-1\"", run.Log);
+			Assert.Equal(eEnviroTheme.SUMMER_DAY, ControllerEnviroMill._pInstance._pThemeCurrent);
+		}
+	}
+
+	[Fact]
+	public void WithNoValidThemeTheMillStaysOffAndLevelEndsMoveNothing()
+	{
+		using (GameRun run = new GameRun(null, Config("[{\"ThemeName\":\"SUMMER_DAY\",\"FirstLevelUsedIn\":0}]")))
+		{
+			run.Do("wait 1", "call ControllerEnviroMill.SetUpNextEnvironmentTransition 0 true", "wait 6");
+			Assert.Contains("No Valid Themes, environment will not work!!", run.Log);
+			Assert.False(ControllerEnviroMill._pInstance._pInitialised);
+			Assert.DoesNotContain("Initiating Environment Change", run.Log);
+		}
+	}
+}
