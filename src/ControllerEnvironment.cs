@@ -244,11 +244,6 @@ public class ControllerEnvironment : MonoBehaviour
     /// </summary>
     private void CalculateNextArea()
     {
-        // Last is set to the room being left, so any pick that differs from it in x or y is
-        // accepted.
-        _xIndexLast = _xIndexCurrent;
-        _yIndexLast = _yIndexCurrent;
-
         while ( true )
         {
             float randX = UnityEngine.Random.Range( 0f, 1f );
@@ -307,6 +302,9 @@ public class ControllerEnvironment : MonoBehaviour
             }
         }
 
+        // Last is the room being left, so the next pick never goes straight back to it.
+        _xIndexLast = _xIndexCurrent;
+        _yIndexLast = _yIndexCurrent;
         _xIndexCurrent = _xIndexNext;
         _yIndexCurrent = _yIndexNext;
     }

@@ -79,7 +79,7 @@ public class EnvironmentTests
 	}
 
 	[Fact]
-	public void GridWalkStepsToANeighbouringAreaEachTimeAndReportsArrival()
+	public void GridWalkStepsToANeighbouringAreaNeverStraightBackAndReportsArrival()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -89,7 +89,7 @@ public class EnvironmentTests
 			try
 			{
 				Transform root = ControllerEnvironment._pInstance._environmentRoot;
-				Vector3 last = root.position;
+				Vector3 last = root.position, beforeLast = new Vector3(1f, 1f, 1f);
 				for (int i = 0; i < 10; i++)
 				{
 					run.Do("call ControllerEnvironment.SetNextEnvironmentPos 0", "wait 4");
@@ -99,6 +99,8 @@ public class EnvironmentTests
 					Assert.True(Mathf.Abs(dx) <= 1 && Mathf.Abs(dz) <= 1 && (dx != 0 || dz != 0), "step " + step);
 					Assert.InRange(root.position.x, -40.01f, 0.01f);
 					Assert.InRange(root.position.z, -40.01f, 0.01f);
+					Assert.NotEqual(beforeLast, root.position);
+					beforeLast = last;
 					last = root.position;
 				}
 			}

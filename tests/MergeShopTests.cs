@@ -1,0 +1,219 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MergeShopTests
+{
+	static MergeSlot[] Slots(GameRun run) { return run.Get<MergeSlot[]>("_mergeSlots", MergeManager._pInstance); }
+	static ShopSlot[] Shop(GameRun run) { return run.Get<ShopSlot[]>("_shopSlots", ScreenShop._pInstance); }
+	static string State(GameRun run, int i) { return run.Get<ShopSlot.eShopSlotState>("_shopSlotState", Shop(run)[i]).ToString(); }
+	static string Text(GameRun run, int i, string f) { return run.Get<TMPro.TMP_Text>(f, Shop(run)[i]).text; }
+	static int Count(string log, string text) { return Regex.Matches(log, Regex.Escape(text)).Count; }
+
+	[Fact]
+	public void ShopCoinPurchasePlacesNommieAndPays()
+	{
+		using (GameRun run = new GameRun())
+		{
+			int bought = -1;
+			ShopSlot._OnNomShopPurchaseCoins = i => bought = i;
+			run.Do("wait 20", "show ScreenShop", "wait 0.5");
+			Assert.Equal("COIN_PURCHASE", State(run, 0));
+			Assert.Equal("COIN_PURCHASE", State(run, 1));
+			Assert.Equal("LOCKED", State(run, 2));
+			Assert.Equal("Sproutling", Text(run, 0, "_nameText"));
+			Assert.Equal("1", Text(run, 0, "_monsterLevelText"));
+			Assert.Contains("8", Text(run, 0, "_costText"));
+			Assert.Equal("?????", Text(run, 2, "_nameText"));
+			string where = run.Do("call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
+			Assert.Contains("coins=42", where);
+			Assert.Equal(0, bought);
+			Assert.Equal(0, Slots(run)[0]._pLevel);
+			Assert.Equal(0, ControllerLevel._pHighestMonsterIndexSeen);
+			Assert.Equal("NON_PURCHASABLE", State(run, 0));
+			ShopSlot._OnNomShopPurchaseCoins = null;
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void TooFewCoinsChangesNothingAndEachPurchaseRaisesThePrice()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1",
+				"call ShopSlot[1].OnBtnPurchase", "wait 0.1");
+			Assert.Equal("COIN_PURCHASE", State(run, 0));
+			string where = run.Do("call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
+			Assert.Contains("currency_lacking_soft {currency=coins, cost=9, balance=2", run.Log);
+			Assert.Contains("coins=2 ", where);
+			Assert.Equal(MergeSlot.eMergeSlotState.EMPTY, Slots(run)[2]._state);
+			// The board and the raised price are kept over a restart.
+			run.Restart();
+			where = run.Do("wait 20", "call ControllerCurrency.CoinsAdd 10 GAMEPLAY FREE", "show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
+			Assert.Equal(1, Slots(run)[1]._pLevel);
+			Assert.Contains("coins=3 ", where);
+			Assert.Equal(0, Slots(run)[2]._pLevel);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void ShopStatesFollowProgressAndVideoDustGemPathsWork()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "call MergeManager.ShopRewardNom 3", "show ScreenShop", "wait 0.5");
+			string[] states = { "COIN_PURCHASE", "COIN_PURCHASE", "FREE_VIDEO", "NON_PURCHASABLE", "DUST_PURCHASE", "GEM_PURCHASE", "LOCKED" };
+			for (int i = 0; i < states.Length; i++)
+			{
+				Assert.Equal(states[i], State(run, i));
+			}
+			// A video gives the nommie, shows it and starts the video cool-down.
+			string where = run.Do("call ShopSlot[2].OnBtnPurchase", "wait 0.5", "where");
+			Assert.Contains("screen=Screen_NommieCollect", where);
+			Assert.Equal(2, Slots(run)[1]._pLevel);
+			Assert.Equal("COIN_PURCHASE", State(run, 2));
+			// Too little dust: nothing is placed.
+			run.Do("call Screen_NommieCollect.BtnContinue", "wait 1", "call ShopSlot[4].OnBtnPurchase", "wait 0.1");
+			Assert.Equal(MergeSlot.eMergeSlotState.EMPTY, Slots(run)[2]._state);
+			where = run.Do("call ShopSlot[5].OnBtnPurchase", "wait 0.1", "where");
+			Assert.Contains("gems=8 ", where);
+			Assert.Equal(5, Slots(run)[2]._pLevel);
+			// Level 7 costs 25 gems: too few opens the premium shop.
+			Assert.Equal("GEM_PURCHASE", State(run, 7));
+			where = run.Do("call ShopSlot[7].OnBtnPurchase", "wait 0.5", "where");
+			Assert.Contains("screen=Screen_PremiumShop", where);
+			Assert.Contains("gems=8 ", where);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void FullBoardShowsNoSlotsAndInfoOpensOnlyForSeenLevels()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20");
+			for (int i = 0; i < 12; i++)
+			{
+				run.Do("call MergeManager.ShopRewardNom " + (i / 11));
+			}
+			string where = run.Do("show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
+			Assert.Contains("[ScreenShop] No free merge slot: No free space!", run.Log);
+			Assert.Contains("coins=50 ", where);
+			Assert.True(run.Get<GameObject>("_noSlotsPanel", ScreenShop._pInstance).activeSelf);
+			run.Do("wait 2.5");
+			Assert.False(run.Get<GameObject>("_noSlotsPanel", ScreenShop._pInstance).activeSelf);
+			// Info opens only for levels 1..highest seen (1 here).
+			run.Do("call ShopSlot[0].OnBtnInfo", "call ShopSlot[1].OnBtnInfo", "call ShopSlot[2].OnBtnInfo", "wait 0.5");
+			float[] alpha = { 0f, 1f, 0f };
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.Equal(alpha[i], run.Get<CanvasGroup>("_canvasGroupInfo", Shop(run)[i]).alpha);
+			}
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void MergeReminderPulsesAPairAfterTheDelayThenRepeatedly()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "call MergeManager.ShopRewardNom 0", "wait 9");
+			Assert.DoesNotContain("shine pulse", run.Log);
+			run.Do("call MergeManager.ShopRewardNom 0", "wait 7.8");
+			Assert.DoesNotContain("shine pulse", run.Log);
+			run.Do("wait 0.4");
+			Assert.True(Slots(run)[0]._pIsPulsing && Slots(run)[1]._pIsPulsing);
+			run.Do("wait 4");
+			Assert.Equal(2, Count(run.Log, "MergeSlot1 shine pulse"));
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void MergeReminderPulsesTheHighestPairOnlyAndRestartsWhenItChanges()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "call MergeManager.ShopRewardNom 0", "call MergeManager.ShopRewardNom 0", "wait 5",
+				"call MergeManager.ShopRewardNom 1", "call MergeManager.ShopRewardNom 1", "wait 7.8");
+			Assert.DoesNotContain("shine pulse", run.Log);
+			run.Do("wait 0.4");
+			Assert.Contains("MergeSlot2 shine pulse (nommie level 1)", run.Log);
+			Assert.Contains("MergeSlot3 shine pulse", run.Log);
+			Assert.DoesNotContain("MergeSlot0 shine pulse", run.Log);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void GiftTimerMarksTheSlotWaitsTheDropFillsThenStops()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "call GiftAdTimer.StartTimer 10 2", "wait 1.9");
+			GiftAdTimer timer = Object.FindObjectOfType<GiftAdTimer>();
+			Image fill = run.Get<Image>("_fill", timer);
+			Assert.Equal(MergeSlot.eMergeSlotState.GIFT, Slots(run)[11]._state);
+			Assert.Equal(0f, fill.fillAmount);
+			run.Do("wait 4");
+			Assert.InRange(fill.fillAmount, 0.48f, 0.52f);
+			run.Do("wait 4.2");
+			Assert.True(fill.fillAmount >= 1f);
+			run.Do("wait 30");
+			Assert.False(run.Get<bool>("_isRunning", timer));
+			Assert.Equal(0f, run.Get<RectTransform>("_timerRect", timer).localScale.x, 3);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void GiftTimerHoldsInTheTimedGiftStageAndForceEndJumpsToTheEnd()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "call GiftAdTimer.StartTimer 10 2", "wait 3");
+			GiftAdTimer timer = Object.FindObjectOfType<GiftAdTimer>();
+			FtueModBase mod = run.Get<FtueModBase[]>("_modules", ControllerFtue._pInstance)[0];
+			SerializedFields.Set(mod, "_stage", ControllerFtue.eFtueStage.TIMED_GIFT);
+			SerializedFields.Set(ControllerFtue._pInstance, "_modRunning", mod);
+			float held = run.Get<float>("_timer", timer);
+			run.Do("wait 2");
+			Assert.Equal(held, run.Get<float>("_timer", timer));
+			SerializedFields.Set(ControllerFtue._pInstance, "_modRunning", null);
+			run.Do("call GiftAdTimer.ForceEnd", "wait 0.1");
+			Assert.Equal(8f, run.Get<float>("_timer", timer));
+			Assert.True(run.Get<RectTransform>("_timerRect", timer).localScale.x < 0.9f);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+
+	[Fact]
+	public void NommieDiscoveredShowsTheLevelAnimatesAndContinueCloses()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20", "set ScreenNommieDiscovered._pLevel 2", "show ScreenNommieDiscovered", "wait 1.5");
+			ScreenNommieDiscovered s = ScreenNommieDiscovered._pInstance;
+			GameData data = GameData._pInstance;
+			Assert.Equal("Sproutasaurus", s._textMonsterName.text);
+			Assert.Equal("An ancient sprout that munches whole orchards.", s._textMonsterDescription.text);
+			Assert.Equal("3", s._textMonsterLevel.text);
+			Assert.Equal(data.GetMonsterColour(2), s._imageMonsterLevelFg.color);
+			Assert.Equal(data.GetMonsterIconSprite(3), s._imageMonsterNext.sprite);
+			Assert.Equal(data.GetMonsterAttackStrength(2) / (float)data.GetMonsterMaxAttackStrength(), s._sliderAttack.value, 4);
+			Assert.True(s._transMonster.GetChild(0).gameObject.activeSelf);
+			Assert.Contains("Family member level 3: NEW_DISCOVERY", run.Log);
+			string where = run.Do("call ScreenNommieDiscovered.BtnContinue", "wait 0.5", "where");
+			Assert.Contains("screen=ScreenNommieDiscovered", where);
+			where = run.Do("wait 1", "where");
+			Assert.Contains("screen=ScreenInRoom", where);
+			Assert.Contains("interstitial_watched {trigger=popup_closed, location=monster_unlock}", run.Log);
+			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+}
