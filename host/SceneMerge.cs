@@ -175,6 +175,12 @@ public partial class SceneBuilder
 			animator.AddStateClip("MergeAnimation_AN", NamedClip("MergeAnimation_AN", 1.0f));
 			animator.AddStateClip("MergeExitAnimation_AN", NamedClip("MergeExitAnimation_AN", 0.5f));
 			Resources.Register(prefabName, prefab);
+
+			// The nommie's actor in the play area (MergeManager creates one for each nommie on the board).
+			GameObject actor = new GameObject(monsters[i]._pPrefabName);
+			actor.SetActive(false);
+			actor.AddComponent<MirevexActor.ActorLogicBase>();
+			Resources.Register(monsters[i]._pPrefabName, actor);
 		}
 	}
 

@@ -305,6 +305,7 @@ public class MergeManager : MonoBehaviour
 
 		slot.SetNommie(level);
 		OnNommieLevelPlaced(level);
+		CreateMonsterActor(level);
 		SaveBoard();
 	}
 
@@ -317,6 +318,19 @@ public class MergeManager : MonoBehaviour
 		{
 			Debug.Log(DEBUG_LOG_PREFIX + "New highest nommie level seen: " + level);
 			ControllerLevel.SetHighestMonsterIndexSeen(level);
+		}
+	}
+
+	/// <summary>
+	/// A nommie on the board also walks the play area: its actor joins the monster squad under ControllerWaves' "Nommers".
+	/// </summary>
+	private void CreateMonsterActor(int level)
+	{
+		Monster monster = GameData._pInstance.GetMonster(level);
+		if (monster != null)
+		{
+			Vector3 position = new Vector3(UnityEngine.Random.Range(-3f, 3f), 0f, UnityEngine.Random.Range(-3f, 3f));
+			MirevexActor.ActorDataBase.CreateActor(monster._pPrefabName, position, Quaternion.identity, ControllerWaves._pMonstersParentTrans);
 		}
 	}
 
@@ -352,6 +366,7 @@ public class MergeManager : MonoBehaviour
 			{
 				slot.SetNommie(level);
 				OnNommieLevelPlaced(level);
+				CreateMonsterActor(level);
 			}
 		}
 	}
