@@ -10,7 +10,6 @@ public partial class SceneBuilder
 {
 	public Canvas UICanvas;
 	public Camera UICamera;
-	public Camera MainCamera;
 	public ScreenFacade Facade;
 
 	readonly List<GameObject> _roots = new List<GameObject>();

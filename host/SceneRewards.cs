@@ -107,10 +107,8 @@ public partial class SceneBuilder
 		SerializedFields.Set(claim, "_rewardLarge", RewardsSprite("RewardPremiumPresent"));
 		SerializedFields.Set(claim, "_rewardScreenCoinRays1Sprite", RewardsSprite("CoinRays1"));
 		SerializedFields.Set(claim, "_rewardScreenCoinRays2Sprite", RewardsSprite("CoinRays2"));
-		SerializedFields.Set(claim, "_rewardScreenCoinGlowSprite", RewardsSprite("CoinGlow"));
 		SerializedFields.Set(claim, "_rewardScreenPresentRays1Sprite", RewardsSprite("PresentRays1"));
 		SerializedFields.Set(claim, "_rewardScreenPresentRays2Sprite", RewardsSprite("PresentRays2"));
-		SerializedFields.Set(claim, "_rewardScreenPresentGlowSprite", RewardsSprite("PresentGlow"));
 
 		SerializedFields.Set(claim, "_rewardScreenAnimLength", 1f);
 		SerializedFields.Set(claim, "_rewardScreenBannerScale", RewardsPopCurve());
@@ -195,8 +193,6 @@ public partial class SceneBuilder
 		SerializedFields.Set(screen, "_superBundleUIElements", RewardsBundleElements("Super", (RectTransform)SerializedFields.Get(screen, "_superBundleContents")));
 
 		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_purchaseButtonAnim"), "BtnPurchase");
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_welcomeCloseButtonAnim"), "BtnClose");
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_superCloseButtonAnim"), "BtnClose");
 	}
 
 	LevelBundleUIElement[] RewardsBundleElements(string layout, RectTransform contents)

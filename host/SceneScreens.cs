@@ -75,25 +75,17 @@ public partial class SceneBuilder
 	}
 
 	/// <summary>
-	/// A screen of type T under the facade's canvas (the one there is when the screens already hold one).
-	/// </summary>
-	public ScreenBase AddScreen<T>() where T : ScreenBase
-	{
-		return AddScreen(typeof(T));
-	}
-
-	/// <summary>
 	/// The screen object waits active under the inactive scene until the scene activates, so that it wakes as the
 	/// scene's screens do (their singletons are set in Awake); the ScreenFacade then registers it and hides it.
 	/// </summary>
-	ScreenBase AddScreen(Type type)
+	void AddScreen(Type type)
 	{
 		if (Facade != null)
 		{
 			ScreenBase existing = Facade.GetComponentsInChildren<ScreenBase>(true).FirstOrDefault(s => s.GetType() == type);
 			if (existing != null)
 			{
-				return existing;
+				return;
 			}
 		}
 
@@ -109,7 +101,6 @@ public partial class SceneBuilder
 		}
 		SerializedFields.Set(screen, "_depth", depth);
 		SerializedFields.Set(screen, "_isLayer", SCREEN_LAYERS.Contains(type.Name));
-		return screen;
 	}
 
 	/// <summary>
@@ -134,7 +125,7 @@ public partial class SceneBuilder
 		UICamera.transform.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, -100.0f);
 
 		GameObject mainCamera = Make("Main Camera");
-		MainCamera = mainCamera.AddComponent<Camera>();
+		mainCamera.AddComponent<Camera>();
 	}
 
 	void BuildScreenFacade()
@@ -222,7 +213,6 @@ public partial class SceneBuilder
 		VideoClip normal = new VideoClip("IntroVid", INTRO_VIDEO_SECONDS);
 		VideoClip lowRes = new VideoClip("IntroVidLowRes", INTRO_VIDEO_SECONDS);
 
-		SerializedFields.Set(intro, "_vidNormal", normal);
 		SerializedFields.Set(intro, "_vidLowRes", lowRes);
 
 		VideoPlayer player = SerializedFields.Get(intro, "_player") as VideoPlayer;

@@ -58,8 +58,6 @@ public class ActorLogicEnemy : MirevexActor.ActorLogicBase
         }
     }
 
-    public bool _pIsSpawning { get { return _isSpawning; } }
-
     public Vector3 _pPosition
     {
         get { return transform.position; }

@@ -40,7 +40,6 @@ public class ControllerBundles : MonoBehaviour
     private static ControllerBundles _instance;
 
     private Bundle _currentLevelBundle;
-    private DateTime _currentLevelBundleExpiry;
     private Bundle _currentWelcomeBundle;
     private DateTime _currentWelcomeBundleExpiry;
 
@@ -53,9 +52,7 @@ public class ControllerBundles : MonoBehaviour
     public static ControllerBundles _pInstance { get { return _instance; } }
 
     public Bundle _pCurrentLevelBundle { get { return _currentLevelBundle; } }
-    public DateTime _pCurrentLevelBundleExpiry { get { return _currentLevelBundleExpiry; } }
     public Bundle _pCurrentWelcomeBundle { get { return _currentWelcomeBundle; } }
-    public DateTime _pCurrentWelcomeBundleExpiry { get { return _currentWelcomeBundleExpiry; } }
 
     /// <summary>
     /// Time left on the current welcome bundle as "hh:mm:ss" ("00:00:00" when there is none).
@@ -218,10 +215,6 @@ public class ControllerBundles : MonoBehaviour
             if (Now >= expiry)
             {
                 candidate = null;
-            }
-            else
-            {
-                _currentLevelBundleExpiry = expiry;
             }
         }
 

@@ -25,8 +25,6 @@ public class ControllerCurrency : MonoBehaviour
 	#endregion
 
 	#region Private_Variables
-	private static ControllerCurrency _instance;
-
 	private static double _coins;
 	private static ulong _gemsFree;
 	private static ulong _gemsPaid;
@@ -34,8 +32,6 @@ public class ControllerCurrency : MonoBehaviour
 	#endregion
 
 	#region Accessors
-	public static ControllerCurrency _pInstance { get { return _instance; } }
-
 	public static double _pCoins { get { return _coins; } }
 	public static ulong _pGems { get { return _gemsFree + _gemsPaid; } }
 	public static ulong _pDusts { get { return _dusts; } }
@@ -44,7 +40,6 @@ public class ControllerCurrency : MonoBehaviour
 	#region MonoBehaviour
 	private void Awake()
 	{
-		_instance = this;
 		Load();
 	}
 
@@ -59,14 +54,6 @@ public class ControllerCurrency : MonoBehaviour
 	private void OnApplicationQuit()
 	{
 		PlayerPrefs.Save();
-	}
-
-	private void OnDestroy()
-	{
-		if (_instance == this)
-		{
-			_instance = null;
-		}
 	}
 	#endregion
 

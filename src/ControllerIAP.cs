@@ -31,8 +31,6 @@ public class ControllerIAP : MonoBehaviour
 
     public static ControllerIAP _pInstance { get { return _instance; } }
 
-    public bool _pPurchaseInProgress { get { return _purchaseInProgress; } }
-
     #endregion
 
     #region MonoBehaviour

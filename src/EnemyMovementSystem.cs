@@ -18,8 +18,6 @@ public class EnemyMovementSystem : MonoBehaviour
     private bool _returnActorWhenDone;
 
     #region Properties
-    public bool _pIsMoving { get { return _moveCurrent != null; } }
-
     /// <summary>
     /// True while a move that ends by taking the actor out of play is running.
     /// </summary>

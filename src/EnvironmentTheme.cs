@@ -167,14 +167,6 @@ public class EnvironmentTheme
         }
     }
 
-    public int _pFirstLevelUsedIn
-    {
-        get
-        {
-            return _firstLevelUsedIn;
-        }
-    }
-
     public int _pLastLevelUsedIn
     {
         get

@@ -19,20 +19,14 @@ public class GameFeaturePermissions : MonoBehaviour
 	#endregion
 
 	#region Private_Variables
-	private static GameFeaturePermissions _instance;
 	private static Dictionary<eFeature, bool> _permissions = new Dictionary<eFeature, bool>();
 	// Features set by the game (now or in an earlier run): the ones SavePermissions writes.
 	private static HashSet<eFeature> _setFeatures = new HashSet<eFeature>();
 	#endregion
 
-	#region Accessors
-	public static GameFeaturePermissions _pInstance { get { return _instance; } }
-	#endregion
-
 	#region MonoBehaviour
 	private void Awake()
 	{
-		_instance = this;
 		LoadPermissions();
 	}
 
@@ -47,14 +41,6 @@ public class GameFeaturePermissions : MonoBehaviour
 	private void OnApplicationQuit()
 	{
 		SavePermissions();
-	}
-
-	private void OnDestroy()
-	{
-		if (_instance == this)
-		{
-			_instance = null;
-		}
 	}
 	#endregion
 

@@ -110,24 +110,6 @@ public class MergeSlot : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Empties the slot and hides its image.
-	/// </summary>
-	public void Clear()
-	{
-		FindImgSlot();
-
-		_level = -1;
-		_state = eMergeSlotState.EMPTY;
-		_shinePulseTime = -1.0f;
-
-		if (_imgSlotTransform != null)
-		{
-			_imgSlotTransform.localScale = Vector3.one;
-			_imgSlotTransform.gameObject.SetActive(false);
-		}
-	}
-
-	/// <summary>
 	/// One swell of the slot image, restarting if a pulse is already running.
 	/// </summary>
 	public void ShinePulse()

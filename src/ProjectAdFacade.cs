@@ -28,13 +28,6 @@ public class ProjectAdFacade : MonoBehaviour
 
     public static ProjectAdFacade _pInstance { get { return _instance; } }
 
-    public bool _pAdsRemoved { get { return PlayerPrefs.GetInt(PREFS_KEY_ADS_REMOVED, 0) == 1; } }
-
-    /// <summary>
-    /// False while an interstitial is held back or once ads were removed.
-    /// </summary>
-    public bool _pCanShowInterstitial { get { return !_pAdsRemoved && Time.time >= _interstitialAllowedTime; } }
-
     #endregion
 
     #region MonoBehaviour

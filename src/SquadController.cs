@@ -24,7 +24,6 @@ namespace Facades
         private Transform _monstersTransform;
 
         #region Properties
-        public static SquadController _pInstance { get { return _instance; } }
         public static Squad _pSquadEnemy { get { return _squadEnemy; } }
         public static Squad _pSquadMonster { get { return _squadMonster; } }
         #endregion Properties
@@ -41,8 +40,8 @@ namespace Facades
 
             _instance = this;
 
-            _squadEnemy = new Squad("Enemies", CountLiveEnemies, _maxEnemies);
-            _squadMonster = new Squad("Monsters", CountMonsters, _maxMonsters);
+            _squadEnemy = new Squad(CountLiveEnemies, _maxEnemies);
+            _squadMonster = new Squad(CountMonsters, _maxMonsters);
 
             Debug.Log(DEBUG_LOG_PREFIX + "Squads set up: enemies up to " + _maxEnemies + ", monsters up to " + _maxMonsters);
         }

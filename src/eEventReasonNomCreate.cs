@@ -5,8 +5,5 @@ public enum eEventReasonNomCreate
 {
 	FREE,
 	ADS,
-	HARD_CURRENCY,
-	SOFT_CURRENCY,
-	DUST_CURRENCY,
-	MERGE
+	HARD_CURRENCY
 }

@@ -5,9 +5,7 @@ namespace GameDefines
 	/// </summary>
 	public enum eNomballState
 	{
-		LOCKED,
 		EGG,
-		HATCHING,
 		BALL,
 		MAX_LEVEL
 	}

@@ -1,35 +1,20 @@
 // Stand-in for the Unity engine: UnityEngine.Animation (legacy), a set of named clips of which one plays at a
-// time in game time: isPlaying stays true until the clip's length has passed (or for ever when it loops), and
-// the clip's AnimationEvents call their methods on this object's scripts when their time is reached. The
-// default clip plays by itself when the component is enabled (playAutomatically), as in Unity.
-using System.Collections;
+// time in game time: isPlaying stays true until the clip's length has passed, and the clip's AnimationEvents
+// call their methods on this object's scripts when their time is reached. The default clip plays by itself
+// when the component is enabled (play automatically), as in Unity.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         [SerializeField] AnimationClip m_Animation;
-        [SerializeField] bool m_PlayAutomatically = true;
-        [SerializeField] WrapMode m_WrapMode = WrapMode.Default;
         List<AnimationState> m_States = new List<AnimationState>();
 
         public AnimationClip clip
         {
             get { return m_Animation; }
             set { m_Animation = value; }
-        }
-
-        public bool playAutomatically
-        {
-            get { return m_PlayAutomatically; }
-            set { m_PlayAutomatically = value; }
-        }
-
-        public WrapMode wrapMode
-        {
-            get { return m_WrapMode; }
-            set { m_WrapMode = value; }
         }
 
         public bool isPlaying
@@ -43,49 +28,22 @@ namespace UnityEngine
             }
         }
 
-        public AnimationState this[string name]
+        AnimationState Find(string name)
         {
-            get
-            {
-                foreach (AnimationState s in m_States)
-                    if (s.m_Name == name)
-                        return s;
-                return null;
-            }
+            foreach (AnimationState s in m_States)
+                if (s.m_Name == name)
+                    return s;
+            return null;
         }
 
         public void AddClip(AnimationClip clip, string newName)
         {
             if (clip == null)
                 return;
-            AnimationState existing = this[newName];
+            AnimationState existing = Find(newName);
             if (existing != null)
                 m_States.Remove(existing);
             m_States.Add(new AnimationState(clip, newName));
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            AnimationState s = this[clipName];
-            if (s != null)
-                m_States.Remove(s);
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = this[name];
-            return s != null ? s.m_Clip : null;
-        }
-
-        public int GetClipCount()
-        {
-            return m_States.Count;
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.m_Playing;
         }
 
         public bool Play()
@@ -98,7 +56,7 @@ namespace UnityEngine
 
         public bool Play(string animation)
         {
-            AnimationState state = this[animation];
+            AnimationState state = Find(animation);
             if (state == null)
             {
                 Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
@@ -119,35 +77,19 @@ namespace UnityEngine
                 s.Halt();
         }
 
-        public void Stop(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null)
-                s.Halt();
-        }
-
         public void Rewind()
         {
             foreach (AnimationState s in m_States)
-                s.time = 0f;
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null)
-                s.time = 0f;
+            {
+                s.m_Time = 0f;
+                s.m_Version++;
+            }
         }
 
         public void Sample()
         {
             // Unity applies the clips' curves at their current times here; the stand-in's clips carry no
             // curves (only length and events), so there is no pose to apply.
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return new List<AnimationState>(m_States).GetEnumerator();
         }
 
         AnimationState StateForDefaultClip()
@@ -164,7 +106,7 @@ namespace UnityEngine
 
         internal override void OnEngineEnable()
         {
-            if (m_PlayAutomatically && m_Animation != null)
+            if (m_Animation != null)
                 Play();
         }
 
@@ -177,7 +119,7 @@ namespace UnityEngine
         {
             foreach (AnimationState s in m_States.ToArray())
                 if (s.m_Playing)
-                    s.Advance(Time.deltaTime, gameObject, m_WrapMode);
+                    s.Advance(Time.deltaTime, gameObject);
             if (!isPlaying)
                 EngineLoop.RemoveTicker(this);
         }
@@ -186,7 +128,7 @@ namespace UnityEngine
         {
             List<AnimationState> states = new List<AnimationState>();
             foreach (AnimationState s in m_States)
-                states.Add(new AnimationState(s.m_Clip, s.m_Name) { speed = s.speed, wrapMode = s.wrapMode });
+                states.Add(new AnimationState(s.m_Clip, s.m_Name));
             m_States = states;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.AnimationClip, a clip's name, length (settable in the stand-in,
-// as there are no curves to measure), wrap mode and events kept in time order.
+// as there are no curves to measure) and events kept in time order.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,23 +9,6 @@ namespace UnityEngine
         List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
-        public WrapMode wrapMode { get; set; } = WrapMode.Default;
-        public bool legacy { get; set; } = true;
-
-        public AnimationClip()
-        {
-        }
-
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set
-            {
-                m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]);
-                Sort();
-            }
-        }
 
         public void AddEvent(AnimationEvent evt)
         {

@@ -16,67 +16,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get { return m_Curve.ToArray(); }
-            set
-            {
-                m_Curve = new List<Keyframe>(value ?? new Keyframe[0]);
-                m_Curve.Sort((a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public int length
-        {
-            get { return m_Curve.Count; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Curve[index]; }
-        }
-
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0)
-                SmoothTangents(index);
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            foreach (Keyframe k in m_Curve)
-                if (k.time == key.time)
-                    return -1;
-            int i = 0;
-            while (i < m_Curve.Count && m_Curve[i].time < key.time)
-                i++;
-            m_Curve.Insert(i, key);
-            return i;
-        }
-
-        public void RemoveKey(int index)
-        {
-            m_Curve.RemoveAt(index);
-        }
-
-        // Gives the key at index the slope of its neighbours (flat at the ends), as Unity's auto tangents do.
-        void SmoothTangents(int index)
-        {
-            Keyframe k = m_Curve[index];
-            float slope = 0f;
-            if (index > 0 && index < m_Curve.Count - 1)
-            {
-                Keyframe prev = m_Curve[index - 1], next = m_Curve[index + 1];
-                slope = (next.value - prev.value) / (next.time - prev.time);
-            }
-            k.inTangent = slope;
-            k.outTangent = slope;
-            m_Curve[index] = k;
+            m_Curve = new List<Keyframe>(keys ?? new Keyframe[0]);
+            m_Curve.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
         public float Evaluate(float time)
@@ -112,18 +53,6 @@ namespace UnityEngine
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
     }
 }

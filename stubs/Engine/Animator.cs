@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.Animator, a state machine reduced to what the stand-in can run:
 // each state is a clip registered with AddStateClip (stand-in only); Play/CrossFade play that state's clip in
 // game time and fire its AnimationEvents on this object's scripts; the first registered state is the default
-// state, played whenever the Animator is enabled. Parameters (bool, float, int, trigger) are stored; a bool
-// can be bound to a state with AddBoolTransition (stand-in only) so that setting it plays that state.
+// state, played whenever the Animator is enabled. Bool parameters are stored; a bool can be bound to a state
+// with AddBoolTransition (stand-in only) so that setting it plays that state.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,13 +20,7 @@ namespace UnityEngine
         Dictionary<string, AnimationClip> m_StateClips = new Dictionary<string, AnimationClip>();
         List<BoolTransition> m_BoolTransitions = new List<BoolTransition>();
         Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-        Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        HashSet<string> m_Triggers = new HashSet<string>();
         AnimationState m_Current;
-
-        public float speed = 1f;
-        public bool keepAnimatorStateOnDisable;
 
         /// <summary>Stand-in only: the clip played by the state of that name (the first state added is the default).</summary>
         public void AddStateClip(string state, AnimationClip clip)
@@ -44,16 +38,6 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
-            Play(stateName, -1, 0f);
-        }
-
-        public void Play(string stateName, int layer)
-        {
-            Play(stateName, layer, 0f);
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
             if (stateName == null || !m_StateClips.TryGetValue(stateName, out AnimationClip clip))
             {
                 Debug.LogWarning("Animator.GotoState: State could not be found (" + stateName + ")");
@@ -61,24 +45,12 @@ namespace UnityEngine
             }
             m_Current = new AnimationState(clip, stateName);
             m_Current.Begin(true);
-            if (!float.IsNegativeInfinity(normalizedTime) && normalizedTime > 0f)
-                m_Current.m_Time = normalizedTime * m_Current.length;
             EngineLoop.AddTicker(this);
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
-            Play(stateName, -1, 0f);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
-        {
-            Play(stateName, layer, 0f);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
-        {
-            Play(stateName, layer, normalizedTimeOffset);
+            Play(stateName);
         }
 
         public void SetBool(string name, bool value)
@@ -92,14 +64,6 @@ namespace UnityEngine
                     Play(t.State);
         }
 
-        public bool GetBool(string name) { return m_Bools.TryGetValue(name, out bool v) && v; }
-        public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetInteger(string name, int value) { m_Ints[name] = value; }
-        public int GetInteger(string name) { return m_Ints.TryGetValue(name, out int v) ? v : 0; }
-        public void SetTrigger(string name) { m_Triggers.Add(name); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-
         #region Engine
 
         internal override void OnEngineEnable()
@@ -111,13 +75,7 @@ namespace UnityEngine
         internal override void OnEngineDisable()
         {
             m_Current = null;
-            if (!keepAnimatorStateOnDisable)
-            {
-                m_Bools.Clear();
-                m_Floats.Clear();
-                m_Ints.Clear();
-                m_Triggers.Clear();
-            }
+            m_Bools.Clear();
         }
 
         internal override void EngineTick()
@@ -128,7 +86,7 @@ namespace UnityEngine
                 EngineLoop.RemoveTicker(this);
                 return;
             }
-            current.Advance(Time.deltaTime * speed, gameObject, WrapMode.Once);
+            current.Advance(Time.deltaTime, gameObject);
         }
 
         internal override void OnCloned()

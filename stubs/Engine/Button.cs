@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Button, a control whose onClick event the game listens to
-// (a press is onClick.Invoke(); no input is simulated).
+// (no input is simulated: the host calls the handlers).
 using System;
 using UnityEngine.Events;
 

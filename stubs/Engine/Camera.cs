@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Camera, a camera's settings; nothing is rendered. World x,y map
-// straight to screen pixels (z is kept). Camera.main is the first enabled camera tagged "MainCamera" or
-// named "Main Camera", else the first enabled camera.
+// straight to screen pixels (z is kept). Camera.main is the first enabled camera named "Main Camera", else
+// the first enabled camera.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,12 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
         // Enabled cameras of the scene in creation order (kept by OnEnable/OnDisable).
         static readonly List<Camera> s_Enabled = new List<Camera>();
@@ -23,15 +17,10 @@ namespace UnityEngine
             get
             {
                 foreach (Camera cam in s_Enabled)
-                    if (cam.gameObject.CompareTag("MainCamera") || cam.gameObject.name == "Main Camera")
+                    if (cam.gameObject.name == "Main Camera")
                         return cam;
                 return s_Enabled.Count > 0 ? s_Enabled[0] : null;
             }
-        }
-
-        public static Camera[] allCameras
-        {
-            get { return s_Enabled.ToArray(); }
         }
 
         internal override void OnEngineEnable()
@@ -47,15 +36,7 @@ namespace UnityEngine
             s_Enabled.Remove(this);
         }
 
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-
         public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            return position;
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return position;
         }

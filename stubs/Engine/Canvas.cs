@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Canvas, a UI canvas's settings (camera, sorting, render mode);
+// Stand-in for the Unity engine: UnityEngine.Canvas, a UI canvas's settings (camera, sorting);
 // nothing is drawn.
 namespace UnityEngine
 {
@@ -9,17 +9,5 @@ namespace UnityEngine
         public bool overrideSorting;
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public float planeDistance = 100f;
-        public float scaleFactor = 1f;
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                Transform p = transform.parent;
-                return p == null || p.GetComponentInParent<Canvas>() == null;
-            }
-        }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Component, the base of everything attached to a GameObject; it also
 // carries the engine's lifecycle bookkeeping (Awake done, OnEnable delivered, Start done) used by EngineLoop.
-using System;
 
 namespace UnityEngine
 {
@@ -33,44 +32,15 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         #region Public_Methods
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return m_GameObject.TryGetComponent(out component); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInParent(type, includeInactive); }
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 
         #endregion
 
         #region Engine_Lifecycle
-
-        // Whether this component counts as enabled (Behaviour overrides with its enabled flag).
-        internal virtual bool EngineEnabled
-        {
-            get { return true; }
-        }
 
         // Awake (once) then OnEnable, as Unity does when the object is (or becomes) active in the scene.
         internal void EngineActivate()
@@ -84,7 +54,7 @@ namespace UnityEngine
             }
             if (m_Destroyed || !m_GameObject.activeInHierarchy)
                 return;
-            if (EngineEnabled && !m_EnabledState)
+            if (!m_EnabledState)
             {
                 m_EnabledState = true;
                 OnEngineEnable();

@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine: the player loop (stand-in only API). It keeps the scene's live objects in
-// creation order and runs each frame as Unity does: Start, Update, Invoke, coroutines, the engine's own
-// components (animation, video, particles), LateUpdate, then the deferred Destroy calls. Quit() closes the
+// creation order and runs each frame as Unity does: Start, Update, Invoke, the engine's own components
+// (animation, video, particles), LateUpdate, then the deferred Destroy calls. Quit() closes the
 // game as the engine does on exit; Reset() empties everything so a test can build a fresh scene.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,7 +29,6 @@ namespace UnityEngine
         static readonly List<Component> s_Components = new List<Component>();
         static readonly List<ScriptableObject> s_ScriptableObjects = new List<ScriptableObject>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-        static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<Component> s_Tickers = new List<Component>();
         static readonly Queue<Object> s_DestroyQueue = new Queue<Object>();
         static readonly List<TimedDestroy> s_TimedDestroys = new List<TimedDestroy>();
@@ -41,12 +39,6 @@ namespace UnityEngine
 
         /// <summary>Game seconds per frame (Time.unscaledDeltaTime of every Step).</summary>
         public static float FixedDeltaTime { get; set; } = 1f / 30f;
-
-        /// <summary>True once Quit() (or Application.Quit) has closed the game.</summary>
-        public static bool HasQuit
-        {
-            get { return s_HasQuit; }
-        }
 
         /// <summary>The live GameObjects of the scene, in creation order (prefabs excluded).</summary>
         public static IEnumerable<GameObject> AllObjects
@@ -74,7 +66,6 @@ namespace UnityEngine
                 RunStarts();
                 RunUpdates(false);
                 RunInvokes();
-                RunCoroutines();
                 RunTickers();
                 RunUpdates(true);
                 ProcessDestroys();
@@ -128,7 +119,6 @@ namespace UnityEngine
             s_Components.Clear();
             s_ScriptableObjects.Clear();
             s_Invokes.Clear();
-            s_Coroutines.Clear();
             s_Tickers.Clear();
             s_DestroyQueue.Clear();
             s_TimedDestroys.Clear();
@@ -162,7 +152,6 @@ namespace UnityEngine
             s_DestroyQueue.Clear();
             s_TimedDestroys.Clear();
             s_Invokes.Clear();
-            s_Coroutines.Clear();
             s_Tickers.Clear();
             Compact();
         }
@@ -174,9 +163,7 @@ namespace UnityEngine
                 if (!(s_Components[i] is MonoBehaviour mb) || mb.m_Started || !mb.m_EnabledState || mb.m_Destroyed)
                     continue;
                 mb.m_Started = true;
-                object result = Messages.Send(mb, Messages.For(mb.GetType()).Start);
-                if (result is IEnumerator routine && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
-                    StartCoroutine(mb, routine);
+                Messages.Send(mb, Messages.For(mb.GetType()).Start);
             }
         }
 
@@ -224,29 +211,11 @@ namespace UnityEngine
             s_Invokes.RemoveAll(e => e.Cancelled);
         }
 
-        static void RunCoroutines()
-        {
-            Coroutine[] snapshot = s_Coroutines.ToArray();
-            foreach (Coroutine c in snapshot)
-            {
-                if (c.m_Done)
-                    continue;
-                if (c.m_Owner.m_Destroyed || !c.m_Owner.m_GameObject.activeInHierarchy)
-                {
-                    c.m_Done = true;
-                    continue;
-                }
-                if (c.ReadyToResume())
-                    c.Advance();
-            }
-            s_Coroutines.RemoveAll(c => c.m_Done);
-        }
-
         static void RunTickers()
         {
             foreach (Component c in s_Tickers.ToArray())
             {
-                if (c.m_Destroyed || !c.m_GameObject.m_InScene || !c.m_GameObject.activeInHierarchy || !c.EngineEnabled)
+                if (c.m_Destroyed || !c.m_GameObject.m_InScene || !c.m_GameObject.activeInHierarchy)
                     continue;
                 try
                 {
@@ -352,15 +321,15 @@ namespace UnityEngine
             return null;
         }
 
-        internal static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        internal static IEnumerable<Object> FindAll(Type type)
         {
             List<Object> found = new List<Object>();
             if (type.IsAssignableFrom(typeof(GameObject)))
                 foreach (GameObject go in s_Objects)
-                    if (!go.m_Destroyed && go.m_InScene && (includeInactive || go.activeInHierarchy))
+                    if (!go.m_Destroyed && go.m_InScene && go.activeInHierarchy)
                         found.Add(go);
             foreach (Component c in s_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c) && c.m_GameObject.m_InScene && (includeInactive || c.m_GameObject.activeInHierarchy))
+                if (!c.m_Destroyed && type.IsInstanceOfType(c) && c.m_GameObject.m_InScene && c.m_GameObject.activeInHierarchy)
                     found.Add(c);
             foreach (ScriptableObject so in s_ScriptableObjects)
                 if (!so.m_Destroyed && type.IsInstanceOfType(so))
@@ -389,11 +358,7 @@ namespace UnityEngine
         internal static void DeactivateHierarchy(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
-            {
                 c.EngineDeactivate();
-                if (c is MonoBehaviour mb)
-                    StopCoroutines(mb, null, null);
-            }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
                 DeactivateHierarchy(child.m_GameObject);
         }
@@ -476,15 +441,12 @@ namespace UnityEngine
         static void CancelAll(Component c)
         {
             if (c is MonoBehaviour mb)
-            {
                 CancelInvokes(mb, null);
-                StopCoroutines(mb, null, null);
-            }
         }
 
         #endregion
 
-        #region Invoke_And_Coroutines
+        #region Invoke
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
         {
@@ -503,31 +465,9 @@ namespace UnityEngine
         internal static bool IsInvoking(MonoBehaviour target, string method)
         {
             foreach (InvokeEntry e in s_Invokes)
-                if (!e.Cancelled && ReferenceEquals(e.Target, target) && (method == null || e.Method == method))
+                if (!e.Cancelled && ReferenceEquals(e.Target, target) && e.Method == method)
                     return true;
             return false;
-        }
-
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            Coroutine c = new Coroutine(owner, routine);
-            s_Coroutines.Add(c);
-            c.Advance();
-            return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine)
-        {
-            foreach (Coroutine c in s_Coroutines)
-            {
-                if (!ReferenceEquals(c.m_Owner, owner))
-                    continue;
-                if (coroutine != null && !ReferenceEquals(c, coroutine))
-                    continue;
-                if (routine != null && !ReferenceEquals(c.m_Routine, routine))
-                    continue;
-                c.m_Done = true;
-            }
         }
 
         #endregion

@@ -2,7 +2,6 @@
 // active flag and the hierarchy-aware component searches; scene objects are tracked by EngineLoop.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -14,14 +13,7 @@ namespace UnityEngine
         internal bool m_InScene;
         internal bool m_IsPrefabRoot;
 
-        public string tag = "Untagged";
-        public int layer;
-
         #region Constructors
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
@@ -65,11 +57,6 @@ namespace UnityEngine
             get { return m_Transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return m_ActiveSelf; }
@@ -105,11 +92,6 @@ namespace UnityEngine
                 EngineLoop.DeactivateHierarchy(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -142,11 +124,8 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null)
-                        AddComponent(t);
-            }
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
+                    AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -173,27 +152,12 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && c is T t)
                     list.Add(t);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                    list.Add(c);
             return list.ToArray();
         }
 
@@ -219,66 +183,6 @@ namespace UnityEngine
                 if (c is T t)
                     list.Add(t);
             return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> found = new List<Component>();
-            CollectInChildren(this, type, includeInactive, found, false);
-            return found.ToArray();
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            Component c = GetComponentInParent(typeof(T), includeInactive);
-            return c is T t ? t : default(T);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy)
-                    continue;
-                Component c = t.m_GameObject.GetComponent(type);
-                if (c != null)
-                    return c;
-            }
-            return null;
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!activeInHierarchy)
-                return;
-            bool received = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (c.m_Destroyed || !(c is MonoBehaviour))
-                    continue;
-                MethodInfo m = Messages.FindForValue(c.GetType(), methodName, value);
-                if (m == null)
-                    continue;
-                received = true;
-                Messages.Call(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)

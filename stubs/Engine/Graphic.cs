@@ -13,7 +13,7 @@ namespace UnityEngine.UI
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
 
-        public static Material defaultGraphicMaterial
+        static Material defaultGraphicMaterial
         {
             get
             {

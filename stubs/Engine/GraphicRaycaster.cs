@@ -7,12 +7,5 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        [SerializeField] bool m_IgnoreReversedGraphics = true;
-
-        public bool ignoreReversedGraphics
-        {
-            get { return m_IgnoreReversedGraphics; }
-            set { m_IgnoreReversedGraphics = value; }
-        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.HeaderAttribute, an inspector heading above a field (the text is only kept).
+// Stand-in for the Unity engine: UnityEngine.HeaderAttribute, an inspector heading above a field (nothing is kept: there is no inspector).
 using System;
 
 namespace UnityEngine
@@ -6,7 +6,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 }

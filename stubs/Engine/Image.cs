@@ -1,21 +1,11 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Image, a UI image's state: sprite, type, fill amount (clamped
-// to 0..1) and preserveAspect.
+// Stand-in for the Unity engine: UnityEngine.UI.Image, a UI image's state: sprite and fill amount (clamped
+// to 0..1).
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple = 0,
-            Sliced = 1,
-            Tiled = 2,
-            Filled = 3
-        }
-
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] Type m_Type = Type.Simple;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_PreserveAspect;
 
         public Sprite sprite
         {
@@ -23,22 +13,10 @@ namespace UnityEngine.UI
             set { m_Sprite = value; }
         }
 
-        public Type type
-        {
-            get { return m_Type; }
-            set { m_Type = value; }
-        }
-
         public float fillAmount
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
         }
     }
 }

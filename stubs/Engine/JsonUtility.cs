@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.JsonUtility, JSON to and from the fields Unity serializes (public
+// Stand-in for the Unity engine: UnityEngine.JsonUtility, JSON read into the fields Unity serializes (public
 // and [SerializeField], base classes included): primitives, strings, enums (by name or number), nested
 // [Serializable] classes and structs (Color, Vector2/3...), arrays and List<T>. Fields holding
 // UnityEngine.Object references are left alone. Older names from [FormerlySerializedAs] are accepted.
@@ -6,11 +6,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 using UnityEngine.Serialization;
 
@@ -27,39 +24,6 @@ namespace UnityEngine
         };
 
         #region Public_Methods
-
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null)
-                return "";
-            using (MemoryStream stream = new MemoryStream())
-            {
-                using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-                    WriteObject(writer, obj, obj.GetType(), 0);
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
-        public static T FromJson<T>(string json)
-        {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json))
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            object target = NewInstance(type);
-            using (JsonDocument doc = JsonDocument.Parse(json, s_ReadOptions))
-                return ReadInto(doc.RootElement, target, type, 0);
-        }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
@@ -176,64 +140,6 @@ namespace UnityEngine
             if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 return Activator.CreateInstance(t, true);
             return RuntimeHelpers.GetUninitializedObject(t);
-        }
-
-        #endregion
-
-        #region Writing
-
-        static void WriteObject(Utf8JsonWriter writer, object obj, Type type, int depth)
-        {
-            writer.WriteStartObject();
-            foreach (FieldInfo f in SerializedFields.Fields(type))
-            {
-                if (!IsSupported(f.FieldType))
-                    continue;
-                writer.WritePropertyName(f.Name);
-                WriteValue(writer, f.GetValue(obj), f.FieldType, depth + 1);
-            }
-            writer.WriteEndObject();
-        }
-
-        static void WriteValue(Utf8JsonWriter writer, object value, Type t, int depth)
-        {
-            if (t == typeof(string)) { writer.WriteStringValue((string)value ?? ""); return; }
-            if (t == typeof(bool)) { writer.WriteBooleanValue((bool)value); return; }
-            if (t.IsEnum) { writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture)); return; }
-            if (t == typeof(float)) { writer.WriteNumberValue((float)value); return; }
-            if (t == typeof(double)) { writer.WriteNumberValue((double)value); return; }
-            if (t == typeof(decimal)) { writer.WriteNumberValue((decimal)value); return; }
-            if (t == typeof(ulong)) { writer.WriteNumberValue((ulong)value); return; }
-            if (t == typeof(char)) { writer.WriteNumberValue((int)(char)value); return; }
-            if (t.IsPrimitive) { writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture)); return; }
-            if (t.IsArray || IsList(t))
-            {
-                Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                writer.WriteStartArray();
-                if (value != null && depth <= MAX_DEPTH)
-                    foreach (object item in (IEnumerable)value)
-                        WriteValue(writer, item, elem, depth + 1);
-                writer.WriteEndArray();
-                return;
-            }
-            if (depth > MAX_DEPTH)
-            {
-                writer.WriteNullValue();
-                return;
-            }
-            if (value == null)
-            {
-                try
-                {
-                    value = NewInstance(t);
-                }
-                catch (Exception)
-                {
-                    writer.WriteNullValue();
-                    return;
-                }
-            }
-            WriteObject(writer, value, t, depth);
         }
 
         #endregion

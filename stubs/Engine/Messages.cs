@@ -95,23 +95,6 @@ namespace UnityEngine
             return null;
         }
 
-        // The method SendMessage calls: one taking the value (or no parameter).
-        internal static MethodInfo FindForValue(Type type, string name, object value)
-        {
-            MethodInfo noArgs = null;
-            foreach (MethodInfo m in FindByName(type, name))
-            {
-                ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 0)
-                    noArgs = noArgs ?? m;
-                else if (ps.Length == 1 && value != null && ps[0].ParameterType.IsInstanceOfType(value))
-                    return m;
-                else if (ps.Length == 1 && value == null && !ps[0].ParameterType.IsValueType)
-                    return m;
-            }
-            return noArgs;
-        }
-
         internal static object Send(object target, MethodInfo method)
         {
             if (method == null)

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.MonoBehaviour, the base of game scripts. The engine sends it
 // Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy/OnApplicationPause/OnApplicationQuit found by
-// reflection (private and inherited methods too); Invoke* and coroutines run in game time through EngineLoop.
-using System.Collections;
+// reflection (private and inherited methods too); Invoke* run in game time through EngineLoop.
 using System.Reflection;
 
 namespace UnityEngine
@@ -25,19 +24,9 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvokes(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             EngineLoop.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.IsInvoking(this, null);
         }
 
         public bool IsInvoking(string methodName)
@@ -46,46 +35,6 @@ namespace UnityEngine
         }
 
         #endregion
-
-        #region Coroutines
-
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            if (routine == null)
-            {
-                Debug.LogError("StartCoroutine: routine is null");
-                return null;
-            }
-            if (m_GameObject == null || !m_GameObject.activeInHierarchy || !m_GameObject.m_InScene)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-                return null;
-            }
-            return EngineLoop.StartCoroutine(this, routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineLoop.StopCoroutines(this, routine, null);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                EngineLoop.StopCoroutines(this, null, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this, null, null);
-        }
-
-        #endregion
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
 
         #region Engine_Lifecycle
 

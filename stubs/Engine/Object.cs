@@ -19,11 +19,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         internal static bool IsNullOrDestroyed(Object o)
         {
             return ReferenceEquals(o, null) || o.m_Destroyed;
@@ -94,44 +89,14 @@ namespace UnityEngine
             return ObjectCloner.Clone(original, parent, false, null, null);
         }
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return ObjectCloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return ObjectCloner.Clone(original, parent, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)ObjectCloner.Clone(original, null, false, null, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)ObjectCloner.Clone(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)ObjectCloner.Clone(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)ObjectCloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)ObjectCloner.Clone(original, parent, true, position, rotation);
         }
 
         #endregion
@@ -155,13 +120,6 @@ namespace UnityEngine
             EngineLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNullOrDestroyed(obj))
-                return;
-            EngineLoop.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             // There is a single scene that is never unloaded, so every object already survives.
@@ -173,42 +131,17 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), includeInactive);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            foreach (Object o in EngineLoop.FindAll(type, includeInactive))
-                return o;
+            foreach (Object o in EngineLoop.FindAll(typeof(T)))
+                return (T)o;
             return null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return FindObjectsOfType<T>(false);
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
             List<T> list = new List<T>();
-            foreach (Object o in EngineLoop.FindAll(typeof(T), includeInactive))
+            foreach (Object o in EngineLoop.FindAll(typeof(T)))
                 list.Add((T)o);
             return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(EngineLoop.FindAll(type, false)).ToArray();
         }
 
         #endregion

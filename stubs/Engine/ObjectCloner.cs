@@ -107,8 +107,6 @@ namespace UnityEngine
             GameObject go = new GameObject(true);
             go.m_Name = src.m_Name;
             go.m_ActiveSelf = src.m_ActiveSelf;
-            go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             foreach (Component c in src.m_Components)
             {

@@ -1,9 +1,8 @@
-// Stand-in for the Unity engine: UnityEngine.PlayerPrefs, typed key/value settings kept in memory and saved
+// Stand-in for the Unity engine: UnityEngine.PlayerPrefs, int and string settings kept in memory and saved
 // as JSON to PlayerPrefs.json in the folder named by env GAME_PREFS_DIR (default ./prefs); loaded on first
 // use, written by Save() and when the game quits.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -16,7 +15,7 @@ namespace UnityEngine
         static Dictionary<string, object> s_Values;
         static readonly object s_Lock = new object();
 
-        internal static string Folder
+        static string Folder
         {
             get
             {
@@ -36,23 +35,14 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { lock (s_Lock) Values[key] = value; }
-        public static void SetFloat(string key, float value) { lock (s_Lock) Values[key] = value; }
         public static void SetString(string key, string value) { lock (s_Lock) Values[key] = value ?? ""; }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static string GetString(string key) { return GetString(key, ""); }
 
         public static int GetInt(string key, int defaultValue)
         {
             lock (s_Lock)
                 return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (s_Lock)
-                return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue)
@@ -73,26 +63,18 @@ namespace UnityEngine
                 Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-                Values.Clear();
-        }
-
         public static void Save()
         {
             lock (s_Lock)
             {
                 JsonObject root = new JsonObject();
-                JsonObject ints = new JsonObject(), floats = new JsonObject(), strings = new JsonObject();
+                JsonObject ints = new JsonObject(), strings = new JsonObject();
                 foreach (KeyValuePair<string, object> kv in Values)
                 {
                     if (kv.Value is int i) ints[kv.Key] = i;
-                    else if (kv.Value is float f) floats[kv.Key] = f;
                     else strings[kv.Key] = (string)kv.Value;
                 }
                 root["ints"] = ints;
-                root["floats"] = floats;
                 root["strings"] = strings;
                 Directory.CreateDirectory(Folder);
                 File.WriteAllText(Path.Combine(Folder, FILE_NAME), root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
@@ -120,9 +102,6 @@ namespace UnityEngine
                     if (root.TryGetProperty("ints", out JsonElement ints))
                         foreach (JsonProperty p in ints.EnumerateObject())
                             values[p.Name] = (int)p.Value.GetDouble();
-                    if (root.TryGetProperty("floats", out JsonElement floats))
-                        foreach (JsonProperty p in floats.EnumerateObject())
-                            values[p.Name] = (float)p.Value.GetDouble();
                     if (root.TryGetProperty("strings", out JsonElement strings))
                         foreach (JsonProperty p in strings.EnumerateObject())
                             values[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();

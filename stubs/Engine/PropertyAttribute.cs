@@ -5,6 +5,5 @@ namespace UnityEngine
 {
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 }

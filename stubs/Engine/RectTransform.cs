@@ -1,13 +1,10 @@
 // Stand-in for the Unity engine: UnityEngine.RectTransform, a Transform with a UI rectangle: anchoredPosition is
-// the local x,y position, rect is the sizeDelta-sized rectangle around the pivot.
+// the local x,y position, sizeDelta the rectangle's size.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
-        internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -15,39 +12,10 @@ namespace UnityEngine
             set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
         public Vector2 sizeDelta
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set { m_Pivot = value; }
-        }
-
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set { m_AnchorMin = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_AnchorMax; }
-            set { m_AnchorMax = value; }
-        }
-
-        public Rect rect
-        {
-            get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); }
         }
     }
 }

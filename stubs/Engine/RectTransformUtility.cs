@@ -30,13 +30,5 @@ namespace UnityEngine
                 return new Vector2(worldPoint.x, worldPoint.y);
             return cam.WorldToScreenPoint(worldPoint);
         }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            if (rect == null)
-                return false;
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local);
-            return rect.rect.Contains(local);
-        }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.RenderSettings, the scene's ambient light settings (state only).
-// ambientLight is the same value as ambientSkyColor, as in Unity.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -14,13 +13,6 @@ namespace UnityEngine
         public static Color ambientEquatorColor { get; set; } = DEFAULT_EQUATOR;
         public static Color ambientGroundColor { get; set; } = DEFAULT_GROUND;
         public static AmbientMode ambientMode { get; set; } = AmbientMode.Skybox;
-        public static float ambientIntensity { get; set; } = 1f;
-
-        public static Color ambientLight
-        {
-            get { return ambientSkyColor; }
-            set { ambientSkyColor = value; }
-        }
 
         internal static void ResetToDefaults()
         {
@@ -28,7 +20,6 @@ namespace UnityEngine
             ambientEquatorColor = DEFAULT_EQUATOR;
             ambientGroundColor = DEFAULT_GROUND;
             ambientMode = AmbientMode.Skybox;
-            ambientIntensity = 1f;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Resources. Load returns the asset or prefab that the host
 // registered under that name (Register is stand-in only); a registered GameObject becomes a prefab: it leaves
 // the scene (no messages, not found by Find) and Instantiate makes active scene copies of it.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,12 +19,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             return Load(path) as T;
-        }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = Load(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
         }
 
         /// <summary>Stand-in only: makes obj loadable under name (a GameObject becomes a prefab, out of the scene).</summary>

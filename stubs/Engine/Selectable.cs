@@ -12,10 +12,5 @@ namespace UnityEngine.UI
             get { return m_Interactable; }
             set { m_Interactable = value; }
         }
-
-        public virtual bool IsInteractable()
-        {
-            return m_Interactable && isActiveAndEnabled;
-        }
     }
 }

@@ -1,74 +1,26 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Slider, a value kept between minValue and maxValue (whole
-// numbers when asked); a change raises onValueChanged.
-using System;
-using UnityEngine.Events;
-
+// Stand-in for the Unity engine: UnityEngine.UI.Slider, a value kept between 0 (its minimum) and maxValue.
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] bool m_WholeNumbers;
-        [SerializeField] protected float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, false); }
-        }
+        [SerializeField] float m_Value;
 
         public float maxValue
         {
             get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value, false); }
+            set { m_MaxValue = value; Set(m_Value); }
         }
 
-        public bool wholeNumbers
+        public float value
         {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, false); }
+            get { return m_Value; }
+            set { Set(value); }
         }
 
-        public virtual float value
+        void Set(float input)
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            float newValue = m_MinValue <= m_MaxValue ? Mathf.Clamp(input, m_MinValue, m_MaxValue) : Mathf.Clamp(input, m_MaxValue, m_MinValue);
-            if (m_WholeNumbers)
-                newValue = Mathf.Round(newValue);
-            if (m_Value == newValue)
-                return;
-            m_Value = newValue;
-            if (sendCallback)
-                m_OnValueChanged.Invoke(newValue);
+            m_Value = m_MaxValue >= 0f ? Mathf.Clamp(input, 0f, m_MaxValue) : Mathf.Clamp(input, m_MaxValue, 0f);
         }
     }
 }

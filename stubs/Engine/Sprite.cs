@@ -4,8 +4,5 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        public Sprite()
-        {
-        }
     }
 }

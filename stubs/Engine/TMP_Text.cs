@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: TextMesh Pro's TMPro.TMP_Text, a text element's state: text, colour/alpha, font size and font
+// Stand-in for the Unity engine: TextMesh Pro's TMPro.TMP_Text, a text element's state: text and font
 // material (an instance copied from the shared font material on first use, as TMP does). Nothing is drawn.
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,9 +9,8 @@ namespace TMPro
     {
         static Material s_DefaultFontMaterial;
 
-        [SerializeField] [TextArea(5, 10)] protected string m_text = "";
+        [SerializeField] protected string m_text = "";
         [SerializeField] protected Material m_sharedMaterial;
-        [SerializeField] protected float m_fontSize = 36f;
         protected Material m_fontMaterial;
 
         static Material DefaultFontMaterial
@@ -30,31 +29,9 @@ namespace TMPro
             set { m_text = value; }
         }
 
-        public float alpha
-        {
-            get { return color.a; }
-            set
-            {
-                Color c = color;
-                c.a = value;
-                color = c;
-            }
-        }
-
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
-        }
-
-        public Material fontSharedMaterial
+        Material fontSharedMaterial
         {
             get { return m_sharedMaterial != null ? m_sharedMaterial : DefaultFontMaterial; }
-            set
-            {
-                m_sharedMaterial = value;
-                m_fontMaterial = null;
-            }
         }
 
         public virtual Material fontMaterial
@@ -76,11 +53,6 @@ namespace TMPro
         }
 
         public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
-        public void SetText(string sourceText, bool syncTextInputBox)
         {
             text = sourceText;
         }

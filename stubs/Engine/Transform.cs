@@ -73,31 +73,10 @@ namespace UnityEngine
             set { rotation = Quaternion.LookRotation(value); }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         public Vector3 TransformPoint(Vector3 position)
         {
             Vector3 p = m_LocalRotation * Vector3.Scale(m_LocalScale, position) + m_LocalPosition;
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
@@ -107,85 +86,14 @@ namespace UnityEngine
             return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
         public void Rotate(Vector3 eulers)
         {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-                localRotation = m_LocalRotation * q;
-            else
-                rotation = q * rotation;
+            localRotation = m_LocalRotation * Quaternion.Euler(eulers);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-                localRotation = m_LocalRotation * q;
-            else
-                rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target)
-        {
-            if (target != null)
-                LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude > 1e-10f)
-                rotation = Quaternion.LookRotation(dir, worldUp);
+            Rotate(new Vector3(xAngle, yAngle, zAngle));
         }
 
         static float Div(float a, float b)
@@ -201,17 +109,6 @@ namespace UnityEngine
         {
             get { return m_Parent; }
             set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent != null)
-                    t = t.m_Parent;
-                return t;
-            }
         }
 
         public int childCount
@@ -232,11 +129,6 @@ namespace UnityEngine
                 if (ReferenceEquals(t, parent))
                     return true;
             return false;
-        }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         public void SetParent(Transform p, bool worldPositionStays)
@@ -311,21 +203,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex()
-        {
-            if (m_Parent != null)
-                return m_Parent.m_Children.IndexOf(this);
-            int i = 0;
-            foreach (GameObject go in EngineLoop.AllObjects)
-            {
-                if (ReferenceEquals(go, m_GameObject))
-                    return i;
-                if (go.m_Transform.m_Parent == null)
-                    i++;
-            }
-            return 0;
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null)
@@ -337,17 +214,6 @@ namespace UnityEngine
             if (index > list.Count)
                 index = list.Count;
             list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (m_Parent != null)
-                SetSiblingIndex(m_Parent.m_Children.Count);
         }
 
         public IEnumerator GetEnumerator()

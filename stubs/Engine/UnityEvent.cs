@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.Events.UnityEvent and UnityEvent<T0>, a list of listeners called
-// in order by Invoke.
+// Stand-in for the Unity engine: UnityEngine.Events.UnityEvent, the list of listeners the game adds to
+// (nothing is pressed here: the host calls the game's handlers itself).
 using System;
 using System.Collections.Generic;
 
@@ -14,60 +14,6 @@ namespace UnityEngine.Events
         {
             if (call != null)
                 m_Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            m_Listeners.Remove(call);
-        }
-
-        public override void RemoveAllListeners()
-        {
-            m_Listeners.Clear();
-        }
-
-        public override int GetListenerCount()
-        {
-            return m_Listeners.Count;
-        }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in m_Listeners.ToArray())
-                call();
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            if (call != null)
-                m_Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Listeners.Remove(call);
-        }
-
-        public override void RemoveAllListeners()
-        {
-            m_Listeners.Clear();
-        }
-
-        public override int GetListenerCount()
-        {
-            return m_Listeners.Count;
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in m_Listeners.ToArray())
-                call(arg0);
         }
     }
 }

@@ -7,9 +7,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public abstract void RemoveAllListeners();
-        public abstract int GetListenerCount();
-
         internal UnityEventBase CopyForInstantiate()
         {
             return (UnityEventBase)Activator.CreateInstance(GetType(), true);

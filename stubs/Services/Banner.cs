@@ -14,8 +14,7 @@ namespace ZBMS
         public enum Type
         {
             NEWS,
-            SALE,
-            CROSS_PROMO
+            SALE
         }
 
         #region Public_Methods

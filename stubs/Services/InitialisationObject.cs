@@ -15,8 +15,6 @@ public class InitialisationObject : MonoBehaviour
     bool _started;
     bool _finishLogged;
 
-    public InitialisationState _pState { get { return _currentState; } }
-
     #region Public_Methods
 
     /// <summary>

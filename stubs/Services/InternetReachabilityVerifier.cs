@@ -7,10 +7,6 @@ public class InternetReachabilityVerifier
 
     public enum Status
     {
-        Offline,
-        PendingVerification,
-        Error,
-        Mismatch,
         NetVerified
     }
 

@@ -59,7 +59,7 @@ namespace MirevexEngine.Purchasing
                 if (!_listedPrices.TryGetValue(productId, out price))
                     price = DEFAULT_PRICE;
 
-                info = new ProductInfo(productId, price, CURRENCY_SYMBOL + price.ToString("0.00", CultureInfo.InvariantCulture));
+                info = new ProductInfo(price, CURRENCY_SYMBOL + price.ToString("0.00", CultureInfo.InvariantCulture));
                 _products.Add(productId, info);
                 Debug.Log(DEBUG_LOG_PREFIX + "Product " + productId + " costs " + info._pPriceString);
             }

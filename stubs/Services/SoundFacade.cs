@@ -66,7 +66,7 @@ public class SoundFacade
         if (onFinished == null)
             return;
 
-        SoundFacadeSoundEffectInfo info = new SoundFacadeSoundEffectInfo(soundGroup, ONE_SHOT_SECONDS);
+        SoundFacadeSoundEffectInfo info = new SoundFacadeSoundEffectInfo();
         StandInTimer.After(delay + ONE_SHOT_SECONDS, delegate ()
         {
             Debug.Log(DEBUG_LOG_PREFIX + soundGroup + " finished");

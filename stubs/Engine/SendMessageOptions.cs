@@ -1,9 +1,0 @@
-// Stand-in for the Unity engine: UnityEngine.SendMessageOptions, whether SendMessage logs an error when nothing receives it.
-namespace UnityEngine
-{
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
-    }
-}
