@@ -180,17 +180,10 @@ public class HostCommands
 		return type;
 	}
 
+	/// <summary>The game's own types only: the stand-ins (the store among them) are not the player's to press.</summary>
 	static Type FindType(string name)
 	{
-		foreach (Assembly assembly in new[] { typeof(ScreenFacade).Assembly, typeof(GameObject).Assembly })
-		{
-			Type type = assembly.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName == name);
-			if (type != null)
-			{
-				return type;
-			}
-		}
-		return null;
+		return typeof(ScreenFacade).Assembly.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName == name);
 	}
 
 	static object Convert(string text, Type type)
