@@ -106,6 +106,42 @@ public partial class SceneBuilder
 		return null;
 	}
 
+	/// <summary>Blank placeholder art under the name the scene's sprite had.</summary>
+	public static Sprite NamedSprite(string name)
+	{
+		Sprite sprite = new Sprite();
+		sprite.name = name;
+		return sprite;
+	}
+
+	/// <summary>A clip of that length; with eventFunction, its animation event calls that method at eventTime.</summary>
+	public static AnimationClip NamedClip(string name, float length, string eventFunction = null, float eventTime = 0f)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		if (eventFunction != null)
+		{
+			AnimationEvent animationEvent = new AnimationEvent();
+			animationEvent.time = eventTime;
+			animationEvent.functionName = eventFunction;
+			clip.AddEvent(animationEvent);
+		}
+		return clip;
+	}
+
+	/// <summary>Gives an Animation that has no clip a clip of that length.</summary>
+	public static void SetClip(Animation animation, string clipName, float length)
+	{
+		if (animation == null || animation.clip != null)
+		{
+			return;
+		}
+		AnimationClip clip = NamedClip(clipName, length);
+		animation.AddClip(clip, clipName);
+		animation.clip = clip;
+	}
+
 	void Activate()
 	{
 		foreach (GameObject root in _roots)

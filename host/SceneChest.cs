@@ -37,11 +37,9 @@ public partial class SceneBuilder
 		chest.SetActive(false);
 
 		Animation animation = chest.AddComponent<Animation>();
-		AnimationClip drop = MakeClip("ChestDrop", CHEST_CLIP_DROP_SECONDS);
-		drop.AddEvent(MakeEvent(CHEST_EVENT_LANDED_SECONDS, "OnDroppedToGround"));
-		AnimationClip open = MakeClip("ChestOpen", CHEST_CLIP_OPEN_SECONDS);
-		open.AddEvent(MakeEvent(CHEST_EVENT_SPARKLE_SECONDS, "TriggerThisPFX"));
-		AnimationClip sink = MakeClip("ChestSink", CHEST_CLIP_SINK_SECONDS);
+		AnimationClip drop = NamedClip("ChestDrop", CHEST_CLIP_DROP_SECONDS, "OnDroppedToGround", CHEST_EVENT_LANDED_SECONDS);
+		AnimationClip open = NamedClip("ChestOpen", CHEST_CLIP_OPEN_SECONDS, "TriggerThisPFX", CHEST_EVENT_SPARKLE_SECONDS);
+		AnimationClip sink = NamedClip("ChestSink", CHEST_CLIP_SINK_SECONDS);
 		animation.AddClip(drop, drop.name);
 		animation.AddClip(open, open.name);
 		animation.AddClip(sink, sink.name);
@@ -75,35 +73,18 @@ public partial class SceneBuilder
 		Resources.Register(CHEST_PREFAB, chest);
 	}
 
-	static AnimationClip MakeClip(string clipName, float seconds)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = clipName;
-		clip.length = seconds;
-		return clip;
-	}
-
-	static AnimationEvent MakeEvent(float time, string functionName)
-	{
-		AnimationEvent animationEvent = new AnimationEvent();
-		animationEvent.time = time;
-		animationEvent.functionName = functionName;
-		return animationEvent;
-	}
-
 	/// <summary>
 	/// The chest popup as the scene held it: its texts, the reward sprites, the entry curves (src/Data/Screen_ChestNothingFree.json),
 	/// the shines on its buttons, the buttons' presses and their clips.
 	/// </summary>
 	void WireChestNothingFree()
 	{
-		Screen_ChestNothingFree[] screens = Facade != null ? Facade.GetComponentsInChildren<Screen_ChestNothingFree>(true) : new Screen_ChestNothingFree[0];
-		if (screens.Length == 0)
+		Screen_ChestNothingFree screen = Find<Screen_ChestNothingFree>();
+		if (screen == null)
 		{
 			Debug.LogWarning(DEBUG_LOG_PREFIX_CHEST + "No Screen_ChestNothingFree under the canvas");
 			return;
 		}
-		Screen_ChestNothingFree screen = screens[0];
 
 		ApplyData(screen, "Screen_ChestNothingFree");
 
@@ -156,7 +137,7 @@ public partial class SceneBuilder
 			Animation buttonAnimation = SerializedFields.Get(screen, field) as Animation;
 			if (buttonAnimation != null && buttonAnimation.clip == null)
 			{
-				AnimationClip press = MakeClip(field.TrimStart('_') + "Press", BUTTON_CLIP_SECONDS);
+				AnimationClip press = NamedClip(field.TrimStart('_') + "Press", BUTTON_CLIP_SECONDS);
 				buttonAnimation.AddClip(press, press.name);
 				buttonAnimation.clip = press;
 			}
@@ -188,9 +169,7 @@ public partial class SceneBuilder
 		{
 			return;
 		}
-		Sprite sprite = new Sprite();
-		sprite.name = spriteName;
-		SerializedFields.Set(target, field, sprite);
+		SerializedFields.Set(target, field, NamedSprite(spriteName));
 	}
 
 	void SetShine(Screen_ChestNothingFree screen, string field, Transform button)

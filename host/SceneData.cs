@@ -52,7 +52,7 @@ public partial class SceneBuilder
 		{
 			if (enemy != null)
 			{
-				SerializedFields.Set(enemy, "_sprite", DataSprite("Sprite_" + enemy._pPrefabName));
+				SerializedFields.Set(enemy, "_sprite", NamedSprite("Sprite_" + enemy._pPrefabName));
 			}
 		}
 	}
@@ -71,7 +71,7 @@ public partial class SceneBuilder
 				continue;
 			}
 
-			SerializedFields.Set(monster, "_iconSprite", DataSprite("Icon_" + monster._pPrefabName));
+			SerializedFields.Set(monster, "_iconSprite", NamedSprite("Icon_" + monster._pPrefabName));
 
 			Material textMaterial = new Material(Shader.Find("TextMeshPro/Distance Field"));
 			textMaterial.name = "LevelText_" + monster._pPrefabName;
@@ -98,17 +98,10 @@ public partial class SceneBuilder
 			Sprite[] sprites = new Sprite[states.Length];
 			for (int i = 0; i < states.Length; i++)
 			{
-				sprites[(int)states[i]] = DataSprite("Icon_" + nomball._pPrefabName + "_" + states[i]);
+				sprites[(int)states[i]] = NamedSprite("Icon_" + nomball._pPrefabName + "_" + states[i]);
 			}
 			SerializedFields.Set(nomball, "_iconSprites", sprites);
-			SerializedFields.Set(nomball, "_upgradeIcon_TEMP", DataSprite("Upgrade_" + nomball._pPrefabName));
+			SerializedFields.Set(nomball, "_upgradeIcon_TEMP", NamedSprite("Upgrade_" + nomball._pPrefabName));
 		}
-	}
-
-	static Sprite DataSprite(string name)
-	{
-		Sprite sprite = new Sprite();
-		sprite.name = name;
-		return sprite;
 	}
 }

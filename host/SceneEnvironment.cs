@@ -144,20 +144,9 @@ public partial class SceneBuilder
 			label.transform.SetParent(enviroOverlay.transform, false);
 		}
 
-		AddSlideInClip((Animation)SerializedFields.Get(banner, "_slideInGoldUI"), "SlideInGold");
-		AddSlideInClip((Animation)SerializedFields.Get(banner, "_slideInBuffUI"), "SlideInBuff");
-		AddSlideInClip((Animation)SerializedFields.Get(banner, "_slideInFastGiftsUI"), "SlideInFastGifts");
-		AddSlideInClip((Animation)SerializedFields.Get(banner, "_slideInEnviroUI"), "SlideInEnviro");
-	}
-
-	static void AddSlideInClip(Animation animation, string clipName)
-	{
-		if (animation == null || animation.clip != null)
-		{
-			return;
-		}
-		AnimationClip clip = MakeClip(clipName, BANNER_SLIDE_IN_SECONDS);
-		animation.AddClip(clip, clipName);
-		animation.clip = clip;
+		SetClip((Animation)SerializedFields.Get(banner, "_slideInGoldUI"), "SlideInGold", BANNER_SLIDE_IN_SECONDS);
+		SetClip((Animation)SerializedFields.Get(banner, "_slideInBuffUI"), "SlideInBuff", BANNER_SLIDE_IN_SECONDS);
+		SetClip((Animation)SerializedFields.Get(banner, "_slideInFastGiftsUI"), "SlideInFastGifts", BANNER_SLIDE_IN_SECONDS);
+		SetClip((Animation)SerializedFields.Get(banner, "_slideInEnviroUI"), "SlideInEnviro", BANNER_SLIDE_IN_SECONDS);
 	}
 }

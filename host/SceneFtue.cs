@@ -40,7 +40,7 @@ public partial class SceneBuilder
 	/// </summary>
 	void BuildFtueHooks(ControllerFtue controller)
 	{
-		ScreenInRoom hud = FindInFacade<ScreenInRoom>();
+		ScreenInRoom hud = Find<ScreenInRoom>();
 		if (hud == null)
 		{
 			Debug.LogWarning("[SceneFtue] No ScreenInRoom under the canvas; the tutorial points at nothing.");
@@ -72,7 +72,7 @@ public partial class SceneBuilder
 	/// </summary>
 	void BuildFtueOverlay()
 	{
-		ScreenLayerFtue2 overlay = FindInFacade<ScreenLayerFtue2>();
+		ScreenLayerFtue2 overlay = Find<ScreenLayerFtue2>();
 		if (overlay == null)
 		{
 			Debug.LogWarning("[SceneFtue] No ScreenLayerFtue2 under the canvas; tutorial messages cannot show.");

@@ -66,8 +66,8 @@ public partial class SceneBuilder
 	{
 		GameObject prefab = LevelsPrefab("SpawnBush");
 		Animator animator = prefab.AddComponent<Animator>();
-		animator.AddStateClip(LEVELS_BUSH_STATE_GROW, LevelsClip("SpawnBush_Grow", LEVELS_BUSH_GROW_LENGTH, LEVELS_BUSH_GROW_SPAWN_TIME, "StartSpawn"));
-		animator.AddStateClip(LEVELS_BUSH_STATE_LEAVE, LevelsClip("SpawnBush_Leave", LEVELS_BUSH_LEAVE_LENGTH, LEVELS_BUSH_LEAVE_LENGTH, "Dispose"));
+		animator.AddStateClip(LEVELS_BUSH_STATE_GROW, NamedClip("SpawnBush_Grow", LEVELS_BUSH_GROW_LENGTH, "StartSpawn", LEVELS_BUSH_GROW_SPAWN_TIME));
+		animator.AddStateClip(LEVELS_BUSH_STATE_LEAVE, NamedClip("SpawnBush_Leave", LEVELS_BUSH_LEAVE_LENGTH, "Dispose", LEVELS_BUSH_LEAVE_LENGTH));
 		animator.AddBoolTransition(SpawnBush.ANIMBOOL_LEAVING, true, LEVELS_BUSH_STATE_LEAVE);
 		Add<SpawnBush>(prefab);
 		Resources.Register("SpawnBush", prefab);
@@ -137,17 +137,5 @@ public partial class SceneBuilder
 		GameObject prefab = new GameObject(name);
 		prefab.SetActive(false);
 		return prefab;
-	}
-
-	static AnimationClip LevelsClip(string name, float length, float eventTime, string eventFunction)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = length;
-		AnimationEvent animationEvent = new AnimationEvent();
-		animationEvent.time = eventTime;
-		animationEvent.functionName = eventFunction;
-		clip.AddEvent(animationEvent);
-		return clip;
 	}
 }

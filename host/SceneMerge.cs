@@ -48,7 +48,7 @@ public partial class SceneBuilder
 
 	void BuildShop(Monster[] monsters)
 	{
-		ScreenShop shop = FindInFacade<ScreenShop>();
+		ScreenShop shop = Find<ScreenShop>();
 		if (shop == null)
 		{
 			Debug.LogWarning("[SceneMerge] No ScreenShop under the canvas; the shop is not built.");
@@ -109,7 +109,7 @@ public partial class SceneBuilder
 
 	void BuildNommieDiscovered()
 	{
-		ScreenNommieDiscovered screen = FindInFacade<ScreenNommieDiscovered>();
+		ScreenNommieDiscovered screen = Find<ScreenNommieDiscovered>();
 		if (screen == null)
 		{
 			Debug.LogWarning("[SceneMerge] No ScreenNommieDiscovered under the canvas; it is not tuned.");
@@ -193,30 +193,5 @@ public partial class SceneBuilder
 			return null;
 		}
 		return data._monsterData._pMonsters;
-	}
-
-	T FindInFacade<T>() where T : Component
-	{
-		if (Facade == null)
-		{
-			return null;
-		}
-		T[] found = Facade.GetComponentsInChildren<T>(true);
-		return found.Length > 0 ? found[0] : null;
-	}
-
-	static Sprite NamedSprite(string name)
-	{
-		Sprite sprite = new Sprite();
-		sprite.name = name;
-		return sprite;
-	}
-
-	static AnimationClip NamedClip(string name, float length)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = length;
-		return clip;
 	}
 }

@@ -79,7 +79,7 @@ public partial class SceneBuilder
 		{
 			foreach (Hat hat in omNom._pHats)
 			{
-				SerializedFields.Set(hat, "_sprite", RewardsSprite("Hat_" + hat._pHatType));
+				SerializedFields.Set(hat, "_sprite", NamedSprite("Hat_" + hat._pHatType));
 			}
 		}
 
@@ -102,13 +102,13 @@ public partial class SceneBuilder
 		ClaimRewardSpeedBuff claim = Add<ClaimRewardSpeedBuff>(Make("ClaimRewardSpeedBuff", holder.transform, true));
 		RewardsFillTexts(claim);
 
-		SerializedFields.Set(claim, "_rewardSmall", RewardsSprite("RewardCoins"));
-		SerializedFields.Set(claim, "_rewardMedium", RewardsSprite("RewardGoldenPresent"));
-		SerializedFields.Set(claim, "_rewardLarge", RewardsSprite("RewardPremiumPresent"));
-		SerializedFields.Set(claim, "_rewardScreenCoinRays1Sprite", RewardsSprite("CoinRays1"));
-		SerializedFields.Set(claim, "_rewardScreenCoinRays2Sprite", RewardsSprite("CoinRays2"));
-		SerializedFields.Set(claim, "_rewardScreenPresentRays1Sprite", RewardsSprite("PresentRays1"));
-		SerializedFields.Set(claim, "_rewardScreenPresentRays2Sprite", RewardsSprite("PresentRays2"));
+		SerializedFields.Set(claim, "_rewardSmall", NamedSprite("RewardCoins"));
+		SerializedFields.Set(claim, "_rewardMedium", NamedSprite("RewardGoldenPresent"));
+		SerializedFields.Set(claim, "_rewardLarge", NamedSprite("RewardPremiumPresent"));
+		SerializedFields.Set(claim, "_rewardScreenCoinRays1Sprite", NamedSprite("CoinRays1"));
+		SerializedFields.Set(claim, "_rewardScreenCoinRays2Sprite", NamedSprite("CoinRays2"));
+		SerializedFields.Set(claim, "_rewardScreenPresentRays1Sprite", NamedSprite("PresentRays1"));
+		SerializedFields.Set(claim, "_rewardScreenPresentRays2Sprite", NamedSprite("PresentRays2"));
 
 		SerializedFields.Set(claim, "_rewardScreenAnimLength", 1f);
 		SerializedFields.Set(claim, "_rewardScreenBannerScale", RewardsPopCurve());
@@ -120,13 +120,13 @@ public partial class SceneBuilder
 		SerializedFields.Set(claim, "_rewardScreenCollectScale", RewardsPopCurve());
 		SerializedFields.Set(claim, "_rewardScreenCollectAlpha", RewardsFadeInCurve(0.6f, 0.9f));
 
-		RewardsButtonClip((Animation)SerializedFields.Get(claim, "_btnAnimation"), "BtnCollect");
+		SetClip((Animation)SerializedFields.Get(claim, "_btnAnimation"), "BtnCollect", REWARDS_BUTTON_CLIP_SECONDS);
 	}
 
 	/// <summary>Two goal lines, each with its text, progress and claim button; the title and keep-playing texts; the button clip.</summary>
 	void WireLevelComplete()
 	{
-		ScreenLevelComplete screen = RewardsFindScreen<ScreenLevelComplete>();
+		ScreenLevelComplete screen = Find<ScreenLevelComplete>();
 		if (screen == null)
 		{
 			return;
@@ -143,13 +143,13 @@ public partial class SceneBuilder
 		SerializedFields.Set(screen, "_dailyGoalsSlots", slots);
 
 		RewardsFillTexts(screen);
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_animation"), "LevelCompleteIn");
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_animationBtnNextLevel"), "BtnNextLevel");
+		SetClip((Animation)SerializedFields.Get(screen, "_animation"), "LevelCompleteIn", REWARDS_BUTTON_CLIP_SECONDS);
+		SetClip((Animation)SerializedFields.Get(screen, "_animationBtnNextLevel"), "BtnNextLevel", REWARDS_BUTTON_CLIP_SECONDS);
 	}
 
 	void WireHatUnlocked()
 	{
-		Screen_HatUnlocked screen = RewardsFindScreen<Screen_HatUnlocked>();
+		Screen_HatUnlocked screen = Find<Screen_HatUnlocked>();
 		if (screen == null)
 		{
 			return;
@@ -157,29 +157,29 @@ public partial class SceneBuilder
 
 		RewardsFillTexts(screen);
 		RewardsBannerCurves(screen);
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_equipButtonAnim"), "BtnEquip");
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_closeButtonAnim"), "BtnClose");
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_claimButtonAnim"), "BtnClaim");
+		SetClip((Animation)SerializedFields.Get(screen, "_equipButtonAnim"), "BtnEquip", REWARDS_BUTTON_CLIP_SECONDS);
+		SetClip((Animation)SerializedFields.Get(screen, "_closeButtonAnim"), "BtnClose", REWARDS_BUTTON_CLIP_SECONDS);
+		SetClip((Animation)SerializedFields.Get(screen, "_claimButtonAnim"), "BtnClaim", REWARDS_BUTTON_CLIP_SECONDS);
 	}
 
 	void WireGemPurchasePopup()
 	{
-		Screen_GemPurchasePopup screen = RewardsFindScreen<Screen_GemPurchasePopup>();
+		Screen_GemPurchasePopup screen = Find<Screen_GemPurchasePopup>();
 		if (screen == null)
 		{
 			return;
 		}
 
 		RewardsFillTexts(screen);
-		RewardsButtonClip(screen._animation, "GemPopupIn");
-		RewardsButtonClip(screen._animationButton, "BtnBuy");
-		RewardsButtonClip(screen._animationCloseButton, "BtnClose");
+		SetClip(screen._animation, "GemPopupIn", REWARDS_BUTTON_CLIP_SECONDS);
+		SetClip(screen._animationButton, "BtnBuy", REWARDS_BUTTON_CLIP_SECONDS);
+		SetClip(screen._animationCloseButton, "BtnClose", REWARDS_BUTTON_CLIP_SECONDS);
 	}
 
 	/// <summary>The reward elements of the level, welcome and super layouts (one per bundle item, each bouncing), texts, curves and clips.</summary>
 	void WireBundleOffer()
 	{
-		Screen_BundleOffer screen = RewardsFindScreen<Screen_BundleOffer>();
+		Screen_BundleOffer screen = Find<Screen_BundleOffer>();
 		if (screen == null)
 		{
 			return;
@@ -192,7 +192,7 @@ public partial class SceneBuilder
 		SerializedFields.Set(screen, "_welcomeBundleUIElements", RewardsBundleElements("Welcome", (RectTransform)SerializedFields.Get(screen, "_welcomeBundleContents")));
 		SerializedFields.Set(screen, "_superBundleUIElements", RewardsBundleElements("Super", (RectTransform)SerializedFields.Get(screen, "_superBundleContents")));
 
-		RewardsButtonClip((Animation)SerializedFields.Get(screen, "_purchaseButtonAnim"), "BtnPurchase");
+		SetClip((Animation)SerializedFields.Get(screen, "_purchaseButtonAnim"), "BtnPurchase", REWARDS_BUTTON_CLIP_SECONDS);
 	}
 
 	LevelBundleUIElement[] RewardsBundleElements(string layout, RectTransform contents)
@@ -203,7 +203,7 @@ public partial class SceneBuilder
 			ControllerBundles.eBundleItem item = REWARDS_BUNDLE_ELEMENT_ORDER[i];
 			GameObject elementObj = Make(layout + "Element_" + item, contents, true);
 			Animation bounce = elementObj.AddComponent<Animation>();
-			AnimationClip clip = RewardsClip("BundleElementBounce", REWARDS_ELEMENT_CLIP_SECONDS);
+			AnimationClip clip = NamedClip("BundleElementBounce", REWARDS_ELEMENT_CLIP_SECONDS);
 			bounce.AddClip(clip, clip.name);
 			bounce.clip = clip;
 			TMP_Text text = Make("Amount", elementObj.transform, true).AddComponent<TextMeshProUGUI>();
@@ -239,32 +239,6 @@ public partial class SceneBuilder
 		}
 	}
 
-	T RewardsFindScreen<T>() where T : Component
-	{
-		T[] found = Facade != null ? Facade.GetComponentsInChildren<T>(true) : new T[0];
-		if (found.Length == 0)
-		{
-			found = UICanvas != null ? UICanvas.GetComponentsInChildren<T>(true) : new T[0];
-		}
-		if (found.Length == 0)
-		{
-			Debug.LogWarning(DEBUG_LOG_PREFIX_REWARDS + "No " + typeof(T).Name + " under the canvas");
-			return null;
-		}
-		return found[0];
-	}
-
-	static void RewardsButtonClip(Animation animation, string clipName)
-	{
-		if (animation == null || animation.clip != null)
-		{
-			return;
-		}
-		AnimationClip clip = RewardsClip(clipName, REWARDS_BUTTON_CLIP_SECONDS);
-		animation.AddClip(clip, clipName);
-		animation.clip = clip;
-	}
-
 	/// <summary>Grows from nothing past full size and settles at 1.</summary>
 	static AnimationCurve RewardsPopCurve()
 	{
@@ -279,20 +253,5 @@ public partial class SceneBuilder
 			return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(end, 1f), new Keyframe(1f, 1f));
 		}
 		return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(start, 0f), new Keyframe(end, 1f), new Keyframe(1f, 1f));
-	}
-
-	static Sprite RewardsSprite(string name)
-	{
-		Sprite sprite = new Sprite();
-		sprite.name = name;
-		return sprite;
-	}
-
-	static AnimationClip RewardsClip(string name, float length)
-	{
-		AnimationClip clip = new AnimationClip();
-		clip.name = name;
-		clip.length = length;
-		return clip;
 	}
 }
