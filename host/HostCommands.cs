@@ -97,9 +97,9 @@ public class HostCommands
 	{
 		object instance;
 		Type type = Resolve(target, out instance, out string member);
-		MethodInfo method = type.GetMethods(ANY).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Count
+		MethodInfo method = type.GetMethods(ANY & ~BindingFlags.NonPublic).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Count
 			&& (instance != null || m.IsStatic))
-			?? type.GetMethods(ANY).FirstOrDefault(m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional) <= args.Count
+			?? type.GetMethods(ANY & ~BindingFlags.NonPublic).FirstOrDefault(m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional) <= args.Count
 			&& m.GetParameters().Length >= args.Count && (instance != null || m.IsStatic));
 		object result;
 		if (method != null)

@@ -149,6 +149,7 @@ public class RewardTests
 			run.Do("wait 3");
 			Assert.Contains("Play GuiPurchaseFail", run.Log);
 			Assert.Contains("Exit complete Screen_GemPurchasePopup", run.Log);
+			Assert.ThrowsAny<Exception>(() => run.Do("call ControllerIAP.GrantProduct gems_pack_6"));
 			Assert.Contains("screen=ScreenInRoom level=1 coins=50 gems=20", run.Do("where"));
 		}
 	}
