@@ -125,13 +125,13 @@ public class GameBoard : MonoBehaviour
         switch (reward)
         {
             case eChestRewards.COINS:
-                ControllerCurrency.CoinsAdd(Math.Floor(value / CHEST_SHARES_COINS_DUST) * n, eEventReasonCurrencySoftGain.TREASURE_CHEST, currencyType);
+                ControllerCurrency.CoinsAdd(Math.Floor(value / CHEST_SHARES_COINS_DUST * n), eEventReasonCurrencySoftGain.TREASURE_CHEST, currencyType);
                 break;
             case eChestRewards.DUST:
-                ControllerCurrency.DustsAdd((ulong)(Math.Floor(value / CHEST_SHARES_COINS_DUST) * n), eEventReasonCurrencySoftGain.TREASURE_CHEST, currencyType);
+                ControllerCurrency.DustsAdd((ulong)Math.Floor(value / CHEST_SHARES_COINS_DUST * n), eEventReasonCurrencySoftGain.TREASURE_CHEST, currencyType);
                 break;
             case eChestRewards.DIAMOND:
-                ControllerCurrency.GemsAdd((ulong)(Math.Floor(value / CHEST_SHARES_DIAMOND) * n), currencyType);
+                ControllerCurrency.GemsAdd((ulong)Math.Floor(value / CHEST_SHARES_DIAMOND * n), currencyType);
                 break;
             case eChestRewards.GEMS:
                 ControllerCurrency.GemsAdd((ulong)(Math.Floor(value) * n), currencyType);

@@ -554,7 +554,7 @@ public class Screen_ChestNothingFree : ScreenBaseProject
 
       
             // The base value is fetched once. Each case below then adjusts it for display: gems
-            // are fixed at 5, and coins and dust are divided by 3. For example, a base value of
+            // are fixed at 5, coins and dust are divided by 3, diamonds by 5. For example, a base value of
             // 300 coins is shown as 100 and becomes 300 again after SwitchToCollect multiplies by
             // 3.
             double rewardToSetUp = GameData._pInstance.GetChestRewardValue(TreasureChestController._currentReward, true);

@@ -83,10 +83,10 @@ public class ChestTests
 		}
 		using (GameRun run = Floating("DUST", prefs, false))
 		{
-			run.Do(Tap, "wait 1", Pop + "OnVideoAdPressed", Pop + "OnCollectPressed");
+			run.Do("call ControllerLevel.IncrementLevel", Tap, "wait 1", Pop + "OnVideoAdPressed", Pop + "OnCollectPressed");
 			Assert.Contains("placement=chest_bonus, action=watch_ad", run.Log);
 			Assert.DoesNotContain("ScreenLayer_Darken", run.Do("wait 3", "where"));
-			Assert.Equal(60UL, ControllerCurrency._pDusts);
+			Assert.Equal(61UL, ControllerCurrency._pDusts); // level 2: the popup shows 31
 		}
 	}
 
