@@ -34,9 +34,11 @@ public class EnvironmentTheme
     private const string NAME_CHARACTERS = "Characters";
 
     /// <summary>
-    /// Units per second that pieces travel during a level change: 33 units take 3 seconds.
+    /// Units per second that pieces travel during a level change: 33 units take just over 1.8
+    /// seconds, within the shortest lighting fade of the theme data (2 seconds), so the new theme
+    /// set when the move ends still reaches the HUD, which ControllerEnviroMill tints during fades.
     /// </summary>
-    private const float SPEED_PIECE_MOVE = 11f;
+    private const float SPEED_PIECE_MOVE = 18f;
 
     /// <summary>
     /// Shortest lighting fade, so the inverse duration stays finite.

@@ -174,6 +174,7 @@ public class EnvironmentTests
 			Assert.Contains("theme blend to use: WINTER_TO_SUMMER", run.Log);
 			Assert.Contains("shows \"Summer 2-1\"", run.Log);
 			Assert.Equal(eEnviroTheme.SUMMER_DAY, ControllerEnviroMill._pInstance._pThemeCurrent);
+			Assert.Equal(eEnviroTheme.SUMMER_DAY, run.Get<eEnviroTheme>("_theme", ScreenInRoom._pInstance));
 		}
 	}
 
