@@ -179,7 +179,7 @@ public partial class SceneBuilder
 			// The nommie's actor in the play area (MergeManager creates one for each nommie on the board).
 			GameObject actor = new GameObject(monsters[i]._pPrefabName);
 			actor.SetActive(false);
-			actor.AddComponent<MirevexActor.ActorLogicBase>();
+			SerializedFields.Set(actor.AddComponent<ActorLogicMonster>(), "_monsterLevel", i);
 			Resources.Register(monsters[i]._pPrefabName, actor);
 		}
 	}

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using Facades;
@@ -41,9 +42,21 @@ public class LevelTests
 
 	static int Alive() { return ActorDataEnemy._pListEnemys.Count(e => e && e._pIsAlive && !e._pIsBoss); }
 
-	[Fact]
-	public void FruitWaveCountsFromDataFillsSquadAndClearingShowsLevelCompleteThenNextLevel()
+	/// <summary>Buys level-0 nommies in the shop, then only waits until the level-complete popup shows; returns the seconds waited.</summary>
+	static int PlayWithNommies(GameRun run, int nommies)
 	{
+		run.Do("call ScreenInRoom.OnShopButtonPressed");
+		for (int i = 0; i < nommies; i++) run.Do("call ShopSlot[0].OnBtnPurchase");
+		run.Do("call ScreenShop.BtnExit");
+		int seconds = 0;
+		for (; seconds < 900 && !run.Do("where").Contains("screen=ScreenLevelComplete"); seconds += 5) run.Do("wait 5");
+		return seconds;
+	}
+
+	[Fact]
+	public void FruitWaveFromDataIsEatenByNommiesSoTheLevelEndsInPlayAndEatenFruitPaysGold()
+	{
+		int alone;
 		using (GameRun run = new GameRun())
 		{
 			string where = run.Do("wait 30", "where");
@@ -52,14 +65,24 @@ public class LevelTests
 			Assert.Equal(12, Alive()); // bushes stop at the enemy squad's maximum
 			ActorLogicEnemy fruit = ActorDataEnemy._pListEnemys[0];
 			Assert.Equal(GameData._pInstance.GetEnemy(fruit._pEnemyIndex, false)._pHitPoints, fruit._pHealth);
-			fruit.TakeDamage(fruit._pHealth - 1, fruit._pPosition, Vector3.up, 7, false);
-			Assert.True(fruit._pIsAlive && fruit._pHealthNormalised < 1f);
-			Assert.Equal(0, run.Get<int>("_numEnemiesKilledInLevel", ControllerWaves._pInstance));
-			Assert.Equal(15, Kill(run));
-			run.Do("wait 2");
-			Assert.Equal(15, GameBoard._pInstance._pFruitsEaten);
+			alone = PlayWithNommies(run, 1);
 			Assert.Contains("screen=ScreenLevelComplete level=1", run.Do("where"));
+			Assert.Equal(15, GameBoard._pInstance._pFruitsEaten);
+			// One nommie bites one fruit at a time, so each fruit it bit was eaten whole: its hit points
+			// times its gold per hit point, plus its gold on death, times the nommie's multiplier.
+			double gold = 0;
+			foreach (Match kill in Regex.Matches(run.Log, @"Enemy (\w+)\(Clone\) killed by \d+"))
+			{
+				Enemy eaten = GameData._pInstance._enemyData._pEnemies.First(e => e._pPrefabName == kill.Groups[1].Value);
+				gold += eaten._pHitPoints * eaten._pGoldPerHp + eaten._pGoldOnDeath;
+			}
+			Assert.Equal(50 - 8 + gold * GameData._pInstance.GetMonster(0)._pCurrencyMultiplier, ControllerCurrency._pCoins, 3);
 			Assert.Contains("screen=ScreenInRoom level=2", run.Do("call ScreenLevelComplete.onBtnExit", "wait 8", "where"));
+		}
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 30");
+			Assert.InRange(PlayWithNommies(run, 2), 5, alone * 3 / 4);
 		}
 	}
 
@@ -146,7 +169,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ClearingABossLevelSummonsTheBossWhoseKillShowsHatUnlockedThenNextLevel()
+	public void ClearingABossLevelSummonsTheBossWhomNommiesEatAndItsKillShowsHatUnlockedThenNextLevel()
 	{
 		using (GameRun run = AtLevel(5))
 		{
@@ -156,7 +179,9 @@ public class LevelTests
 			Assert.Contains("[BossPortal] Opened", run.Log);
 			Assert.True(ControllerBoss._pIsBossActive);
 			Assert.Contains("Message M_FRUIT_BOSS", run.Log);
-			Assert.Contains("screen=Screen_HatUnlocked level=5", run.Do("debug \"BOSS CONTROL\" KILL", "wait 1", "where"));
+			for (int i = 0; i < 4; i++) run.Do("call MergeManager.ShopRewardNom 6");
+			Assert.Contains("screen=Screen_HatUnlocked level=5", run.Do("wait 15", "where"));
+			Assert.Matches(@"Boss \S+ killed by \d+", run.Log);
 			Assert.Equal(1, GameBoard._pInstance._pBossesKilled);
 			Assert.False(FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS));
 			Assert.Contains("screen=ScreenInRoom level=6", run.Do("call Screen_HatUnlocked.OnClaimBtn", "wait 8", "where"));

@@ -10,6 +10,8 @@ public class MergeShopTests
 	static string State(GameRun run, int i) { return run.Get<ShopSlot.eShopSlotState>("_shopSlotState", Shop(run)[i]).ToString(); }
 	static string Text(GameRun run, int i, string f) { return run.Get<TMPro.TMP_Text>(f, Shop(run)[i]).text; }
 	static int Count(string log, string text) { return Regex.Matches(log, Regex.Escape(text)).Count; }
+	// Sent before the first frame: the level gets no fruit, so the nommies placed eat nothing and coins change only by the shop.
+	const string NO_FRUIT = "call GameFeaturePermissions.SetPermission SPAWN_FRUIT false";
 
 	[Fact]
 	public void ShopCoinPurchasePlacesNommieAndPays()
@@ -18,7 +20,7 @@ public class MergeShopTests
 		{
 			int bought = -1;
 			ShopSlot._OnNomShopPurchaseCoins = i => bought = i;
-			run.Do("wait 20", "show ScreenShop", "wait 0.5");
+			run.Do(NO_FRUIT, "wait 20", "show ScreenShop", "wait 0.5");
 			Assert.Equal("COIN_PURCHASE", State(run, 0));
 			Assert.Equal("COIN_PURCHASE", State(run, 1));
 			Assert.Equal("LOCKED", State(run, 2));
@@ -42,7 +44,7 @@ public class MergeShopTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Do("wait 20", "show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1",
+			run.Do(NO_FRUIT, "wait 20", "show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1",
 				"call ShopSlot[1].OnBtnPurchase", "wait 0.1");
 			Assert.Equal("COIN_PURCHASE", State(run, 0));
 			string where = run.Do("call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
@@ -51,7 +53,7 @@ public class MergeShopTests
 			Assert.Equal(MergeSlot.eMergeSlotState.EMPTY, Slots(run)[2]._state);
 			// The board and the raised price are kept over a restart.
 			run.Restart();
-			where = run.Do("wait 20", "call ControllerCurrency.CoinsAdd 10 GAMEPLAY FREE", "show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
+			where = run.Do(NO_FRUIT, "wait 20", "call ControllerCurrency.CoinsAdd 10 GAMEPLAY FREE", "show ScreenShop", "wait 0.5", "call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
 			Assert.Equal(1, Slots(run)[1]._pLevel);
 			Assert.Contains("coins=3 ", where);
 			Assert.Equal(0, Slots(run)[2]._pLevel);
@@ -95,7 +97,7 @@ public class MergeShopTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Do("wait 20");
+			run.Do(NO_FRUIT, "wait 20");
 			for (int i = 0; i < 12; i++)
 			{
 				run.Do("call MergeManager.ShopRewardNom " + (i / 11));

@@ -7,6 +7,8 @@ namespace MirevexActor
     {
         const string DEBUG_LOG_PREFIX = "[ActorDataBase] ";
 
+        static int _nextActorId = 0;
+
         #region Public_Methods
 
         /// <summary>
@@ -35,6 +37,7 @@ namespace MirevexActor
             }
 
             Debug.Log(DEBUG_LOG_PREFIX + "Created " + actor.GetType().Name + " from " + prefabName + " at " + pos);
+            actor._pActorId = _nextActorId++;
             actor.OnSpawn();
             return actor;
         }

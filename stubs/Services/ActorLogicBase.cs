@@ -7,6 +7,11 @@ namespace MirevexActor
     {
         const string DEBUG_LOG_PREFIX = "[ActorLogicBase] ";
 
+        /// <summary>
+        /// The actor's id: CreateActor numbers the actors it makes from 0 up; -1 for one it did not make.
+        /// </summary>
+        public int _pActorId { get; internal set; } = -1;
+
         #region Public_Methods
 
         /// <summary>
