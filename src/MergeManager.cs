@@ -6,8 +6,8 @@ using UnityEngine;
 /// The merge board: its slots, what they hold, and the shop's way onto it. A nommie bought in the
 /// shop (coins, dust or gems) or rewarded is placed in the first empty slot; every level placed
 /// counts as seen. The board and the number of coin purchases of each level are saved, and each
-/// coin purchase of a level raises that level's price by the monster's multiplier. It owns the merge
-/// reminder and updates it every frame.
+/// coin purchase of a level raises that level's price by the monster's multiplier. Two nommies of a
+/// level merge into one of the next level. It owns the merge reminder and updates it every frame.
 /// </summary>
 public class MergeManager : MonoBehaviour
 {
@@ -36,6 +36,11 @@ public class MergeManager : MonoBehaviour
 	private ControllerMergeReminder _mergeReminder;
 
 	/// <summary>
+	/// The actor in the play area of each slot's nommie, by slot index.
+	/// </summary>
+	private MirevexActor.ActorLogicBase[] _slotActors;
+
+	/// <summary>
 	/// Slot counts per level, reused by FindHighestIndexSlotsToMerge every frame.
 	/// </summary>
 	private readonly Dictionary<int, int> _levelCounts = new Dictionary<int, int>();
@@ -51,6 +56,7 @@ public class MergeManager : MonoBehaviour
 			_mergeSlots = GetComponentsInChildren<MergeSlot>(true);
 		}
 
+		_slotActors = new MirevexActor.ActorLogicBase[_mergeSlots.Length];
 		_mergeReminder = new ControllerMergeReminder(this);
 	}
 
@@ -166,6 +172,41 @@ public class MergeManager : MonoBehaviour
 
 		Debug.Log(DEBUG_LOG_PREFIX + "Rewarded level " + level);
 		PlaceNommie(level);
+	}
+
+	/// <summary>
+	/// Drops the nommie of slot from onto slot to: two different slots holding the same level below the
+	/// top level merge into one nommie of the next level in slot to, and slot from empties; their two
+	/// actors give way to one of the new level. A level never seen before opens the discovery screen.
+	/// Anything else is refused and changes nothing.
+	/// </summary>
+	public void MergeNommies(int from, int to)
+	{
+		MergeSlot source = _mergeSlots[from];
+		MergeSlot target = _mergeSlots[to];
+		if (from == to || source._state != MergeSlot.eMergeSlotState.OCCUPIED || target._state != MergeSlot.eMergeSlotState.OCCUPIED
+			|| source._pLevel != target._pLevel || source._pLevel >= MaxMonsterLevel())
+		{
+			Debug.Log(DEBUG_LOG_PREFIX + "Slots " + from + " and " + to + " cannot merge");
+			return;
+		}
+
+		int level = source._pLevel + 1;
+		bool isNewLevel = level > ControllerLevel._pHighestMonsterIndexSeen;
+		source.Clear();
+		target.SetNommie(level);
+		_slotActors[from].ReturnActor();
+		_slotActors[to].ReturnActor();
+		OnNommieLevelPlaced(level);
+		_slotActors[to] = CreateMonsterActor(level);
+		SaveBoard();
+		Debug.Log(DEBUG_LOG_PREFIX + "Merged slots " + from + " and " + to + " into level " + level);
+
+		if (isNewLevel)
+		{
+			ScreenNommieDiscovered._pInstance._pLevel = level;
+			Facades<ScreenFacade>.Instance.ShowPopupOverlay(ScreenNommieDiscovered._pInstance);
+		}
 	}
 
 	/// <summary>
@@ -305,7 +346,7 @@ public class MergeManager : MonoBehaviour
 
 		slot.SetNommie(level);
 		OnNommieLevelPlaced(level);
-		CreateMonsterActor(level);
+		_slotActors[Array.IndexOf(_mergeSlots, slot)] = CreateMonsterActor(level);
 		SaveBoard();
 	}
 
@@ -324,14 +365,16 @@ public class MergeManager : MonoBehaviour
 	/// <summary>
 	/// A nommie on the board also walks the play area: its actor joins the monster squad under ControllerWaves' "Nommers".
 	/// </summary>
-	private void CreateMonsterActor(int level)
+	private MirevexActor.ActorLogicBase CreateMonsterActor(int level)
 	{
 		Monster monster = GameData._pInstance.GetMonster(level);
-		if (monster != null)
+		if (monster == null)
 		{
-			Vector3 position = new Vector3(UnityEngine.Random.Range(-3f, 3f), 0f, UnityEngine.Random.Range(-3f, 3f));
-			MirevexActor.ActorDataBase.CreateActor(monster._pPrefabName, position, Quaternion.identity, ControllerWaves._pMonstersParentTrans);
+			return null;
 		}
+
+		Vector3 position = new Vector3(UnityEngine.Random.Range(-3f, 3f), 0f, UnityEngine.Random.Range(-3f, 3f));
+		return MirevexActor.ActorDataBase.CreateActor(monster._pPrefabName, position, Quaternion.identity, ControllerWaves._pMonstersParentTrans);
 	}
 
 	private void SaveBoard()
@@ -366,7 +409,7 @@ public class MergeManager : MonoBehaviour
 			{
 				slot.SetNommie(level);
 				OnNommieLevelPlaced(level);
-				CreateMonsterActor(level);
+				_slotActors[i] = CreateMonsterActor(level);
 			}
 		}
 	}

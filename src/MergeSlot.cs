@@ -110,6 +110,22 @@ public class MergeSlot : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Empties the slot and hides its icon.
+	/// </summary>
+	public void Clear()
+	{
+		_level = -1;
+		_state = eMergeSlotState.EMPTY;
+
+		if (_imgSlotTransform != null)
+		{
+			_imgSlotTransform.gameObject.SetActive(false);
+		}
+
+		Debug.Log(DEBUG_LOG_PREFIX + name + " is empty");
+	}
+
+	/// <summary>
 	/// One swell of the slot image, restarting if a pulse is already running.
 	/// </summary>
 	public void ShinePulse()

@@ -1,3 +1,5 @@
+using Facades;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -216,6 +218,39 @@ public class MergeShopTests
 			Assert.Contains("screen=ScreenInRoom", where);
 			Assert.Contains("interstitial_watched {trigger=popup_closed, location=monster_unlock}", run.Log);
 			Assert.DoesNotContain("Exception", run.Log);
+		}
+	}
+	[Fact]
+	public void TwoNommiesOfALevelMergeIntoTheNextAndANewLevelOpensTheDiscoveredScreen()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do(NO_FRUIT, "wait 20", "call ScreenInRoom.OnShopButtonPressed");
+			for (int i = 0; i < 4; i++) run.Do("call ShopSlot[0].OnBtnPurchase");
+			run.Do("call ScreenShop.BtnExit", "wait 10");
+			Assert.Contains("MergeSlot0 shine pulse (nommie level 0)", run.Log);
+			run.Do("call MergeManager.MergeNommies 0 1", "wait 1.5");
+			Assert.Equal(MergeSlot.eMergeSlotState.EMPTY, Slots(run)[0]._state);
+			Assert.Equal(1, Slots(run)[1]._pLevel);
+			Assert.Contains("screen=ScreenNommieDiscovered", run.Do("where"));
+			Assert.Equal("2", ScreenNommieDiscovered._pInstance._textMonsterLevel.text);
+			Assert.Contains("screen=ScreenInRoom", run.Do("call ScreenNommieDiscovered.BtnContinue", "wait 2", "where"));
+			// Refused: an empty slot, the same slot twice, two different levels.
+			run.Do("call MergeManager.MergeNommies 0 1", "call MergeManager.MergeNommies 1 1", "call MergeManager.MergeNommies 1 2");
+			Assert.Equal(new[] { -1, 1, 0, 0 }, Slots(run).Take(4).Select(slot => slot._pLevel));
+			// A second level 1 is no discovery; the two level 1s give level 2, which is.
+			run.Do("call MergeManager.MergeNommies 2 3", "wait 1.5");
+			Assert.Equal(1, Count(run.Log, "Show ScreenNommieDiscovered"));
+			run.Do("call MergeManager.MergeNommies 1 3", "wait 1.5");
+			Assert.Equal(2, Count(run.Log, "Show ScreenNommieDiscovered"));
+			Assert.Equal(2, Slots(run)[3]._pLevel);
+			Assert.Equal(1, SquadController._pSquadMonster._pNumMembers);
+			int mark = run.Log.Length;
+			run.Do("call ScreenNommieDiscovered.BtnContinue", "wait 10");
+			Assert.DoesNotContain("shine pulse", run.Log.Substring(mark));
+			run.Restart();
+			run.Do(NO_FRUIT, "wait 20", "call MergeManager.ShopRewardNom 11", "call MergeManager.ShopRewardNom 11", "call MergeManager.MergeNommies 0 1");
+			Assert.Equal(new[] { 11, 11, -1, 2 }, Slots(run).Take(4).Select(slot => slot._pLevel));
 		}
 	}
 }
