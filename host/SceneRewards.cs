@@ -1,4 +1,4 @@
-// The rewards and purchases as the Unity scene held them: the daily missions, achievements, Om Nom's hats,
+// The rewards and purchases as the Unity scene held them: the daily missions, achievements, the character's hats,
 // bundle, store, upgrades and advert controllers with their data; the gem shop, bundles and achievements put
 // onto GameData; the speed-boost reward panel under the canvas; and what the level-complete, hat-unlocked,
 // gem-purchase and bundle-offer screens need beyond the automatic wiring (goal slots, texts, curves, button

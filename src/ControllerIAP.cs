@@ -6,14 +6,13 @@ using UnityEngine;
 /// The game's side of in-app purchases: checks that the store can be reached, hands a purchase on
 /// to the store (PurchaseFacade) and, only when the store reports it paid, grants what the product
 /// holds: a gem pack's gems, or a bundle's items (gems, gift nommies on the merge board, hours of
-/// earnings in coins, no ads). Every paid product is also counted in PlayerPrefs.
+/// earnings in coins, no ads).
 /// </summary>
 public class ControllerIAP : MonoBehaviour
 {
     #region Constants
 
     private const string DEBUG_LOG_PREFIX = "[ControllerIAP] ";
-    private const string PREFS_KEY_PURCHASED = "CIAP_PURCHASED_";   // + product id -> times paid
 
     private const float SECONDS_PER_HOUR = 3600f;
 
@@ -120,11 +119,6 @@ public class ControllerIAP : MonoBehaviour
         });
     }
 
-    public int GetTimesPurchased(string productId)
-    {
-        return PlayerPrefs.GetInt(PREFS_KEY_PURCHASED + productId, 0);
-    }
-
     #endregion
 
     #region Private_Methods
@@ -134,9 +128,6 @@ public class ControllerIAP : MonoBehaviour
     /// </summary>
     private void GrantProduct(string productId)
     {
-        PlayerPrefs.SetInt(PREFS_KEY_PURCHASED + productId, GetTimesPurchased(productId) + 1);
-        PlayerPrefs.Save();
-
         GameData gameData = GameData._pInstance;
         if (gameData == null)
         {
@@ -160,7 +151,7 @@ public class ControllerIAP : MonoBehaviour
 
         if (gameData._bundles != null && gameData._bundles.IsGoldStatueProduct(productId))
         {
-            // the golden statue is the purchase itself; its record is the count above
+            // the golden statue is the purchase itself
             Debug.Log(DEBUG_LOG_PREFIX + "Golden statue bought: " + productId);
             return;
         }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One hat Om Nom can wear: its type, its picture and the localisation key of its name.
+/// One hat the character can wear: its type, its picture and the localisation key of its name.
 /// </summary>
 [Serializable]
 public class Hat

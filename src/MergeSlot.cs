@@ -37,10 +37,6 @@ public class MergeSlot : MonoBehaviour
 	}
 
 	private float _shinePulseTime = -1.0f;
-	public bool _pIsPulsing
-	{
-		get { return _shinePulseTime >= 0.0f; }
-	}
 
 	private Transform _imgSlotTransform;
 	private Image _imgSlot;

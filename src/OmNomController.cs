@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Om Nom's hats: which are unlocked and which one he wears, kept in PlayerPrefs. A boss kill
-/// unlocks a random locked hat when Om Nom and customisation are active; that hat is remembered as
+/// The character's hats: which are unlocked and which one it wears, kept in PlayerPrefs. A boss kill
+/// unlocks a random locked hat when the character and customisation are active; that hat is remembered as
 /// the last random unlock for the hat-unlocked screen.
 /// </summary>
 public class OmNomController : MonoBehaviour
@@ -40,14 +40,6 @@ public class OmNomController : MonoBehaviour
     }
 
     public Hat[] _pHats { get { return _hats; } }
-
-    /// <summary>
-    /// The hat Om Nom wears, INVALID for none.
-    /// </summary>
-    public Hat.eHatType _pCurrentHatType
-    {
-        get { return (Hat.eHatType)PlayerPrefs.GetInt(PREFS_KEY_HAT_WORN, (int)Hat.eHatType.INVALID); }
-    }
 
     #endregion
 
@@ -115,7 +107,7 @@ public class OmNomController : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts an unlocked hat on Om Nom (INVALID takes it off); a locked hat is refused.
+    /// Puts an unlocked hat on the character (INVALID takes it off); a locked hat is refused.
     /// </summary>
     public void SetHat(Hat.eHatType hatType)
     {
@@ -132,7 +124,7 @@ public class OmNomController : MonoBehaviour
     }
 
     /// <summary>
-    /// The boss-kill reward: when Om Nom and customisation are active, unlocks a random locked hat,
+    /// The boss-kill reward: when the character and customisation are active, unlocks a random locked hat,
     /// remembers it as the last random unlock and returns it. Returns INVALID (and leaves the boss
     /// reward to coins) when customisation is off or every hat is already unlocked.
     /// </summary>

@@ -2,15 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The game's own rules around interstitial adverts: after an offer screen closes the next
-/// interstitial is held back for a while, and a bought no-ads item stops them for good (kept in
-/// PlayerPrefs).
+/// interstitial is held back for a while; a bought no-ads item is reported here.
 /// </summary>
 public class ProjectAdFacade : MonoBehaviour
 {
     #region Constants
 
     private const string DEBUG_LOG_PREFIX = "[ProjectAdFacade] ";
-    private const string PREFS_KEY_ADS_REMOVED = "PAF_ADS_REMOVED";
 
     #endregion
 
@@ -60,12 +58,10 @@ public class ProjectAdFacade : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops interstitials for good (a bought no-ads item).
+    /// A bought no-ads item.
     /// </summary>
     public void RemoveAds()
     {
-        PlayerPrefs.SetInt(PREFS_KEY_ADS_REMOVED, 1);
-        PlayerPrefs.Save();
         Debug.Log(DEBUG_LOG_PREFIX + "Ads removed");
     }
 

@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class Screen_Chest : ScreenBaseProject
 {
-	private const string DEBUG_LOG_PREFIX = "[Screen_Chest] ";
-
 	/// <summary>
 	/// Raised when a chest reward screen closes.
 	/// </summary>
@@ -36,13 +34,6 @@ public class Screen_Chest : ScreenBaseProject
 	#endregion
 
 	#region ScreenBase
-
-	protected override void OnShowScreen()
-	{
-		base.OnShowScreen();
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Chest reward screen shown");
-	}
 
 	protected override void OnExitScreen()
 	{

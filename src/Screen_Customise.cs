@@ -1,13 +1,9 @@
-using UnityEngine;
-
 /// <summary>
-/// The customisation popup, where Om Nom's unlocked hats are chosen. It closes with BtnClose or
+/// The customisation popup, where the character's unlocked hats are chosen. It closes with BtnClose or
 /// the back button.
 /// </summary>
 public class Screen_Customise : ScreenBaseProject
 {
-	private const string DEBUG_LOG_PREFIX = "[Screen_Customise] ";
-
 	private static Screen_Customise _instance;
 
 	public static Screen_Customise _pInstance
@@ -30,13 +26,6 @@ public class Screen_Customise : ScreenBaseProject
 	#endregion
 
 	#region ScreenBase
-
-	protected override void OnShowScreen()
-	{
-		base.OnShowScreen();
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Customisation shown");
-	}
 
 	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
 	{

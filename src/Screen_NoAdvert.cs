@@ -1,13 +1,9 @@
-using UnityEngine;
-
 /// <summary>
 /// The popup telling the player that no video advert is available right now. It closes with
 /// BtnClose or the back button.
 /// </summary>
 public class Screen_NoAdvert : ScreenBaseProject
 {
-	private const string DEBUG_LOG_PREFIX = "[Screen_NoAdvert] ";
-
 	private static Screen_NoAdvert _instance;
 
 	public static Screen_NoAdvert _pInstance
@@ -30,13 +26,6 @@ public class Screen_NoAdvert : ScreenBaseProject
 	#endregion
 
 	#region ScreenBase
-
-	protected override void OnShowScreen()
-	{
-		base.OnShowScreen();
-
-		Debug.Log(DEBUG_LOG_PREFIX + "No advert available");
-	}
 
 	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
 	{

@@ -17,7 +17,6 @@ public class Screen_PremiumShop : ScreenBaseProject
 	private static Screen_PremiumShop _instance;
 
 	private Camera _uiCamera = null;
-	private int _snapElementIndex;
 
 	public static Screen_PremiumShop _pInstance
 	{
@@ -45,13 +44,6 @@ public class Screen_PremiumShop : ScreenBaseProject
 
 	#region ScreenBase
 
-	protected override void OnShowScreen()
-	{
-		base.OnShowScreen();
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Shown at element " + _snapElementIndex);
-	}
-
 	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
 	{
 		if (isHandled)
@@ -69,9 +61,7 @@ public class Screen_PremiumShop : ScreenBaseProject
 
 	private void SnapToElementIndex(int index)
 	{
-		_snapElementIndex = Mathf.Max(0, index);
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Snap to element " + _snapElementIndex);
+		Debug.Log(DEBUG_LOG_PREFIX + "Snap to element " + Mathf.Max(0, index));
 	}
 
 	#endregion

@@ -1,13 +1,9 @@
-using UnityEngine;
-
 /// <summary>
 /// The spinner shown while a store purchase is pending. The purchase's caller ends its flow when the
 /// store answers; the back button does nothing meanwhile.
 /// </summary>
 public class Screen_PurchaseSpinner : ScreenBaseProject
 {
-	private const string DEBUG_LOG_PREFIX = "[Screen_PurchaseSpinner] ";
-
 	private static Screen_PurchaseSpinner _instance;
 
 	public static Screen_PurchaseSpinner _pInstance
@@ -16,20 +12,6 @@ public class Screen_PurchaseSpinner : ScreenBaseProject
 	}
 
 	#region ScreenBase
-
-	protected override void OnShowScreen()
-	{
-		base.OnShowScreen();
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Waiting for the store");
-	}
-
-	protected override void OnExitScreen()
-	{
-		base.OnExitScreen();
-
-		Debug.Log(DEBUG_LOG_PREFIX + "Store answered");
-	}
 
 	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
 	{

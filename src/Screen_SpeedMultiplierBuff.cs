@@ -13,7 +13,6 @@ public class Screen_SpeedMultiplierBuff : MonoBehaviour
         LARGE,
     }
 
-    private const string DEBUG_LOG_PREFIX = "[Screen_SpeedMultiplierBuff] ";
 
     private static Screen_SpeedMultiplierBuff _instance;
 
@@ -27,11 +26,6 @@ public class Screen_SpeedMultiplierBuff : MonoBehaviour
     public eEventCurrencyType _pCurrentPaymentMethod
     {
         get { return _currentPaymentMethod; }
-        set
-        {
-            _currentPaymentMethod = value;
-            Debug.Log(DEBUG_LOG_PREFIX + "Payment method: " + value);
-        }
     }
 
     #region MonoBehaviour

@@ -9,11 +9,6 @@ public static class SplashScreen
 
 	private static bool _isShowing;
 
-	public static bool _pIsShowing
-	{
-		get { return _isShowing; }
-	}
-
 	#region Public_Methods
 
 	/// <summary>

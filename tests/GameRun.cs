@@ -8,7 +8,6 @@ using Xunit;
 
 public sealed class GameRun : IDisposable
 {
-	static readonly object _lock = new object();
 	readonly TextWriter _console = Console.Out;
 	readonly StringWriter _log = new StringWriter();
 	HostCommands _commands;

@@ -161,7 +161,7 @@ public class LevelTests
 			run.Do("wait 0.6");
 			Assert.True(ActorDataEnemy._pListEnemys.Count > count);
 			Vector3 d = ActorDataEnemy._pListEnemys.Last()._pTargetPos - bush.transform.position;
-			Assert.Equal(1.25f, new Vector2(d.x, d.z).magnitude, 2);
+			Assert.Equal(1.25f, Vector3.Distance(new Vector3(d.x, 0f, d.z), Vector3.zero), 2);
 			Assert.True(bush, "still there before it leaves");
 			run.Do("wait 1.5");
 			Assert.False(bush, "disposed after leaving");

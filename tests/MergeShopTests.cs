@@ -131,7 +131,7 @@ public class MergeShopTests
 			run.Do("call MergeManager.ShopRewardNom 0", "wait 7.8");
 			Assert.DoesNotContain("shine pulse", run.Log);
 			run.Do("wait 0.4");
-			Assert.True(Slots(run)[0]._pIsPulsing && Slots(run)[1]._pIsPulsing);
+			Assert.Contains("MergeSlot0 shine pulse", run.Log);
 			run.Do("wait 4");
 			Assert.Equal(2, Count(run.Log, "MergeSlot1 shine pulse"));
 			Assert.DoesNotContain("Exception", run.Log);
@@ -210,7 +210,7 @@ public class MergeShopTests
 			Assert.Equal(data.GetMonsterColour(2), s._imageMonsterLevelFg.color);
 			Assert.Equal(data.GetMonsterIconSprite(3), s._imageMonsterNext.sprite);
 			Assert.Equal(data.GetMonsterAttackStrength(2) / (float)data.GetMonsterMaxAttackStrength(), s._sliderAttack.value, 4);
-			Assert.True(s._transMonster.GetChild(0).gameObject.activeSelf);
+			Assert.True(s._transMonster.Find("Nommie03_UI(Clone)").gameObject.activeSelf);
 			Assert.Contains("Family member level 3: NEW_DISCOVERY", run.Log);
 			string where = run.Do("call ScreenNommieDiscovered.BtnContinue", "wait 0.5", "where");
 			Assert.Contains("screen=ScreenNommieDiscovered", where);

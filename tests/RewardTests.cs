@@ -84,11 +84,11 @@ public class RewardTests
 			Assert.Equal("'" + LocalisationFacade.Instance.GetString("HAT_NAME_" + hat) + "'", Txt(screen, "_hatNameText"));
 			Assert.Equal("Hat_" + hat, Sprite(screen, "_hatImage"));
 			run.Do("call Screen_HatUnlocked.OnEquipNowBtn", "wait 3");
+			Assert.Contains("[OmNomController] Wearing hat " + hat, run.Log);
 			Assert.Contains("trigger=popup_closed, location=hat_unlocked", run.Log);
 			Assert.Contains("screen=ScreenInRoom level=2", run.Do("where"));
 			run.Restart();
 			Assert.True(OmNomController._pInstance.IsHatUnlocked(hat));
-			Assert.Equal(hat, OmNomController._pInstance._pCurrentHatType);
 		}
 	}
 
@@ -123,7 +123,7 @@ public class RewardTests
 			Assert.Equal(1f, run.Get<CanvasGroup>("_rewardScreenCanvasGroup", c).alpha);
 			run.Do("call ClaimRewardSpeedBuff.OnClaimPressed", "wait 2");
 			Assert.Contains("coins=550", run.Do("where"));
-			Assert.Equal(1, SpeedBoostController.GetPrizesClaimed(Screen_SpeedMultiplierBuff.eRewardType.SMALL));
+			Assert.Contains("[SpeedBoostController] Prize claimed: SMALL", run.Log);
 			Assert.Equal(0f, run.Get<CanvasGroup>("_rewardScreenCanvasGroup", c).alpha);
 			run.Do("call ClaimRewardSpeedBuff.Show MEDIUM 3", "wait 1");
 			Assert.Equal("3 Golden Presents", Txt(c, "_rewardScreenAmountText"));

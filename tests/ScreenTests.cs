@@ -16,7 +16,6 @@ public class ScreenTests
 			int loading = log.IndexOf("Show ScreenLoadingInitial"), hidden = log.IndexOf("[SplashScreen] Hidden");
 			int device = log.IndexOf("Step 2/3 started"), intro = log.IndexOf("Show ScreenIntroVid");
 			Assert.True(0 <= loading && loading < hidden && hidden < device && device < intro);
-			Assert.False(SplashScreen._pIsShowing);
 			Assert.Contains("location=ScreenIntroVid screen=ScreenIntroVid", Where(run));
 			Assert.Same(Facades<ScreenFacade>.Instance.FindScreen("ScreenLoading"), ScreenLoading._pInstance);
 		}
