@@ -372,7 +372,8 @@ public class EnvironmentTheme
 
     /// <summary>
     /// Moves this theme's pieces one frame on: the piece on show out to POS_LEAVE (its characters
-    /// go with it) and the prepared piece in to POS_SHOW. True once both have arrived.
+    /// go with it) and the prepared piece in to POS_SHOW (the next level's fruit, pre-spawned on
+    /// it by ControllerWaves, go with it). True once both have arrived.
     /// </summary>
     public bool UpdateTransition()
     {
@@ -399,7 +400,13 @@ public class EnvironmentTheme
 
         if ( _pieceIndexNext >= 0 )
         {
+            Vector3 from = _pieces[_pieceIndexNext].transform.position;
             finished &= MovePiece( _pieces[_pieceIndexNext], POS_SHOW, step );
+
+            foreach ( Transform fruit in ControllerWaves._pEnemyParentTrans )
+            {
+                fruit.position += _pieces[_pieceIndexNext].transform.position - from;
+            }
         }
 
         return finished;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -71,10 +72,28 @@ public class EnvironmentTests
 			run.Do("set ControllerEnviroMill._pIsPausingLevelTransition false", "wait 6");
 			Assert.Contains("SUMMER_DAY new level on piece SUMMER_DAY_Piece2", run.Log);
 			Transform characters = run.Get<Transform>("_goCharRoot", ControllerEnviroMill._pInstance);
-			Assert.Equal(1, characters.childCount);
-			Assert.Equal("SUMMER_DAY_Critter2", characters.GetChild(0).name);
+			Assert.Equal("SUMMER_DAY_Critter2", Assert.Single(characters.Cast<Transform>()).name);
 			Assert.Contains("Environment Movement Complete", run.Log);
 			Assert.True(ControllerWaves._pInstance._pLevelActive);
+		}
+	}
+
+	[Fact]
+	public void NextLevelsPreSpawnedFruitArriveWithThePieceTheyWerePreparedOn()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Do("wait 20");
+			int prepared;
+			do
+			{
+				// Pre-spawning places 0 to 7 fruit at random: end levels until some were placed.
+				run.Do("call ControllerWaves.EndLevel", "wait 1", "call ScreenLevelComplete.onBtnExit", "wait 2");
+				prepared = ActorDataEnemy._pListEnemys.Count;
+				run.Do("wait 4");
+			}
+			while (prepared == 0);
+			Assert.All(ActorDataEnemy._pListEnemys, e => Assert.InRange(e._pPosition.x, -5f, 5f));
 		}
 	}
 
