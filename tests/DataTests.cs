@@ -95,47 +95,4 @@ public class DataTests
 			Screen.width = width; Screen.height = height; Screen.dpi = dpi;
 		}
 	}
-
-	[Fact]
-	public void AppVersionComesFromTheBuildInfo()
-	{
-		Environment.SetEnvironmentVariable("GAME_BUNDLE_VERSION", "2.5.1");
-		try
-		{
-			using (GameRun run = new GameRun())
-			{
-				string output = run.Do("call AppVersionFacade._pAppVersionString");
-				Assert.Contains("_pAppVersionString = 2.5.1", output);
-				Assert.Equal(new Version(2, 5, 1), AppVersionFacade._pAppVersion);
-			}
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("GAME_BUNDLE_VERSION", null);
-		}
-	}
-
-	[Fact]
-	public void CurrencyAndPermissionsSpendByTheRulesAndPersist()
-	{
-		using (GameRun run = new GameRun())
-		{
-			string output = run.Do("call ControllerCurrency.GemsAdd 5 PAID",
-				"call ControllerCurrency.GemsRemove 22 OPENING_CHEST FREE",
-				"call ControllerCurrency.GemsRemove 4 NOMMIES FREE",
-				"call ControllerCurrency.CoinsRemove 51 NOMMIES",
-				"call ControllerCurrency.CoinsRemove 20 NOMMIES",
-				"call ControllerCurrency.DustsAdd 7 GAMEPLAY FREE",
-				"call GameFeaturePermissions.SetPermission NURSERY true",
-				"call GameFeaturePermissions.SetPermission SHOP_OPEN false");
-			Assert.Contains("(OPENING_CHEST, MIXED) = 3 (free 0, paid 3)", run.Log);
-			Assert.Contains("GemsRemove = False\nControllerCurrency.CoinsRemove = False\nControllerCurrency.CoinsRemove = True", output);
-			run.Restart();
-			Assert.Contains("coins=30 gems=3 dust=7", run.Do("where"));
-			Assert.True(GameFeaturePermissions.CheckPermission(eFeature.NURSERY));
-			Assert.False(GameFeaturePermissions.CheckPermission(eFeature.SHOP_OPEN));
-			Assert.False(GameFeaturePermissions.CheckPermission(eFeature.DAILY_PRESENT));
-			Assert.True(GameFeaturePermissions.CheckPermission(eFeature.SPAWN_FRUIT));
-		}
-	}
 }

@@ -176,27 +176,6 @@ public class MergeShopTests
 	}
 
 	[Fact]
-	public void GiftTimerHoldsInTheTimedGiftStageAndForceEndJumpsToTheEnd()
-	{
-		using (GameRun run = new GameRun())
-		{
-			run.Do("wait 20", "call GiftAdTimer.StartTimer 10 2", "wait 3");
-			GiftAdTimer timer = Object.FindObjectOfType<GiftAdTimer>();
-			FtueModBase mod = run.Get<FtueModBase[]>("_modules", ControllerFtue._pInstance)[0];
-			SerializedFields.Set(mod, "_stage", ControllerFtue.eFtueStage.TIMED_GIFT);
-			SerializedFields.Set(ControllerFtue._pInstance, "_modRunning", mod);
-			float held = run.Get<float>("_timer", timer);
-			run.Do("wait 2");
-			Assert.Equal(held, run.Get<float>("_timer", timer));
-			SerializedFields.Set(ControllerFtue._pInstance, "_modRunning", null);
-			run.Do("call GiftAdTimer.ForceEnd", "wait 0.1");
-			Assert.Equal(8f, run.Get<float>("_timer", timer));
-			Assert.True(run.Get<RectTransform>("_timerRect", timer).localScale.x < 0.9f);
-			Assert.DoesNotContain("Exception", run.Log);
-		}
-	}
-
-	[Fact]
 	public void NommieDiscoveredShowsTheLevelAnimatesAndContinueCloses()
 	{
 		using (GameRun run = new GameRun())

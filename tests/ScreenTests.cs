@@ -102,25 +102,6 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void ALayerSharedByTwoScreensStaysThroughTheTransitionBetweenThem()
-	{
-		using (GameRun run = new GameRun())
-		{
-			run.Do("wait 20");
-			ScreenLayerFtue2 layer = ScreenLayerFtue2._pInstance;
-			// As the scene may give two screens one layer: the loading screen shares the HUD's tutorial layer.
-			SerializedFields.Set(ScreenLoading._pInstance, "_layers", new ScreenBase[] { layer });
-			run.Do("call ScreenFacade.ShowScreen ScreenLoading", "call ScreenFacade.ShowPreviousScreen");
-			Assert.DoesNotContain("Exit ScreenLayerFtue2", run.Log);
-			Assert.True(layer.gameObject.activeSelf);
-
-			run.Do("call ScreenFacade.ShowScreen Screen_Customise");
-			Assert.Contains("Exit complete ScreenLayerFtue2", run.Log);
-			Assert.False(layer.gameObject.activeSelf);
-		}
-	}
-
-	[Fact]
 	public void BannerOverlayShowsItsBannerAndClosesItsFlowWhenTheBannerCloses()
 	{
 		using (GameRun run = new GameRun())

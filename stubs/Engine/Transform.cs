@@ -111,18 +111,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            if (index < 0 || index >= m_Children.Count)
-                throw new UnityException("Transform child out of bounds");
-            return m_Children[index];
-        }
-
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.m_Parent)
