@@ -104,28 +104,36 @@ public class EnvironmentTests
 		{
 			int arrived = 0;
 			Action done = delegate { arrived++; };
+			Transform root = ControllerEnvironment._pInstance._environmentRoot;
+			Vector3 left = new Vector3(1f, 1f, 1f), current = root.position;
+			// Picked while the root stands still, each area is the root's position less the offset.
+			Action<Vector3> chosen = delegate (Vector3 offset)
+			{
+				Vector3 next = root.position - offset;
+				int dx = Mathf.RoundToInt((next.x - current.x) / 20f), dz = Mathf.RoundToInt((next.z - current.z) / 20f);
+				Assert.True(Mathf.Abs(dx) <= 1 && Mathf.Abs(dz) <= 1 && (dx != 0 || dz != 0), "step " + dx + "," + dz);
+				Assert.InRange(next.x, -40.01f, 0.01f);
+				Assert.InRange(next.z, -40.01f, 0.01f);
+				Assert.NotEqual(left, next);
+				left = current;
+				current = next;
+			};
 			ControllerEnvironment._OnSceneChangeComplete += done;
+			ControllerEnvironment._OnSceneChangeChosen += chosen;
 			try
 			{
-				Transform root = ControllerEnvironment._pInstance._environmentRoot;
-				Vector3 last = root.position, beforeLast = new Vector3(1f, 1f, 1f);
-				for (int i = 0; i < 10; i++)
+				for (int i = 0; i < 200; i++)
 				{
-					run.Do("call ControllerEnvironment.SetNextEnvironmentPos 0", "wait 4");
-					Assert.Equal(i + 1, arrived);
-					Vector3 step = (root.position - last) / 20f;
-					int dx = Mathf.RoundToInt(step.x), dz = Mathf.RoundToInt(step.z);
-					Assert.True(Mathf.Abs(dx) <= 1 && Mathf.Abs(dz) <= 1 && (dx != 0 || dz != 0), "step " + step);
-					Assert.InRange(root.position.x, -40.01f, 0.01f);
-					Assert.InRange(root.position.z, -40.01f, 0.01f);
-					Assert.NotEqual(beforeLast, root.position);
-					beforeLast = last;
-					last = root.position;
+					run.Do("call ControllerEnvironment.SetNextEnvironmentPos 0");
 				}
+				run.Do("wait 4");
+				Assert.Equal(1, arrived);
+				Assert.True(Vector3.Distance(current, root.position) < 1f);
 			}
 			finally
 			{
 				ControllerEnvironment._OnSceneChangeComplete -= done;
+				ControllerEnvironment._OnSceneChangeChosen -= chosen;
 			}
 		}
 	}

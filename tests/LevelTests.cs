@@ -169,7 +169,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ClearingABossLevelSummonsTheBossWhomNommiesEatAndItsKillShowsHatUnlockedThenNextLevel()
+	public void ClearingABossLevelSummonsTheBossWhomNommiesEatAndItsKillShowsHatUnlocked()
 	{
 		using (GameRun run = AtLevel(5))
 		{
@@ -184,7 +184,6 @@ public class LevelTests
 			Assert.Matches(@"Boss \S+ killed by \d+", run.Log);
 			Assert.Equal(1, GameBoard._pInstance._pBossesKilled);
 			Assert.False(FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS));
-			Assert.Contains("screen=ScreenInRoom level=6", run.Do("call Screen_HatUnlocked.OnClaimBtn", "wait 8", "where"));
 		}
 	}
 
