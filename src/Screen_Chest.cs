@@ -5,7 +5,7 @@ using UnityEngine;
 /// The popup of a floating chest that holds a free reward. Closing it (or any chest reward screen)
 /// raises _OnChestRewardScreenClosed.
 /// </summary>
-public class Screen_Chest : ScreenBaseProject
+public class Screen_Chest : ScreenBaseClosable
 {
 	/// <summary>
 	/// Raised when a chest reward screen closes.
@@ -19,20 +19,6 @@ public class Screen_Chest : ScreenBaseProject
 		get { return _instance; }
 	}
 
-	#region Public_Methods
-
-	public void BtnClose()
-	{
-		if (SoundFacade._pExists)
-		{
-			SoundFacade._pInstance.PlayOneShotSFX("GuiBack");
-		}
-
-		EndFlow();
-	}
-
-	#endregion
-
 	#region ScreenBase
 
 	protected override void OnExitScreen()
@@ -43,17 +29,6 @@ public class Screen_Chest : ScreenBaseProject
 		{
 			_OnChestRewardScreenClosed();
 		}
-	}
-
-	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
-	{
-		if (isHandled)
-		{
-			return;
-		}
-
-		isHandled = true;
-		BtnClose();
 	}
 
 	#endregion

@@ -2,7 +2,7 @@
 /// The popup telling the player that no video advert is available right now. It closes with
 /// BtnClose or the back button.
 /// </summary>
-public class Screen_NoAdvert : ScreenBaseProject
+public class Screen_NoAdvert : ScreenBaseClosable
 {
 	private static Screen_NoAdvert _instance;
 
@@ -10,35 +10,6 @@ public class Screen_NoAdvert : ScreenBaseProject
 	{
 		get { return _instance; }
 	}
-
-	#region Public_Methods
-
-	public void BtnClose()
-	{
-		if (SoundFacade._pExists)
-		{
-			SoundFacade._pInstance.PlayOneShotSFX("GuiBack");
-		}
-
-		EndFlow();
-	}
-
-	#endregion
-
-	#region ScreenBase
-
-	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
-	{
-		if (isHandled)
-		{
-			return;
-		}
-
-		isHandled = true;
-		BtnClose();
-	}
-
-	#endregion
 
 	#region MonoBehaviour
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// The premium (gem) shop. Its list can be snapped to an element before it opens through
 /// _OnSnapToElementIndex; it closes with BtnClose or the back button.
 /// </summary>
-public class Screen_PremiumShop : ScreenBaseProject
+public class Screen_PremiumShop : ScreenBaseClosable
 {
 	private const string DEBUG_LOG_PREFIX = "[Screen_PremiumShop] ";
 
@@ -27,35 +27,6 @@ public class Screen_PremiumShop : ScreenBaseProject
 	{
 		get { return _uiCamera; }
 	}
-
-	#region Public_Methods
-
-	public void BtnClose()
-	{
-		if (SoundFacade._pExists)
-		{
-			SoundFacade._pInstance.PlayOneShotSFX("GuiBack");
-		}
-
-		EndFlow();
-	}
-
-	#endregion
-
-	#region ScreenBase
-
-	protected override void OnDeviceBackButtonPressed(ref bool isHandled)
-	{
-		if (isHandled)
-		{
-			return;
-		}
-
-		isHandled = true;
-		BtnClose();
-	}
-
-	#endregion
 
 	#region Private_Methods
 
