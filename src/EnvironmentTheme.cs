@@ -402,10 +402,11 @@ public class EnvironmentTheme
         {
             Vector3 from = _pieces[_pieceIndexNext].transform.position;
             finished &= MovePiece( _pieces[_pieceIndexNext], POS_SHOW, step );
+            Vector3 moved = _pieces[_pieceIndexNext].transform.position - from;
 
             foreach ( Transform fruit in ControllerWaves._pEnemyParentTrans )
             {
-                fruit.position += _pieces[_pieceIndexNext].transform.position - from;
+                fruit.position += moved;
             }
         }
 
