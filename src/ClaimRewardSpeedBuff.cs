@@ -246,9 +246,12 @@ public class ClaimRewardSpeedBuff : MonoBehaviour
 		{
 			Color c = _rewardScreenRewardImage.color;
 
-			// The alpha goes only into the local copy, so the reward image's alpha never follows
-			// the curve.
 			c.a = rewardAlpha;
+
+			if (_rewardScreenRewardImage.color != c)
+			{
+				_rewardScreenRewardImage.color = c;
+			}
 		}
 
 		if (_rewardScreenAmountText != null)

@@ -211,7 +211,7 @@ public class ControllerBoss : MonoBehaviour
             _timerBoss = _timeBossActive;
         }
 		
-		Debug.Log(" show Boss" +FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS));
+		Debug.Log(" show Boss" +(FtueModFruitBoss._pInstance != null && FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS)));
 		if(FtueModFruitBoss._pInstance != null && FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS))
 		{
 			bossObj = instance;
@@ -358,7 +358,10 @@ public class ControllerBoss : MonoBehaviour
 		{
 			CancelInvoke("ShowFtue");
 		}
-		FtueModFruitBoss._pInstance.OnFtueForFruitBossComplete(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS);	
+		if(FtueModFruitBoss._pInstance != null)
+		{
+			FtueModFruitBoss._pInstance.OnFtueForFruitBossComplete(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS);
+		}
 		ScreenLayerFtue2._OnMsgClose -= OnMsgClose;
 		ScreenLayerFtue2.TargetHide();
 		ScreenLayerFtue2.MessageHide();

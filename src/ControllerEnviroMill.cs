@@ -442,12 +442,14 @@ public class ControllerEnviroMill : MonoBehaviour
             Debug.Log( "ControllerEnviroMill - Request To Initiate Environment Change Recieved, Delay of: " + ( delay ) );
             _timerSceneChange = delay;
         }
-        else
+
+        SelectNextEnvironmentTheme(isnext);
+
+        // Set once the next theme is chosen, so that an immediate move raises the banner too.
+        if ( delay <= 0f )
         {
             _pInitiatedMove = true;
         }
-
-        SelectNextEnvironmentTheme(isnext);
         Debug.Log( "ControllerEnviroMill -  _pTheme 2" + _themeCurrent._pTheme + " next " + _themeNext._pTheme + " isnext" + isnext.ToString() );
 
 

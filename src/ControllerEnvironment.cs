@@ -238,9 +238,9 @@ public class ControllerEnvironment : MonoBehaviour
     }
 
     /// <summary>
-    /// Random walk over the grid. At an edge it picks the edge or the next cell in with even odds;
-    /// inside it picks left, stay or right in thirds, and each axis is picked on its own, so
-    /// diagonal steps happen.
+    /// Random walk over the grid. At an edge it picks the edge or the next cell in with even odds
+    /// (an axis one area long stays at 0); inside it picks left, stay or right in thirds, and each
+    /// axis is picked on its own, so diagonal steps happen.
     /// </summary>
     private void CalculateNextArea()
     {
@@ -251,7 +251,7 @@ public class ControllerEnvironment : MonoBehaviour
 
             if ( _xIndexCurrent <= 0 )    // Cant move further left
             {
-                _xIndexNext = ( randX > 0.5f ) ? 1 : 0 ;
+                _xIndexNext = ( randX > 0.5f ) ? Mathf.Min( 1, _pMaxIndexWidth ) : 0 ;
             }
             else if ( _xIndexCurrent >= _pMaxIndexWidth ) // Cant move further right
             {
@@ -272,7 +272,7 @@ public class ControllerEnvironment : MonoBehaviour
 
             if ( _yIndexCurrent <= 0 )    // Cant move up
             {
-                _yIndexNext = ( randY > 0.5f ) ? 1 : 0 ;
+                _yIndexNext = ( randY > 0.5f ) ? Mathf.Min( 1, _pMaxIndexDepth ) : 0 ;
             }
             else if ( _yIndexCurrent >= _pMaxIndexDepth ) // Cant move down
             {
@@ -296,7 +296,9 @@ public class ControllerEnvironment : MonoBehaviour
                 continue;
             }
 
-            if ( _xIndexLast != _xIndexNext || _yIndexLast != _yIndexNext )         // Allowed if we aren't moving back to the last room
+            // Allowed if we aren't moving back to the last room; in a single row or column the way
+            // back can be the only way.
+            if ( _xIndexLast != _xIndexNext || _yIndexLast != _yIndexNext || _pMaxIndexWidth == 0 || _pMaxIndexDepth == 0 )
             {
                 break;
             }

@@ -141,8 +141,8 @@ public class FtueModFloatingChest : FtueModBase
 	//------------------------------------------
 	public override void ForceComplete()
 	{
-		// hit the timer jump straight to done (ftue is complete)
-		_stateCurrent = eState.DONE;
+		// hit the timer jump straight to done (ftue is complete), leaving the current state's events and overlays
+		SwitchToState(eState.DONE);
 
 		// and save progress
 		SaveProgress(true);

@@ -56,6 +56,9 @@ public class FtueModFruitBoss : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 }

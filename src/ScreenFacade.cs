@@ -120,10 +120,7 @@ public class ScreenFacade : MonoBehaviour
         
         // Depth changes re-sort sibling order, but this is deferred while registration jobs are
         // open.
-        ScreenBase._pOnScreenDepthChanged += delegate(ScreenBase s)
-        {
-            CheckRefreshScreenOrder();
-        };
+        ScreenBase._pOnScreenDepthChanged += OnScreenDepthChanged;
 
         BackButtonHandler._pOnDeviceBackButtonPressed += OnDeviceBackButtonPressed;
 
@@ -569,8 +566,15 @@ public class ScreenFacade : MonoBehaviour
         // top.
         _sSortedScreens.Sort(delegate (ScreenBase s1, ScreenBase s2) { return s1._pDepth - s2._pDepth; });
 
+        // A destroyed screen stays registered; it has no game object to order.
         for (int i = 0; i < _sSortedScreens.Count; i++)
-            _sSortedScreens[i].gameObject.transform.SetSiblingIndex(i);
+            if (_sSortedScreens[i] != null)
+                _sSortedScreens[i].gameObject.transform.SetSiblingIndex(i);
+    }
+
+    void OnScreenDepthChanged(ScreenBase s)
+    {
+        CheckRefreshScreenOrder();
     }
 
     void CheckRefreshScreenOrder()
@@ -635,7 +639,11 @@ public class ScreenFacade : MonoBehaviour
     //========================================
     #region MonoBehaviour
 
-
+    void OnDestroy()
+    {
+        ScreenBase._pOnScreenDepthChanged -= OnScreenDepthChanged;
+        BackButtonHandler._pOnDeviceBackButtonPressed -= OnDeviceBackButtonPressed;
+    }
 
     #endregion
 

@@ -33,6 +33,7 @@ public class ScreenIntroVid : ScreenBaseProject {
 			}
 
 			if (!_player.isPlaying) {
+				_started = false;
 				OnVidFinished();
 			}
 		}

@@ -284,7 +284,7 @@ public class ScreenLevelComplete : ScreenBaseProject
 
 		if(_transformOmNomm != null)
 		{
-			_transformOmNomm.localScale = new Vector3(scaleY, scaleX, 1f);
+			_transformOmNomm.localScale = new Vector3(scaleX, scaleY, 1f);
 		}
 	}
 

@@ -844,7 +844,8 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 
             _textElementsTime = Mathf.Clamp(_textElementsTime + Time.deltaTime, 0.0f, _textElementsLength);
 
-            if (_textElementsTime >= _textElementsLength)
+            // Stops once the curves have been sampled at progress 1.
+            if (progress >= 1.0f)
             {
                 _animateTextElements = false;
             }
@@ -885,7 +886,7 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 		// falls to 0 within the first second, so the prompt shrinks from about 3x scale to a
 		// gentle ±5% pulse. At the same time it fades in over half a second.
 		_tapCounter = (_tapCounter + Time.deltaTime * 6.0f).Repeat(2.0f*Mathf.PI);
-		_tapZoom = (_tapZoom - Time.deltaTime * 2.0f).Clamp01();
+		_tapZoom = Mathf.Max(_tapZoom - Time.deltaTime * 2.0f, 0.0f);
 		float scale = 1.0f + Mathf.Sin(_tapCounter)*0.05f;
 		scale += _tapZoom;
 

@@ -189,7 +189,8 @@ public class ScreenTransition : IScreenTransitionManager
 
     /// <summary>
     /// Layers that were kept for the old target but are not shared with the new one must now exit
-    /// too, since the OUT pass skipped them.
+    /// too, since the OUT pass skipped them. Layers the OUT pass already exited are not kept, so
+    /// the IN pass shows them again.
     /// </summary>
     void ModifyScreenIn(ScreenBase screenIn)
     {
@@ -197,6 +198,7 @@ public class ScreenTransition : IScreenTransitionManager
 
         List<ScreenBase> prevKeepLayers = new List<ScreenBase>(_keepLayers);
         FindPersistantLayers();
+        _keepLayers.RemoveAll(delegate (ScreenBase s) { return !prevKeepLayers.Contains(s); });
 
         for (int i = 0; i < prevKeepLayers.Count; i++)
         {

@@ -220,12 +220,16 @@ public class Screen_BundleOffer : ScreenBaseProject
 	}
 
 	/// <summary>
-	/// Starts the normal fade-out with whatever fade delay is left, without a button animation.
+	/// Starts the normal fade-out of the welcome bundle with whatever fade delay is left, without a
+	/// button animation; another bundle stays open.
 	/// </summary>
 	private void OnWelcomeBundleExpired()
 	{
 		//Kill it
-		_showScreen = false;
+		if (_bundleToShow == eBundleTypeToShow.WELCOME_BUNDLE)
+		{
+			_showScreen = false;
+		}
 	}
 
 	protected override void Update()

@@ -444,6 +444,7 @@ public class Screen_ChestNothingFree : ScreenBaseProject
         _showingCollect = false;
         _collected = false;
         _hasRVNotReady = false;
+        _giveRewardWithoutWatchingAd = false;
 
         if (_btnVideoShine != null && _btnGemsShine != null)
         {
@@ -823,11 +824,10 @@ public class Screen_ChestNothingFree : ScreenBaseProject
 
             // Input stays locked until the ad callback reports back. Only a successful result
             // moves on to the collect step, and any other result just unlocks the screen.
-            _screenIsInteractable = false;
-            _isAdShowing = true;
-			
             if (Yodo1SdkManager.instance != null)
             {
+                _screenIsInteractable = false;
+                _isAdShowing = true;
                 Yodo1SdkManager.instance.ShowAdVideo((AdvertState) =>
                 {
                     _isAdShowing = false;

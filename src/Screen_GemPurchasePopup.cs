@@ -155,6 +155,7 @@ public class Screen_GemPurchasePopup : ScreenBaseProject
 		// Zero doubles as "nothing chosen yet"; only packs strictly larger than the shortfall
 		// qualify, so every stored diff is at least 1.
 		int smallestDiff = 0;
+		recommendedBundle = null;
 		foreach(GemShopItem item in GameData._pInstance._gemShop._pGemShopItemsInGame)
 		{
 			// With packs of 50, 120 and 300 gems and a shortfall of 100, the diffs are 20 and 200,
@@ -175,8 +176,7 @@ public class Screen_GemPurchasePopup : ScreenBaseProject
 			}
 		}
 
-        // recommendedBundle is never reset here, so a pick from an earlier call stays in place
-        // when no pack qualifies this time.
+        // With no pack large enough nothing is picked, and the buy button buys nothing.
         if (recommendedBundle == null)
         {
             return;

@@ -231,6 +231,8 @@ public class Screen_HatUnlocked : ScreenBaseProject
 			// With customisation on but no unlocked hat recorded, the coin panel is shown instead.
 			if (OmNomController._pLastRandomUnlockedHatType != Hat.eHatType.INVALID)
 			{
+				// The hat panel pays no coins.
+				_coinAmount = 0;
 				Hat hat = OmNomController._pInstance.GetHatByType(OmNomController._pLastRandomUnlockedHatType);
 
 				if(hat != null && _hatImage != null)
@@ -364,8 +366,7 @@ public class Screen_HatUnlocked : ScreenBaseProject
 
         _fadeDelay = PlayButtonAnimation(_claimButtonAnim);
 
-        // Coins are added even when the hat panel was shown; _coinAmount then holds whatever the
-        // coin panel last set, or zero.
+        // Coins are added even when the hat panel was shown; _coinAmount is then zero.
         ControllerCurrency.CoinsAdd(_coinAmount, eEventReasonCurrencySoftGain.GAMEPLAY, eEventCurrencyType.FREE);
 
 		// Spawn Coin reward FX

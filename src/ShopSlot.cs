@@ -875,8 +875,8 @@ public class ShopSlot : MonoBehaviour
 			else
 			{
 				// When gems are short, the premium shop opens instead. This path returns early,
-				// after playing the fail sound here, so the shared sound, the reward animation and
-				// the Invoke below are skipped.
+				// after playing the fail sound and scheduling TransitionToNext here, so the shared
+				// sound and the reward animation are skipped.
 				AnalyticsManager.OnGemsLacking(((int)gemCost), eEventReasonCurrencyHardSpend.NOMMIES);
 				SoundFacade._pInstance.PlayOneShotSFX("GuiPurchaseFail");
 
@@ -887,6 +887,7 @@ public class ShopSlot : MonoBehaviour
 					Facades<ScreenFacade>.Instance.ShowPopupOverlay(Screen_PremiumShop._pInstance);
 				}
 
+				Invoke("TransitionToNext", 3f);
 				return;
 			}
 		}
@@ -910,8 +911,8 @@ public class ShopSlot : MonoBehaviour
 						{
 							Facades<ScreenFacade>.Instance.ShowPopupOverlay(Screen_NoAdvert._pInstance);
 						}
-						// With no video ready, the method returns before the shared sound and the
-						// Invoke.
+						// With no video ready, the method returns before the shared sound.
+						Invoke("TransitionToNext", 3f);
 						return;
 					}
 				}
@@ -969,7 +970,8 @@ public class ShopSlot : MonoBehaviour
 			HapticManager.DoHaptic(eHapticType.LIGHT_IMPACT);
 		}
 
-		// Scheduled on every path that gets this far, whether the purchase succeeded or not.
+		// Scheduled on every path that gets this far, whether the purchase succeeded or not; the
+		// two early returns above schedule it themselves.
 		Invoke("TransitionToNext", 3f);
 	}
 

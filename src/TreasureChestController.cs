@@ -94,8 +94,18 @@ public class TreasureChestController : MonoBehaviour
 		_OnGiveReward += OnGiveReward;
 		_OnScreenClosed += OnScreenClosed;
 
-		ControllerEnviroMill._OnSceneChangeChosen += delegate	{ _chestCanSpawn = false; };
-		ControllerEnviroMill._OnSceneChangeComplete += delegate	{ _chestCanSpawn = true; };
+		ControllerEnviroMill._OnSceneChangeChosen += OnSceneChangeChosen;
+		ControllerEnviroMill._OnSceneChangeComplete += OnSceneChangeComplete;
+		_chestCanSpawn = true;
+	}
+
+	void OnSceneChangeChosen(Vector3 dummy)
+	{
+		_chestCanSpawn = false;
+	}
+
+	void OnSceneChangeComplete()
+	{
 		_chestCanSpawn = true;
 	}
 
@@ -110,9 +120,8 @@ public class TreasureChestController : MonoBehaviour
 		_OnGiveReward -= OnGiveReward;
 		_OnScreenClosed -= OnScreenClosed;
 
-		// These remove new anonymous delegates that are different from the ones added in Start.
-		ControllerEnviroMill._OnSceneChangeChosen -= delegate	{ _chestCanSpawn = false; };
-		ControllerEnviroMill._OnSceneChangeComplete -= delegate	{ _chestCanSpawn = true; };
+		ControllerEnviroMill._OnSceneChangeChosen -= OnSceneChangeChosen;
+		ControllerEnviroMill._OnSceneChangeComplete -= OnSceneChangeComplete;
 	}
 
 	void Update()

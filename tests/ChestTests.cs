@@ -88,6 +88,13 @@ public class ChestTests
 			Assert.DoesNotContain("ScreenLayer_Darken", run.Do("wait 3", "where"));
 			Assert.Equal(61UL, ControllerCurrency._pDusts); // level 2: the popup shows 31
 		}
+		// A tutorial showing closed unused leaves the next, normal showing's video to play an ad.
+		using (GameRun run = Floating("COINS", null, false))
+		{
+			run.Do(Tap, "wait 3", Pop + "OnClosePressed", "wait 3", "call FtueWatchAds.OnFtueForVideoAdComplete TREASURE_CHEST");
+			run.Do("debug \"FLOATING CHEST\" SPAWN", "set TreasureChestController._currentReward COINS", "wait 2", Tap, "wait 1", Pop + "OnVideoAdPressed");
+			Assert.Contains("placement=chest_bonus, action=watch_ad", run.Log);
+		}
 	}
 
 	[Fact]

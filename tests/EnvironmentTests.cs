@@ -55,6 +55,10 @@ public class EnvironmentTests
 			Assert.True(ControllerWaves._pInstance._pLevelActive);
 			Assert.False(ScreenRewardBanner._pInstance._pIsShowing);
 			Assert.DoesNotContain("Exception", run.Log);
+
+			// A move with no delay (the debug move) raises the banner too.
+			run.Do("set ControllerEnviroMill._debugMoveEnvironment true", "wait 0.1");
+			Assert.True(ScreenRewardBanner._pInstance._pIsShowing);
 		}
 	}
 
@@ -134,6 +138,17 @@ public class EnvironmentTests
 			{
 				ControllerEnvironment._OnSceneChangeComplete -= done;
 				ControllerEnvironment._OnSceneChangeChosen -= chosen;
+			}
+		}
+
+		// One area wide: the walk stays in its column, going back where that is the only way.
+		using (GameRun run = new GameRun())
+		{
+			run.Do("set ControllerEnvironment._numAreasWide 1");
+			for (int i = 0; i < 50; i++)
+			{
+				run.Do("call ControllerEnvironment.SetNextEnvironmentPos 0");
+				Assert.Equal(0, run.Get<int>("_xIndexCurrent", ControllerEnvironment._pInstance));
 			}
 		}
 	}

@@ -210,6 +210,21 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ADuplicateFruitBossHintLeavesTheFirstAndWithNoHintTheBossStillComesAndDies()
+	{
+		using (GameRun run = AtLevel(5))
+		{
+			FtueModFruitBoss hint = FtueModFruitBoss._pInstance;
+			new GameObject("FtueModFruitBoss").AddComponent<FtueModFruitBoss>();
+			run.Do("wait 20");
+			Assert.Same(hint, FtueModFruitBoss._pInstance);
+			UnityEngine.Object.Destroy(hint.gameObject);
+			run.Do("wait 1", "debug \"BOSS CONTROL\" SUMMON", "wait 8", "debug \"BOSS CONTROL\" KILL", "wait 2");
+			Assert.Equal(1, GameBoard._pInstance._pBossesKilled);
+		}
+	}
+
+	[Fact]
 	public void DebugBossControlSummonsDismissesAndTurnsBossesOff()
 	{
 		using (GameRun run = AtLevel(5))

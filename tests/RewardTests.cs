@@ -93,7 +93,7 @@ public class RewardTests
 	}
 
 	[Fact]
-	public void HatScreenPaysBossCoinsWithoutCustomisationAndCustomiseOpensCustomisation()
+	public void HatScreenPaysBossCoinsOnlyOnTheCoinPanelAndCustomiseOpensCustomisation()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -104,6 +104,10 @@ public class RewardTests
 			double reward = GameData._pInstance.GetBossRewardValue();
 			run.Do("call Screen_HatUnlocked.OnClaimBtn", "wait 4", "set GameData._omNomActive true");
 			Assert.True(reward > 0);
+			Assert.Equal(50 + reward, ControllerCurrency._pCoins);
+			run.Do(Boss);
+			Assert.True(On(Screen_HatUnlocked._pInstance, "_hatUnlockedObj"));
+			run.Do("call Screen_HatUnlocked.OnClaimBtn", "wait 4");
 			Assert.Equal(50 + reward, ControllerCurrency._pCoins);
 			run.Do(Boss);
 			run.Do("call Screen_HatUnlocked.OnCustomiseBtn", "wait 1");
