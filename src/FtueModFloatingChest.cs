@@ -141,11 +141,9 @@ public class FtueModFloatingChest : FtueModBase
 	//------------------------------------------
 	public override void ForceComplete()
 	{
-		// hit the timer jump straight to done (ftue is complete), leaving the current state's events and overlays
+		// hit the timer jump straight to done (ftue is complete), leaving the current state's
+		// events and overlays; the switch saves progress
 		SwitchToState(eState.DONE);
-
-		// and save progress
-		SaveProgress(true);
 	}
 
 	//-------------------------------------------
