@@ -566,9 +566,9 @@ public class Screen_BundleOffer : ScreenBaseProject
 	{
 		// Both texts start as the pound sign plus "INVALID"; they are written to the screen only
 		// when a product id was found, so with no id the previous texts stay as they were.
-		string CostFormat = "£";
-		string cost = CostFormat + "INVALID";
-		string prevCost = CostFormat + "INVALID";
+		string currencySymbol = "£";
+		string cost = currencySymbol + "INVALID";
+		string prevCost = currencySymbol + "INVALID";
 
 		if (PurchaseFacade._pInstance != null)
 		{
@@ -614,7 +614,7 @@ public class Screen_BundleOffer : ScreenBaseProject
 				// Price strings come from the store's product info; when that is null, the cost
 				// label shows the placeholder while the previous-cost label still gets the
 				// placeholder too.
-				ProductInfo bundleProdInfo = (ProductInfo)(object)PurchaseFacade._pInstance.GetProductInfo(productId);
+				ProductInfo bundleProdInfo = PurchaseFacade._pInstance.GetProductInfo(productId);
 
 				if (bundleProdInfo != null)
 				{
@@ -690,8 +690,6 @@ public class Screen_BundleOffer : ScreenBaseProject
 					//Set the element to active
 					currBundleElement._pElementObj.SetActive(true);
 
-					Animation elementAnim = null;
-
 					//Set the value on the reward
 					switch (_currentBundle._pRewards[i]._pBundleItem)
 					{
@@ -712,9 +710,7 @@ public class Screen_BundleOffer : ScreenBaseProject
 							break;
 					}
 
-					elementAnim = currBundleElement._pElementObj.GetComponent<Animation>();
-
-					CreateAnimation(elementAnim);
+					CreateAnimation(currBundleElement._pElementObj.GetComponent<Animation>());
 				}
 			}
 		}

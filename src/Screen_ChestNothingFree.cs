@@ -301,9 +301,8 @@ public class Screen_ChestNothingFree : ScreenBaseProject
     private void UpdateAnimations()
     {
         // The fraction is taken before the time advances, so each frame evaluates the curves at
-        // the previous frame's progress. Because OnShowScreen sets the time to -0.2, the first
-        // frames pass negative values to the curves, which hold the start pose briefly before the
-        // animation runs.
+        // the previous frame's progress. Because OnShowScreen sets the time to -0.2, only the first
+        // frame passes a negative value to the curves; the clamp below then sets the time to 0.
         float screenAnimAlpha = _screenAnimTime / _screenAnimLength;
         // The time is clamped to the range zero to _screenAnimLength. Once it reaches the end, the
         // curves stay on their final values until the screen is shown again.
@@ -433,7 +432,7 @@ public class Screen_ChestNothingFree : ScreenBaseProject
             _btnVideoAnim.gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
         }
 
-        // A negative start time adds a 0.2 second hold before the entry curves begin to move.
+        // A negative start time makes the first frame evaluate the curves just before their start.
         _screenAnimTime = -0.2f;
         _screenIsInteractable = true;
         _rewardImagePulseAnimTime = 0;
@@ -994,8 +993,7 @@ public class Screen_ChestNothingFree : ScreenBaseProject
             return;
         }
 
-        // The screen is hidden and locked before the _collected check, so a repeated call still
-        // starts the fade. The _collected check stops the reward from being given twice.
+        // The _collected check stops the reward from being given twice.
         _showScreen = false;
         _screenIsInteractable = false;
 
@@ -1118,7 +1116,7 @@ public class Screen_ChestNothingFree : ScreenBaseProject
         {
             Vector2 rewardPos = RectTransformUtility.WorldToScreenPoint(_uiCamera, _rewardTrans.position);
             ScreenInRoom.eUIRewardType uiRewardType = ScreenInRoom.eUIRewardType.COINS;
-            ScreenInRoom.eUIRewardMovement uiRewardBurst = ScreenInRoom.eUIRewardMovement.EXPLODE;
+            ScreenInRoom.eUIRewardMovement uiRewardMovement = ScreenInRoom.eUIRewardMovement.EXPLODE;
             int count = 0;
             float delay = 1.0f;
 
@@ -1131,24 +1129,24 @@ public class Screen_ChestNothingFree : ScreenBaseProject
                     // other reward type spawns no icons and shows only the burst effect.
                     count = (int)_rewardAmount;
                     uiRewardType = ScreenInRoom.eUIRewardType.GEMS;
-                    uiRewardBurst = ScreenInRoom.eUIRewardMovement.EXPLODE;
+                    uiRewardMovement = ScreenInRoom.eUIRewardMovement.EXPLODE;
                     break;
                 case GameDefines.eChestRewards.CRATES:
                     count = (int)_rewardAmount;
                     uiRewardType = ScreenInRoom.eUIRewardType.GOLDGIFT;
-                    uiRewardBurst = ScreenInRoom.eUIRewardMovement.GIFT;
+                    uiRewardMovement = ScreenInRoom.eUIRewardMovement.GIFT;
                     break;
                 case GameDefines.eChestRewards.COINS:
                     count = 12;
                     uiRewardType = ScreenInRoom.eUIRewardType.COINS;
-                    uiRewardBurst = ScreenInRoom.eUIRewardMovement.EXPLODE;
+                    uiRewardMovement = ScreenInRoom.eUIRewardMovement.EXPLODE;
                     break;
             }
 
             Debug.LogError("CreateUIRewards  count " + count);
             for (int i = 0; i < count; i++)
             {
-                ScreenInRoom._pInstance.CreateUIReward(rewardPos, uiRewardType, uiRewardBurst);
+                ScreenInRoom._pInstance.CreateUIReward(rewardPos, uiRewardType, uiRewardMovement);
             }
 
             ScreenInRoom._pInstance.CreateUIRewardFX(rewardPos, uiRewardType, delay);

@@ -126,7 +126,7 @@ public class ShopSlot : MonoBehaviour
 
 
 	//Other
-	private Transform _dummyTransform;
+	private Transform _monsterLevelTextTransform;
 	private Vector2 _plusOneOrigin;
 	private Vector2 _coin1Origin;
 	private Vector2 _coin2Origin;
@@ -215,10 +215,10 @@ public class ShopSlot : MonoBehaviour
 			_monsterLevelCanvas = _monsterLevelTransform.GetComponent<Canvas>();
 			_monsterLevelGameObject = _monsterLevelTransform.gameObject;
 
-			_dummyTransform = _monsterLevelTransform.Find("TextMonsterLevel");
-			if (_dummyTransform != null)
+			_monsterLevelTextTransform = _monsterLevelTransform.Find("TextMonsterLevel");
+			if (_monsterLevelTextTransform != null)
 			{
-				_monsterLevelText = _dummyTransform.GetComponent<TextMeshProUGUI>();
+				_monsterLevelText = _monsterLevelTextTransform.GetComponent<TextMeshProUGUI>();
 			}
 		}
 
@@ -381,8 +381,8 @@ public class ShopSlot : MonoBehaviour
 			}
 			else
 			{
-				DateTime timeBackup = Convert.ToDateTime(timeDateRecord);
-				TimeSpan diffTime = InternetTime._pFallbackNow - timeBackup;
+				DateTime lastVideoTime = Convert.ToDateTime(timeDateRecord);
+				TimeSpan diffTime = InternetTime._pFallbackNow - lastVideoTime;
 				int timeSpent = (int)diffTime.TotalSeconds;
 				// Falls back to 120 seconds if GameData is missing.
 				int timeLimit = ((_gameData != null) ? _gameData._minimumShopVideoTime : 120);
@@ -575,7 +575,7 @@ public class ShopSlot : MonoBehaviour
 			else if (_shopSlotState == eShopSlotState.DUST_PURCHASE)
 			{
 				ulong cost = (ulong)_gameData.GetMonsterDustCost(_index);
-				ulong remainingDusts = (ulong)ControllerCurrency._pDusts;
+				ulong remainingDusts = ControllerCurrency._pDusts;
 				isPurchasable = cost <= remainingDusts;
 
 				if (_costText.text != cost.ToString())
@@ -600,13 +600,13 @@ public class ShopSlot : MonoBehaviour
 			}
 			else if (_shopSlotState == eShopSlotState.FREE_VIDEO)
 			{
-				string timeString = string.Empty;
+				string watchString = string.Empty;
 				if (LocalisationFacade.Instance != null)
 				{
-					timeString = LocalisationFacade.Instance.GetString(LOCALISATION_NODE_WATCH);
+					watchString = LocalisationFacade.Instance.GetString(LOCALISATION_NODE_WATCH);
 				}
-				if (_costText.text != timeString)
-					_costText.text = timeString;
+				if (_costText.text != watchString)
+					_costText.text = watchString;
 				if (_costText.fontMaterial != _textFreeMaterial)
 					_costText.fontMaterial = _textFreeMaterial;
 				if (_buyTag != null && _buyTag.activeInHierarchy)
@@ -639,25 +639,25 @@ public class ShopSlot : MonoBehaviour
 			// coins.
 			if (_shopSlotState == eShopSlotState.COIN_PURCHASE)
 			{
-				float alphaMin = (isPurchasable) ? 1f : 0.35f;
-				if (_buyButtonCanvasGroup.alpha != alphaMin)
-					_buyButtonCanvasGroup.alpha = alphaMin;
+				float targetAlpha = (isPurchasable) ? 1f : 0.35f;
+				if (_buyButtonCanvasGroup.alpha != targetAlpha)
+					_buyButtonCanvasGroup.alpha = targetAlpha;
 				if (!_buyButtonButton.interactable)
 					_buyButtonButton.interactable = true;
 			}
 			else if (_shopSlotState == eShopSlotState.DUST_PURCHASE)
 			{
-				float alphaMin = 1f;
-				if (_buyButtonCanvasGroup.alpha != alphaMin)
-					_buyButtonCanvasGroup.alpha = alphaMin;
+				float targetAlpha = 1f;
+				if (_buyButtonCanvasGroup.alpha != targetAlpha)
+					_buyButtonCanvasGroup.alpha = targetAlpha;
 				if (!_buyButtonButton.interactable)
 					_buyButtonButton.interactable = true;
 			}
 			else if (_shopSlotState == eShopSlotState.GEM_PURCHASE)
 			{
-				float alphaMin = 1f;
-				if (_buyButtonCanvasGroup.alpha != alphaMin)
-					_buyButtonCanvasGroup.alpha = alphaMin;
+				float targetAlpha = 1f;
+				if (_buyButtonCanvasGroup.alpha != targetAlpha)
+					_buyButtonCanvasGroup.alpha = targetAlpha;
 				if (!_buyButtonButton.interactable)
 					_buyButtonButton.interactable = true;
 			}
@@ -665,9 +665,9 @@ public class ShopSlot : MonoBehaviour
 			{
 				// FREE_VIDEO, LOCKED and NON_PURCHASABLE reach this branch. Here the alpha and
 				// interactable flag both follow isPurchasable.
-				float alphaMin = (isPurchasable) ? 1f : 0.35f;
-				if (_buyButtonCanvasGroup.alpha != alphaMin)
-					_buyButtonCanvasGroup.alpha = alphaMin;
+				float targetAlpha = (isPurchasable) ? 1f : 0.35f;
+				if (_buyButtonCanvasGroup.alpha != targetAlpha)
+					_buyButtonCanvasGroup.alpha = targetAlpha;
 				if (_buyButtonButton.interactable != isPurchasable)
 					_buyButtonButton.interactable = isPurchasable;
 			}
@@ -788,8 +788,7 @@ public class ShopSlot : MonoBehaviour
 			bool isPurchasable = cost <= remainingCoins;
 			if (isPurchasable)
 			{
-				bool isThereFreeMergeSlot = MergeManager._pInstance.IsThereFreeMergeSlot();
-				if (isThereFreeMergeSlot)
+				if (MergeManager._pInstance.IsThereFreeMergeSlot())
 				{
 					isPurchaseSuccessful = true;
 
@@ -820,11 +819,10 @@ public class ShopSlot : MonoBehaviour
 		else if (_shopSlotState == eShopSlotState.DUST_PURCHASE)
 		{
 			long cost = GameData._pInstance.GetMonsterDustCost(_index);
-			ulong remainingDusts = (ulong)ControllerCurrency._pDusts;
+			ulong remainingDusts = ControllerCurrency._pDusts;
 			if (((ulong)cost) <= remainingDusts)
 			{
-				bool isThereFreeMergeSlot = MergeManager._pInstance.IsThereFreeMergeSlot();
-				if (isThereFreeMergeSlot)
+				if (MergeManager._pInstance.IsThereFreeMergeSlot())
 				{
 					isPurchaseSuccessful = true;
 
@@ -851,8 +849,7 @@ public class ShopSlot : MonoBehaviour
 			ulong remainingGems = ControllerCurrency._pGems;
 			if (gemCost <= remainingGems)
 			{
-				bool isThereFreeMergeSlot = MergeManager._pInstance.IsThereFreeMergeSlot();
-				if (isThereFreeMergeSlot)
+				if (MergeManager._pInstance.IsThereFreeMergeSlot())
 				{
 					isPurchaseSuccessful = true;
 
@@ -893,8 +890,7 @@ public class ShopSlot : MonoBehaviour
 		}
 		else if (_shopSlotState == eShopSlotState.FREE_VIDEO)
 		{
-			bool isThereFreeMergeSlot = MergeManager._pInstance.IsThereFreeMergeSlot();
-			if (isThereFreeMergeSlot)
+			if (MergeManager._pInstance.IsThereFreeMergeSlot())
 			{
 				if (_OnNomShopPurchaseVideo != null)
 				{
