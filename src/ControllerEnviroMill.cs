@@ -183,8 +183,8 @@ public class ControllerEnviroMill : MonoBehaviour
                 _timeOfLastSceneChange = Time.time;
             }
 
-            // The banner needs both themes and a banner screen. In Awake the next theme is still
-            // null, so the initial false assignment never reaches here.
+            // The banner needs both themes and a banner screen. Only a true assignment reaches
+            // here, so the initial false one in Awake never does.
             if ( value && _themeNext != null && _themeCurrent != null && ScreenRewardBanner._pInstance != null )
             {
                 // Season is level divided by cycle length, rounded up: with a cycle of 15, level
@@ -192,8 +192,8 @@ public class ControllerEnviroMill : MonoBehaviour
                 int currentSeason = ControllerLevel._pLevelCurrent % _pLevelsInThemeCycle == 0 ? ControllerLevel._pLevelCurrent / _pLevelsInThemeCycle : ControllerLevel._pLevelCurrent / _pLevelsInThemeCycle + 1;
                 // Level within the season, wrapped to 1..5: with a cycle of 15, level 22 is 7 into
                 // season 2, and 7 % 5 gives 2, so the text is "2-2"; level 20 gives 0, shown as 5.
-                int currentlevel = ( ControllerLevel._pLevelCurrent - _pLevelsInThemeCycle * ( currentSeason - 1 ) ) % 5 == 0 ? 5 : ( ControllerLevel._pLevelCurrent - _pLevelsInThemeCycle * ( currentSeason - 1 ) ) % 5;
-                string SeasonLevelText = currentSeason + "-" + currentlevel;
+                int levelInSeason = ( ControllerLevel._pLevelCurrent - _pLevelsInThemeCycle * ( currentSeason - 1 ) ) % 5 == 0 ? 5 : ( ControllerLevel._pLevelCurrent - _pLevelsInThemeCycle * ( currentSeason - 1 ) ) % 5;
+                string SeasonLevelText = currentSeason + "-" + levelInSeason;
 
                 Debug.Log( "_pLevelsInThemeCycle " + _pLevelsInThemeCycle + " currentPlayerLevel " + ControllerLevel._pLevelCurrent + "number " + SeasonLevelText );
 
@@ -317,7 +317,7 @@ public class ControllerEnviroMill : MonoBehaviour
                     continue;
                 }
 
-                // Part 1 - Get the theme enum, so we can validate that we haven't already added this theme
+                // Get the theme enum, so we can validate that we haven't already added this theme
                 string levelThemeName = themejson.TryGetString( KEY_PARAM_THEME_ID, "" );
 
                 eEnviroTheme levelThemeID;

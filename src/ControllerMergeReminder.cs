@@ -40,14 +40,14 @@ public class ControllerMergeReminder
 		// When the level to merge changes, the idle delay restarts. Example: with a 10 s delay
 		// before and a 3 s gap, the first pulse comes after about 10 s and the next ones about
 		// every 3 s.
-		int forestLevel = _manager.FindHighestIndexSlotsToMerge(ref _slotsForReminder);
+		int highestPairLevel = _manager.FindHighestIndexSlotsToMerge(ref _slotsForReminder);
 
 		// RESET
-		if(forestLevel != _indexHintCurrent)
+		if(highestPairLevel != _indexHintCurrent)
 		{
 			_timerBeforeRemind = GameData._pInstance._pReminderTimerBefore;
 			_timerBetweenRemind = 0.0f;
-			_indexHintCurrent = forestLevel;
+			_indexHintCurrent = highestPairLevel;
 		}
 
 		//' IS THERE ANYTHING TO DO

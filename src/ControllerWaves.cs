@@ -102,7 +102,7 @@ public class ControllerWaves : MonoBehaviour
             return Mathf.Clamp01(_numEnemiesKilledInLevel/(float)_numEnemiesForLevelCount);
         } }
 
-    private int _pNumEnemiesThisZone { get { return _numEnemiesForLevelCount; } }
+    private int _pNumEnemiesThisLevel { get { return _numEnemiesForLevelCount; } }
 
     private int _pNumEnemiesSpawned { get {
             if (_enemiesForLevel == null)
@@ -125,7 +125,7 @@ public class ControllerWaves : MonoBehaviour
     }
 
     private int _pNumEnemiesStillToKill { get {
-            return Mathf.Max(_pNumEnemiesThisZone - _numEnemiesKilledInLevel, 0);
+            return Mathf.Max(_pNumEnemiesThisLevel - _numEnemiesKilledInLevel, 0);
         } }
 
     /// <summary>
@@ -174,10 +174,10 @@ public class ControllerWaves : MonoBehaviour
             _enemiesTransform = enemyParentGo.transform;
         }
 
-        GameObject monstersListGo = GameObject.Find(NAME_GO_MONSTERS);
-        if (monstersListGo != null)
+        GameObject monstersParentGo = GameObject.Find(NAME_GO_MONSTERS);
+        if (monstersParentGo != null)
         {
-            _monstersTransform = monstersListGo.transform;
+            _monstersTransform = monstersParentGo.transform;
         }
 
         // This is matched by the unsubscribe in OnDestroy, which runs for the registered instance
@@ -265,8 +265,7 @@ public class ControllerWaves : MonoBehaviour
 
         for (eEnemyType type = eEnemyType.UNARMED; type < eEnemyType.NUM_ENEMY_TYPES; type++)
         {
-            int numEnemy = GetNumberOfEnemiesOfTypeForLevel(type);
-            _enemiesOfTypeForLevel.Add(numEnemy);
+            _enemiesOfTypeForLevel.Add(GetNumberOfEnemiesOfTypeForLevel(type));
         }
 
         CalculateNumberOfEnemyIndexesForLevel();
@@ -560,7 +559,7 @@ public class ControllerWaves : MonoBehaviour
 
         // The upper bound is exclusive, so at least one spawn point or enemy always stays unused.
         // It also caps the number of enemies placed here at the count of non-null spawn points.
-        int numToPreSpawn = Random.Range(0, Mathf.Min(_pNumEnemiesThisZone, spawnPointsLeft.Count));
+        int numToPreSpawn = Random.Range(0, Mathf.Min(_pNumEnemiesThisLevel, spawnPointsLeft.Count));
         for (int i = 0; i < numToPreSpawn; i++)
         {
             int randomSpawnInd = Random.Range(0, spawnPointsLeft.Count);
@@ -721,47 +720,47 @@ public class ControllerWaves : MonoBehaviour
         float maxSmallFruitMult = GameData._pInstance._fruitNumbers._pSubTotalSmallFruitMaxSetMultiplier;
         int maxSmallFruit = (int)(ControllerLevel._pSetCurrent * maxSmallFruitMult);
 
-        // the number of fruits allowed in the level should cap out at the "_pSubTotalSmallFruitMax"
+        // each small bucket but the last is capped at the set times
+        // _pSubTotalSmallFruitMaxSetMultiplier; the last takes the remainder
         int numSmallBlueberries = Mathf.Min(maxSmallFruit, _enemiesOfTypeForLevel[0]);
-        int numCarrots = Mathf.Min(maxSmallFruit, _enemiesOfTypeForLevel[0] - numSmallBlueberries);
-        int numSmallWatermelons = Mathf.Min(maxSmallFruit, _enemiesOfTypeForLevel[0] - numSmallBlueberries - numCarrots);
-        int numSmallPinapples = _enemiesOfTypeForLevel[0] - numSmallBlueberries - numCarrots - numSmallWatermelons;
+        int numBigBlueberries = Mathf.Min(maxSmallFruit, _enemiesOfTypeForLevel[0] - numSmallBlueberries);
+        int numCarrots = Mathf.Min(maxSmallFruit, _enemiesOfTypeForLevel[0] - numSmallBlueberries - numBigBlueberries);
+        int numBigCarrots = _enemiesOfTypeForLevel[0] - numSmallBlueberries - numBigBlueberries - numCarrots;
 
         // making sure the maximum number of total fruit is taken into affect
         int capedMaxBigFruit = GameData._pInstance._fruitNumbers._pSubTotalBigFruitMax;
         // Only the first two big buckets are capped; the third takes the remainder, clamped at
         // zero, so the big total always equals the armed count.
-        int numBigBlueberries = Mathf.Min(capedMaxBigFruit, _enemiesOfTypeForLevel[1]);
-        int numBigCarrots = Mathf.Min(capedMaxBigFruit, _enemiesOfTypeForLevel[1] - numBigBlueberries);
-        int numBigWatermelons = Mathf.Max(0, _enemiesOfTypeForLevel[1] - numBigBlueberries - numBigCarrots);
+        int numSmallWatermelons = Mathf.Min(capedMaxBigFruit, _enemiesOfTypeForLevel[1]);
+        int numBigWatermelons = Mathf.Min(capedMaxBigFruit, _enemiesOfTypeForLevel[1] - numSmallWatermelons);
+        int numSmallPineapples = Mathf.Max(0, _enemiesOfTypeForLevel[1] - numSmallWatermelons - numBigWatermelons);
 
-        // The bucket names and the enum values added do not line up one to one; the list holds the
-        // enum values, and those are what get passed on as controller indexes.
+        // The list holds the enum values, and those are what get passed on as controller indexes.
         for (int i = 0; i < numSmallBlueberries; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.SMALL_BLUEBERRY);
         }
-        for (int i = 0; i < numCarrots; i++)
+        for (int i = 0; i < numBigBlueberries; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.BIG_BLUEBERRY);
         }
-        for (int i = 0; i < numSmallWatermelons; i++)
+        for (int i = 0; i < numCarrots; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.CARROT);
         }
-        for (int i = 0; i < numSmallPinapples; i++)
+        for (int i = 0; i < numBigCarrots; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.BIG_CARROT);
         }
-        for (int i = 0; i < numBigBlueberries; i++)
+        for (int i = 0; i < numSmallWatermelons; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.SMALL_WATERMELON);
         }
-        for (int i = 0; i < numBigCarrots; i++)
+        for (int i = 0; i < numBigWatermelons; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.BIG_WATERMELON);
         }
-        for (int i = 0; i < numBigWatermelons; i++)
+        for (int i = 0; i < numSmallPineapples; i++)
         {
             _enemiesForLevel.Add((int)eControllerEnemyType.SMALL_PINEAPPLE);
         }

@@ -33,24 +33,24 @@ public class FtueModFruitBoss : MonoBehaviour
         _instance = this;
     }
     
-    public bool ShouldShowFtueForFruitBoss(eFruitLocation adLocation)
+    public bool ShouldShowFtueForFruitBoss(eFruitLocation fruitLocation)
     {       
         // During the FRUIT_BOSS stage this returns true even when the key is already saved.
-        if(adLocation == eFruitLocation.SHOWFRUITBOSS && ControllerFtue._pFtueStage == ControllerFtue.eFtueStage.FRUIT_BOSS)
+        if(fruitLocation == eFruitLocation.SHOWFRUITBOSS && ControllerFtue._pFtueStage == ControllerFtue.eFtueStage.FRUIT_BOSS)
             return true;
 
-        Debug.Log("boss " + PlayerPrefs.HasKey(SAVE_PREFIX + adLocation.ToString()).ToString() );
+        Debug.Log("boss " + PlayerPrefs.HasKey(SAVE_PREFIX + fruitLocation.ToString()).ToString() );
         // if FTUE already done then don't show it
-        if (PlayerPrefs.HasKey(SAVE_PREFIX + adLocation.ToString()))
+        if (PlayerPrefs.HasKey(SAVE_PREFIX + fruitLocation.ToString()))
             return false;
 
         return true;
     }
 
-    public void OnFtueForFruitBossComplete(eFruitLocation adLocation)
+    public void OnFtueForFruitBossComplete(eFruitLocation fruitLocation)
     {
         // Only the key's presence is read back, so the stored 1 does not matter.
-        PlayerPrefs.SetInt(SAVE_PREFIX + adLocation.ToString(), 1);
+        PlayerPrefs.SetInt(SAVE_PREFIX + fruitLocation.ToString(), 1);
         PlayerPrefs.Save();
     }
 

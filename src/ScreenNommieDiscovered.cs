@@ -340,8 +340,7 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 			{
 				if (_level < MergeManager._pInstance.MaxMonsterLevel())
 				{
-					Sprite spriteMonsterNext = GameData._pInstance.GetMonsterIconSprite(_level+1);
-                    _imageMonsterNext.sprite = spriteMonsterNext;
+                    _imageMonsterNext.sprite = GameData._pInstance.GetMonsterIconSprite(_level+1);
                 }
             }
 
@@ -385,8 +384,8 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 				_sliderAttack.value = (maxMonsterAttack != 0) ? monsterAttack/maxMonsterAttack : 0.0f;
 			}
 			
-			float monsterSpeed = (float)GameData._pInstance.GetMonsterMoveSpeed(_level);
-			float maxMonsterSpeed = (float)GameData._pInstance.GetMonsterMaxMoveSpeed();
+			float monsterSpeed = GameData._pInstance.GetMonsterMoveSpeed(_level);
+			float maxMonsterSpeed = GameData._pInstance.GetMonsterMaxMoveSpeed();
 			if (_sliderSpeed != null)
 			{
 				_sliderSpeed.value = (maxMonsterSpeed != 0) ? monsterSpeed/maxMonsterSpeed : 0.0f;
@@ -406,11 +405,11 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 				// .Value throws if GameData, its monster data or the monster array is null. The
 				// slider runs from the level index up to the creature count. For example, level 4
 				// out of 20 creatures fills the slider to 4/20.
-				float monstersMaxLevel = (GameData._pInstance?._monsterData?._pMonsters?.Length).Value;
+				float monsterCount = (GameData._pInstance?._monsterData?._pMonsters?.Length).Value;
 				float monsterLevel = _level;
 				if(_goldPerSecondSlider != null)
 				{
-					_goldPerSecondSlider.maxValue = monstersMaxLevel;
+					_goldPerSecondSlider.maxValue = monsterCount;
 					_goldPerSecondSlider.value = monsterLevel;
 				}
 				if(_goldPerSecondText != null)
@@ -467,9 +466,9 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 					// members.
 					_familyDiscoverSlot[i].Initialise(family[i], state);
 				}
-				bool hasDoubleFamily = (membersCount == 3);
-                _removableFamilySlot?.SetActive(hasDoubleFamily);
-                _removableFamilyDivider?.SetActive(hasDoubleFamily);
+				bool hasThirdMember = (membersCount == 3);
+                _removableFamilySlot?.SetActive(hasThirdMember);
+                _removableFamilyDivider?.SetActive(hasThirdMember);
 				_familyCompleteGameObject?.SetActive(familyComplete);
 				if (familyComplete)
 				{
@@ -733,10 +732,10 @@ public class ScreenNommieDiscovered : ScreenBaseProject
         }
         if (_pulseWhiteDisplay == true)
         {
-            Color white = new Color(1.0f, 1.0f, 1.0f, _pulseWhiteAlpha);
-            _imageMonsterPulseWhite.color = white;
+            Color pulseWhiteColour = new Color(1.0f, 1.0f, 1.0f, _pulseWhiteAlpha);
+            _imageMonsterPulseWhite.color = pulseWhiteColour;
             _transformMonsterPulseWhite.localScale = new Vector3(_pulseWhiteScale, _pulseWhiteScale, 1.0f);
-            // Pulse scale grows per frame, not per second. The white pulse fades in about a third
+            // Pulse scale grows per frame, not per second. The white pulse fades out in about a third
             // of a second and the blue one in about half a second. Each pulse hides itself once
             // its alpha reaches exactly zero.
             _pulseWhiteScale *= 1.025f;
@@ -748,8 +747,8 @@ public class ScreenNommieDiscovered : ScreenBaseProject
         }
         if (_pulseBlueDisplay == true)
         {
-            Color blue = new Color(1.0f, 1.0f, 1.0f, _pulseBlueAlpha);
-            _imageMonsterPulseBlue.color = blue;
+            Color pulseBlueColour = new Color(1.0f, 1.0f, 1.0f, _pulseBlueAlpha);
+            _imageMonsterPulseBlue.color = pulseBlueColour;
             _transformMonsterPulseBlue.localScale = new Vector3(_pulseBlueScale, _pulseBlueScale, 1.0f);
             _pulseBlueScale *= 1.01f;
             _pulseBlueAlpha = (_pulseBlueAlpha - Time.deltaTime * 2.00f).Clamp01();
@@ -890,10 +889,10 @@ public class ScreenNommieDiscovered : ScreenBaseProject
 		float scale = 1.0f + Mathf.Sin(_tapCounter)*0.05f;
 		scale += _tapZoom;
 
-		Transform transform = _textTap.transform;
-		if (transform != null)
+		Transform tapTransform = _textTap.transform;
+		if (tapTransform != null)
 		{
-			transform.localScale = new Vector3(scale, scale, 1.0f);
+			tapTransform.localScale = new Vector3(scale, scale, 1.0f);
 		}
 
 		_tapAlpha = (_tapAlpha + Time.deltaTime * 2.0f).Clamp01();
