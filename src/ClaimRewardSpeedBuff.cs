@@ -399,9 +399,7 @@ public class ClaimRewardSpeedBuff : MonoBehaviour
 
 		if (ScreenInRoom._pInstance != null && _uiCamera != null && _rewardScreenRewardTransform != null)
 		{
-			// Despite its name, this holds the screen-space position of the reward image and is
-			// used as the origin of the effects.
-			Vector2					cellType		= RectTransformUtility.WorldToScreenPoint(_uiCamera, _rewardScreenRewardTransform.position);
+			Vector2					rewardScreenPos	= RectTransformUtility.WorldToScreenPoint(_uiCamera, _rewardScreenRewardTransform.position);
 			ScreenInRoom.eUIRewardType	rewardType		= ScreenInRoom.eUIRewardType.COINS;
 			ScreenInRoom.eUIRewardMovement	rewardMovement	= ScreenInRoom.eUIRewardMovement.EXPLODE;
 			int						numRewards		= 0;
@@ -437,10 +435,10 @@ public class ClaimRewardSpeedBuff : MonoBehaviour
 
 			for (int i = 0; i < numRewards; i++)
 			{
-				ScreenInRoom._pInstance.CreateUIReward(cellType, rewardType, rewardMovement);
+				ScreenInRoom._pInstance.CreateUIReward(rewardScreenPos, rewardType, rewardMovement);
 			}
 
-			ScreenInRoom._pInstance.CreateUIRewardFX(cellType, rewardType, burstDelay);
+			ScreenInRoom._pInstance.CreateUIRewardFX(rewardScreenPos, rewardType, burstDelay);
 		}
 	}
 }

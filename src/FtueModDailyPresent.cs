@@ -188,9 +188,7 @@ public class FtueModDailyPresent : FtueModBase
 	{
 		Debug.Log(DEBUG_LOG_PREFIX + "Saving Progress");
 
-		int current = (int)_stateCurrent;
-
-		PlayerPrefsFacade._pInstance.SetInt(PREFS_KEY_MOD_STATE, current);
+		PlayerPrefsFacade._pInstance.SetInt(PREFS_KEY_MOD_STATE, (int)_stateCurrent);
 
 		if (savePrefs)
 		{

@@ -178,7 +178,7 @@ public class FtueModDust : FtueModBase
 			return;
 		}		
 
-		// dust is granted by the shop module
+		// wait until the shop stage is complete (the first nom purchase)
 		if (ControllerFtue.HasStageCompleted(ControllerFtue.eFtueStage.SHOP) == false)
 		{
 			return;
@@ -216,9 +216,7 @@ public class FtueModDust : FtueModBase
 	{
 		Debug.Log(DEBUG_LOG_PREFIX + "Saving Progress");
 
-		int current = (int)_stateCurrent;
-
-		PlayerPrefsFacade._pInstance.SetInt(PREFS_KEY_MOD_STATE, current);
+		PlayerPrefsFacade._pInstance.SetInt(PREFS_KEY_MOD_STATE, (int)_stateCurrent);
 
 		if (savePrefs)
 		{

@@ -38,7 +38,7 @@ public class FtueModFloatingChest : FtueModBase
 	//-------------------------------------------
 	// Constants
 	//------------------------------------------
-	private const float TIME_AFTER_NOM_LEVEL_TO_ALLOW_START = 5f;					// a little wait unti they reach the magic nom lvl
+	private const float TIME_AFTER_NOM_LEVEL_TO_ALLOW_START = 5f;					// a little wait after they reach the magic nom lvl
 
 
 	//-------------------------------------------
@@ -141,8 +141,8 @@ public class FtueModFloatingChest : FtueModBase
 	//------------------------------------------
 	public override void ForceComplete()
 	{
-		// hit the timer jump straight to done (ftue is complete), leaving the current state's
-		// events and overlays; the switch saves progress
+		// hit the timer jump straight to done (ftue is complete); the switch cleans up the current
+		// state's events and overlays and saves progress
 		SwitchToState(eState.DONE);
 	}
 
@@ -202,9 +202,7 @@ public class FtueModFloatingChest : FtueModBase
 	{
 		Debug.Log(DEBUG_LOG_PREFIX + "Saving Progress");
 
-		int current = (int)_stateCurrent;
-
-		PlayerPrefsFacade._pInstance.SetInt(PREFS_KEY_MOD_STATE, current);
+		PlayerPrefsFacade._pInstance.SetInt(PREFS_KEY_MOD_STATE, (int)_stateCurrent);
 		
 		if (savePrefs)
 		{
@@ -474,7 +472,7 @@ public class FtueModFloatingChest : FtueModBase
 		SwitchToState(eState.WAIT_FOR_SCREEN_CLOSE);
 	}
 
-	private void OnRewardGiven(bool size, eEventReasonNomCreate reason, eEventCurrencyType currency, int n = 1)
+	private void OnRewardGiven(bool largeReward, eEventReasonNomCreate reason, eEventCurrencyType currency, int n = 1)
 	{
 		// The reward arguments are ignored; any reward after the tap ends the chest part and goes
 		// to the final-note choice.

@@ -8,10 +8,7 @@ using TMPro;
 /// </summary>
 public class ScreenLayerFtue2 : ScreenBase {
 	private const string DEBUG_LOG_PREFIX = "ScreenLayerFtue2 - ";
-	/// <summary>
-	/// Also reused in Awake as the move speed of the spotlight and hand toward followed targets.
-	/// </summary>
-	private const float TIME_SHOW_MANUAL_MSG = 10.0f;
+	private const float SPEED_MOVE_ELEMENTS = 10.0f;
 	private const float SPEED_FADE = 1.5f;
 
 	private const string ANIM_NAME_MSG_OPEN = "FTUEShowTextBox";
@@ -62,7 +59,7 @@ public class ScreenLayerFtue2 : ScreenBase {
 
 		TargetCentreAndShow(centrePos.position, waitForNextMsgPopup);
 	}
-	public static void TargetCentreAndShow(Vector3 screenPos, bool waitForNextMsgPopup) {
+	public static void TargetCentreAndShow(Vector3 canvasPos, bool waitForNextMsgPopup) {
 		if (_pInstance == null) {
 			return;
 		}
@@ -73,11 +70,11 @@ public class ScreenLayerFtue2 : ScreenBase {
 		// When waiting for the next message, the position is stored and applied in ShowMessage, so
 		// spotlight and message appear together.
 		if (!waitForNextMsgPopup) {
-			_pInstance._transDarkenFocus.position = screenPos;
+			_pInstance._transDarkenFocus.position = canvasPos;
 			_pInstance._showTargetOnMsg = false;
 			_pInstance._alphaDesired = 1;
 		} else {
-			_pInstance._posTargetOnShow = screenPos;
+			_pInstance._posTargetOnShow = canvasPos;
 			_pInstance._showTargetOnMsg = true;
 		}
 	}
@@ -254,7 +251,7 @@ public class ScreenLayerFtue2 : ScreenBase {
 	protected override void Awake() {
 		base.Awake();
 
-		_speedMoveElements = TIME_SHOW_MANUAL_MSG;
+		_speedMoveElements = SPEED_MOVE_ELEMENTS;
 	}
 	protected override void Update() {
 		base.Update();
@@ -295,8 +292,8 @@ public class ScreenLayerFtue2 : ScreenBase {
 		_soundGroupOnMsgShow = data._soundGroup;
 
 		_manualMessageClose = data._manualClose;
-		if (_messagePositions[(int)data._pos] != null) {
-			_posMessageOnShow = _messagePositions[(int)data._pos].position;
+		if (_messagePositions[data._pos] != null) {
+			_posMessageOnShow = _messagePositions[data._pos].position;
 		}
 	}
 
