@@ -124,7 +124,7 @@ public class ControllerBoss : MonoBehaviour
     private bool _showLevel;
 	private bool _isBossSummoned;
 	private bool _bossKilled;
-	private GameObject bossObj;
+	private GameObject _portalObj;
 	
     private void Awake()
     {
@@ -193,14 +193,14 @@ public class ControllerBoss : MonoBehaviour
 
         _bossIndex = FindBossTypeForLevel();
 
-        GameObject instance = Instantiate(Resources.Load(NAME_GO_BOSSPORTAL)) as GameObject;
-        if (instance != null)
+        GameObject portalObj = Instantiate(Resources.Load(NAME_GO_BOSSPORTAL)) as GameObject;
+        if (portalObj != null)
         {
-            instance.transform.position = Vector3.zero;
-            _portal = instance.GetComponent<BossPortal>();
+            portalObj.transform.position = Vector3.zero;
+            _portal = portalObj.GetComponent<BossPortal>();
             if (_portal == null)
             {
-                Destroy(instance);
+                Destroy(portalObj);
                 return;
             }
             // The portal drives the rest of the sequence: the boss spawns on its spawn-start event
@@ -214,7 +214,7 @@ public class ControllerBoss : MonoBehaviour
 		Debug.Log(" show Boss" +(FtueModFruitBoss._pInstance != null && FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS)));
 		if(FtueModFruitBoss._pInstance != null && FtueModFruitBoss._pInstance.ShouldShowFtueForFruitBoss(FtueModFruitBoss.eFruitLocation.SHOWFRUITBOSS))
 		{
-			bossObj = instance;
+			_portalObj = portalObj;
 			// The delay lets the portal appear before the hint targets it; OnMsgClose cancels a
 			// pending call.
 			Invoke("ShowFtue",1.8f);
@@ -334,9 +334,9 @@ public class ControllerBoss : MonoBehaviour
 	private void ShowFtue()
 	{
 		
-		if(bossObj!=null)
+		if(_portalObj!=null)
 		{
-			Debug.Log("bossposstion "+bossObj.transform.position);
+			Debug.Log("bossposstion "+_portalObj.transform.position);
 			ScreenLayerFtue2.TargetCentreAndShowWorldSpace(new Vector3(0,0,0), false);
 			
 			ScreenLayerFtue2.ClickHide();

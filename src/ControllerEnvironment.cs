@@ -193,8 +193,8 @@ public class ControllerEnvironment : MonoBehaviour
         if ( _cameraRoot != null && _rotTarget != _rotActual )
         {
             // Eases toward the target by a share of the remaining gap each frame and never lands
-            // on it exactly; the finish check below uses a tolerance. At 60 fps, 4 × deltaTime
-            // closes about 6.7% of the position gap per frame.
+            // on it exactly; the finish check below uses a tolerance. At 60 fps, 2 × deltaTime
+            // closes about 3.3% of the rotation gap per frame.
             _rotActual = Mathf.Lerp( _rotActual, _rotTarget, Time.deltaTime * TIME_MULTIPLIER_ROTATION );
             _cameraRoot.rotation = Quaternion.Euler( 0f, _rotActual, 0f );
         }
@@ -257,11 +257,11 @@ public class ControllerEnvironment : MonoBehaviour
             {
                 _xIndexNext = ( randX > 0.5f ) ? _pMaxIndexWidth : _pMaxIndexWidth - 1 ;
             }
-            else if ( randX < 0.33333334f )            // Move left?
+            else if ( randX < 1f / 3f )            // Move left?
             {
                 _xIndexNext = _xIndexCurrent - 1;
             }
-            else if ( randX < 0.6666667f )            // Stay?
+            else if ( randX < 2f / 3f )            // Stay?
             {
                 _xIndexNext = _xIndexCurrent;
             }
@@ -278,11 +278,11 @@ public class ControllerEnvironment : MonoBehaviour
             {
                 _yIndexNext = ( randY > 0.5f ) ? _pMaxIndexDepth : _pMaxIndexDepth - 1 ;
             }
-            else if ( randY < 0.33333334f )
+            else if ( randY < 1f / 3f )
             {
                 _yIndexNext = _yIndexCurrent - 1;
             }
-            else if ( randY < 0.6666667f )
+            else if ( randY < 2f / 3f )
             {
                 _yIndexNext = _yIndexCurrent;
             }
@@ -304,7 +304,8 @@ public class ControllerEnvironment : MonoBehaviour
             }
         }
 
-        // Last is the room being left, so the next pick never goes straight back to it.
+        // Last is the room being left, so the next pick goes straight back to it only in a single
+        // row or column.
         _xIndexLast = _xIndexCurrent;
         _yIndexLast = _yIndexCurrent;
         _xIndexCurrent = _xIndexNext;

@@ -186,21 +186,21 @@ public class DeviceInfoFacade : InitialisationObject
 		float dpi = Screen.dpi;
 
 		//Square
-		float xDiagonalInches = Screen.width / dpi;
-		float yDiagonalInches = Screen.height / dpi;
+		float widthInches = Screen.width / dpi;
+		float heightInches = Screen.height / dpi;
 		
 		//Order
-		float xDiagonalMin, yDiagonalMax;
+		float shortSideInches, longSideInches;
 		
-		if( xDiagonalInches < yDiagonalInches )
+		if( widthInches < heightInches )
 		{
-			xDiagonalMin = xDiagonalInches;
-			yDiagonalMax = yDiagonalInches;
+			shortSideInches = widthInches;
+			longSideInches = heightInches;
 		}
 		else
 		{
-			xDiagonalMin = yDiagonalInches;
-			yDiagonalMax = xDiagonalInches;
+			shortSideInches = heightInches;
+			longSideInches = widthInches;
 		}
 
 		// Dpi is replaced if it is non-positive or implies a shorter side under 1.5 in or a longer
@@ -212,17 +212,17 @@ public class DeviceInfoFacade : InitialisationObject
 
 			return GuestimateMobileScreenDpi();
 		}
-		else if( xDiagonalMin < MOBILE_SCREEN_SIZE_MIN )
+		else if( shortSideInches < MOBILE_SCREEN_SIZE_MIN )
 		{
 			//Warning
-			Debug.LogWarning( LOG_TAG + "Implied screen size too small: " + xDiagonalMin );
+			Debug.LogWarning( LOG_TAG + "Implied screen size too small: " + shortSideInches );
 
 			return GuestimateMobileScreenDpi();
 		}
-		else if( yDiagonalMax > MOBILE_SCREEN_SIZE_MAX )
+		else if( longSideInches > MOBILE_SCREEN_SIZE_MAX )
 		{
 			//Warning
-			Debug.LogWarning( LOG_TAG + "Implied screen size too large: " + yDiagonalMax );
+			Debug.LogWarning( LOG_TAG + "Implied screen size too large: " + longSideInches );
 
 			return GuestimateMobileScreenDpi();
 		}

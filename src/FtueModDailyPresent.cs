@@ -22,7 +22,7 @@ public class FtueModDailyPresent : FtueModBase
 	private enum eState
 	{
 		BOOT_CHECK,					// always called once when mod starts, allows for situations where we need to wait
-		SET_PERMISSION,				// allow the first purchase
+		SET_PERMISSION,				// allow the first daily present
 		DONE,
 	}
 

@@ -104,7 +104,7 @@ public class ScreenLevelComplete : ScreenBaseProject
 				int bestIndex = -1;
 				// Starting at float.MinValue lets a zero-progress achievement still win, so
 				// bestIndex stays -1 only when nothing is available.
-				float percentageComplete = float.MinValue;
+				float bestCompletionRatio = float.MinValue;
 
 				for (int i = 0; i < ControllerAchievements._pInstance._pNumAchievements; i++)
 				{
@@ -141,7 +141,7 @@ public class ScreenLevelComplete : ScreenBaseProject
 							// This dereferences the achievement with no null check, so a null
 							// entry that is unclaimed would throw here.
 							float max = a._pCount;
-							float test = (max != 0) ? amount / max : 1f;
+							float completionRatio = (max != 0) ? amount / max : 1f;
 
 							//Check Count
 							if (a._pCount == 0)
@@ -149,22 +149,22 @@ public class ScreenLevelComplete : ScreenBaseProject
 								//count is 0 so we can use 0 or 1 as the bool
 								if (ControllerAchievements._pInstance.GetAchievementComplete(i))
 								{
-									test = 1f;
+									completionRatio = 1f;
 								}
 								else
 								{
-									test = 0f;
+									completionRatio = 0f;
 								}
 							}
 							else
 							{
 								//Count is greater than 0 so we can check it normally
-								test = amount / max;
+								completionRatio = amount / max;
 							}
 
-							if (test > percentageComplete)
+							if (completionRatio > bestCompletionRatio)
 							{
-								percentageComplete = test;
+								bestCompletionRatio = completionRatio;
 								bestIndex = i;
 							}
 						}

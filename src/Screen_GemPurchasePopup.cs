@@ -162,7 +162,7 @@ public class Screen_GemPurchasePopup : ScreenBaseProject
 			// so the 120 pack is chosen; a 100 pack would be skipped as not strictly greater.
 			if(item._pRoundedGems > missingCurrencyAmount)
 			{
-				int diff = (int)item._pRoundedGems - missingCurrencyAmount;
+				int diff = item._pRoundedGems - missingCurrencyAmount;
                 if (smallestDiff == 0)
                 {
                     smallestDiff = diff;
@@ -264,8 +264,8 @@ public class Screen_GemPurchasePopup : ScreenBaseProject
                 // and premium shop exist; otherwise the purchase completes silently.
                 if ((ScreenInRoom._pInstance != null)&&(Screen_PremiumShop._pInstance != null))
                 {
-				    Vector2 premiumShopPos = RectTransformUtility.WorldToScreenPoint(Screen_PremiumShop._pInstance._pUiCamera, _animationButton.gameObject.transform.position);
-				    ScreenInRoom._pInstance.CreateUIRewardFX(premiumShopPos, ScreenInRoom.eUIRewardType.GEMS, 0.5f);
+				    Vector2 buyButtonScreenPos = RectTransformUtility.WorldToScreenPoint(Screen_PremiumShop._pInstance._pUiCamera, _animationButton.gameObject.transform.position);
+				    ScreenInRoom._pInstance.CreateUIRewardFX(buyButtonScreenPos, ScreenInRoom.eUIRewardType.GEMS, 0.5f);
 
                     // Number of gem icons thrown out scales with pack size; unlisted bundle types
                     // throw one.
@@ -297,7 +297,7 @@ public class Screen_GemPurchasePopup : ScreenBaseProject
 
 				    for(int i = 0; i < purchaseIconCount; i++)
 				    {
-					    ScreenInRoom._pInstance.CreateUIReward(premiumShopPos, ScreenInRoom.eUIRewardType.GEMS, ScreenInRoom.eUIRewardMovement.EXPLODE);
+					    ScreenInRoom._pInstance.CreateUIReward(buyButtonScreenPos, ScreenInRoom.eUIRewardType.GEMS, ScreenInRoom.eUIRewardMovement.EXPLODE);
                     }
                     if (_OnMissingGemBundlePurchased != null)
                     {
