@@ -19,7 +19,7 @@ public class Achievement
     public int _pCount { get { return _count; } }
     public int _pDependencyId { get { return _dependencyId; } }
     /// <summary>
-    /// Its text; "(X)" in it stands for the count.
+    /// The localisation key of its text; "(X)" in that text stands for the count.
     /// </summary>
     public string _pTextKey { get { return _textKey; } }
     public double _pRewardCoins { get { return _rewardCoins; } }

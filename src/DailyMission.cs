@@ -15,7 +15,7 @@ public class DailyMission
 
     public int _pCount { get { return _count; } }
     /// <summary>
-    /// Its text; "(X)" in it stands for the count.
+    /// The localisation key of its text; "(X)" in that text stands for the count.
     /// </summary>
     public string _pTextKey { get { return _textKey; } }
     public double _pRewardCoins { get { return _rewardCoins; } }

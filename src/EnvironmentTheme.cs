@@ -282,9 +282,8 @@ public class EnvironmentTheme
     }
 
     /// <summary>
-    /// Shows the first piece at once, where the next piece after the last one shown would come
-    /// from, with its characters under the character root; every other piece of the theme is
-    /// hidden.
+    /// Shows the piece already on show (the first piece when none is) at once at POS_SHOW, with its
+    /// characters under the character root; every other piece of the theme is hidden.
     /// </summary>
     public void SetUpImmediate( ref Transform charRoot )
     {

@@ -100,7 +100,7 @@ public class MergeManager : MonoBehaviour
 			return double.MaxValue;
 		}
 
-		double multiplier = Math.Max(1.0, (double)monster._pCurrencyMultiplier);
+		double multiplier = Math.Max(1.0, monster._pCurrencyMultiplier);
 		return Math.Floor(monster._pBaseCost * Math.Pow(multiplier, GetPurchaseCount(level)));
 	}
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// A screen typed by its own class (the files' screens declare themselves as ScreenBase&lt;T&gt;).
+/// A screen typed by its own class.
 /// </summary>
 public class ScreenBase<T> : ScreenBase where T : ScreenBase<T>
 {

@@ -89,10 +89,10 @@ public class Screen_NommieCollect : ScreenBase
 			return;
 		}
 
-		string name = GameData._pInstance.GetMonsterDisplayNameNode(_level);
-		if (string.IsNullOrEmpty(name))
+		string displayName = GameData._pInstance.GetMonsterDisplayNameNode(_level);
+		if (string.IsNullOrEmpty(displayName))
 		{
-			name = GameData._pInstance.GetMonsterDisplayName(_level);
+			displayName = GameData._pInstance.GetMonsterDisplayName(_level);
 		}
 
 		if (_txtTitle != null && LocalisationFacade.Instance != null)
@@ -101,7 +101,7 @@ public class Screen_NommieCollect : ScreenBase
 		}
 		if (_txtName != null)
 		{
-			_txtName.text = name;
+			_txtName.text = displayName;
 		}
 		if (_txtLevel != null)
 		{

@@ -74,7 +74,7 @@ namespace UnityEngine
         internal virtual void OnEngineDisable() { }
         internal virtual void OnEngineDestroy() { }
 
-        // Per-frame work of the engine's own components (animation, video, particles); dt is the frame's delta.
+        // Per-frame work of the engine's own components (animation, video, particles); they read the frame's delta from Time.
         internal virtual void EngineTick() { }
 
         #endregion

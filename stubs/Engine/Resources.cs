@@ -21,7 +21,7 @@ namespace UnityEngine
             return Load(path) as T;
         }
 
-        /// <summary>Stand-in only: makes obj loadable under name (a GameObject becomes a prefab, out of the scene).</summary>
+        /// <summary>Stand-in only: makes prefab loadable under name (a GameObject becomes a prefab, out of the scene).</summary>
         public static void Register(string name, Object prefab)
         {
             if (prefab is GameObject go)

@@ -24,7 +24,7 @@ namespace MirevexActor
                 return null;
             }
 
-            GameObject actorObj = (GameObject)Object.Instantiate(prefab, pos, rot);
+            GameObject actorObj = Object.Instantiate(prefab, pos, rot);
             if (parent != null)
                 actorObj.transform.SetParent(parent, true);
 

@@ -1,4 +1,4 @@
-// Stand-in for the services' own timers (an internal helper with no Unity or maker counterpart): a hidden object whose Update runs the stand-ins' delayed answers after their game time.
+// Helper of the service stand-ins (no Unity or maker counterpart): a hidden object whose Update runs the stand-ins' delayed answers after their game time.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
