@@ -216,7 +216,7 @@ public class TreasureChestController : MonoBehaviour
 		_forestLevelWhenGivingReward = ControllerLevel._pLevelCurrent;
 	}
 
-	private void OnGiveReward(bool largeReward, eEventReasonNomCreate purchaseMethod1, eEventCurrencyType purchaseMethod2, int n = 1)
+	private void OnGiveReward(bool largeReward, eEventReasonNomCreate reason, eEventCurrencyType currencyType, int n = 1)
 	{
 		if (GameBoard._pInstance == null)
 		{
@@ -241,7 +241,7 @@ public class TreasureChestController : MonoBehaviour
 		}
 
 
-		GameBoard._pInstance.OnTreasureChestOpened(_currentReward, largeReward, purchaseMethod1, purchaseMethod2, n);
+		GameBoard._pInstance.OnTreasureChestOpened(_currentReward, largeReward, reason, currencyType, n);
 		// Spawning is allowed again as soon as the reward is given, but the timer only runs once
 		// _activeChest is cleared.
 		_chestCanSpawn = true;
