@@ -12,7 +12,6 @@ public class ScreenInRoom : ScreenBaseProject
 {
 	private const string DEBUG_LOG_PREFIX = "[ScreenInRoom] ";
 
-	private const string SCREEN_NAME_SHOP = "ScreenShop";
 
 	// Reward icons: EXPLODE bursts outwards first, GIFT rises and grows first; then they fly to
 	// their counter.
@@ -111,7 +110,7 @@ public class ScreenInRoom : ScreenBaseProject
 	private bool _hasTheme;
 	private eEnviroTheme _theme;
 
-	private Vector3 _levelLabelScale = Vector3.one;
+	private Vector3 _levelLabelScale;
 	private float _levelPulseTimer;
 
 	public static ScreenInRoom _pInstance
@@ -150,10 +149,10 @@ public class ScreenInRoom : ScreenBaseProject
 			return;
 		}
 
-		ScreenBase shop = screenFacade.FindScreen(SCREEN_NAME_SHOP);
+		ScreenShop shop = ScreenShop._pInstance;
 		if (shop == null)
 		{
-			Debug.LogError(DEBUG_LOG_PREFIX + "No " + SCREEN_NAME_SHOP);
+			Debug.LogError(DEBUG_LOG_PREFIX + "No ScreenShop");
 			return;
 		}
 
@@ -239,10 +238,16 @@ public class ScreenInRoom : ScreenBaseProject
 	}
 
 	/// <summary>
-	/// Tints the theme images with the colour of theme (called on every frame of a theme's fade).
+	/// Tints the theme images with the colour of theme (called on every frame of a theme's fade;
+	/// a theme already applied is left as it is).
 	/// </summary>
 	public void UpdateCurrentTheme(eEnviroTheme theme)
 	{
+		if (_hasTheme && _theme == theme)
+		{
+			return;
+		}
+
 		ThemeColour themeColour = null;
 		if (_themeColours != null)
 		{
@@ -273,12 +278,9 @@ public class ScreenInRoom : ScreenBaseProject
 			}
 		}
 
-		if (!_hasTheme || _theme != theme)
-		{
-			_hasTheme = true;
-			_theme = theme;
-			Debug.Log(DEBUG_LOG_PREFIX + "Theme " + theme + ", HUD colour " + themeColour._colour);
-		}
+		_hasTheme = true;
+		_theme = theme;
+		Debug.Log(DEBUG_LOG_PREFIX + "Theme " + theme + ", HUD colour " + themeColour._colour);
 	}
 
 	#endregion
@@ -417,11 +419,6 @@ public class ScreenInRoom : ScreenBaseProject
 		_instance = this;
 
 		base.Awake();
-
-		if (_levelLabel != null)
-		{
-			_levelLabelScale = _levelLabel.localScale;
-		}
 	}
 
 	protected override void Update()

@@ -51,11 +51,6 @@ public class ScreenShop : ScreenBaseProject
 
 		base.Awake();
 
-		if (_shopSlots == null || _shopSlots.Length == 0)
-		{
-			_shopSlots = GetComponentsInChildren<ShopSlot>(true);
-		}
-
 		HideNoSlots();
 	}
 

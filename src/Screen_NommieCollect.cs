@@ -64,8 +64,6 @@ public class Screen_NommieCollect : ScreenBase
 	public void SetLevel(int level)
 	{
 		_level = level;
-
-		Refresh();
 	}
 
 	public void BtnContinue()

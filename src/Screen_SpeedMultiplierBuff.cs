@@ -16,16 +16,14 @@ public class Screen_SpeedMultiplierBuff : MonoBehaviour
 
     private static Screen_SpeedMultiplierBuff _instance;
 
-    private eEventCurrencyType _currentPaymentMethod = eEventCurrencyType.FREE;
-
     public static Screen_SpeedMultiplierBuff _pInstance { get { return _instance; } }
 
     /// <summary>
-    /// How the current speed boost was paid for (free unless the boost was bought another way).
+    /// How the current speed boost was paid for: nothing here sells it, so it is always free.
     /// </summary>
     public eEventCurrencyType _pCurrentPaymentMethod
     {
-        get { return _currentPaymentMethod; }
+        get { return eEventCurrencyType.FREE; }
     }
 
     #region MonoBehaviour
