@@ -17,6 +17,10 @@ public class Achievement
 
     public ControllerAchievements.eAchievementType _pAchievementType { get { return _achievementType; } }
     public int _pCount { get { return _count; } }
+    /// <summary>
+    /// The count to reach, at least 1 (a one-off counts to 1).
+    /// </summary>
+    public int _pTarget { get { return Mathf.Max(1, _count); } }
     public int _pDependencyId { get { return _dependencyId; } }
     /// <summary>
     /// The localisation key of its text; "(X)" in that text stands for the count.

@@ -86,6 +86,14 @@ public class ControllerAchievements : MonoBehaviour
     #region Public_Methods
 
     /// <summary>
+    /// The achievement at index, or null when there is none.
+    /// </summary>
+    public Achievement GetAchievement(int index)
+    {
+        return GameData._pInstance != null ? GameData._pInstance.GetAchievement(index) : null;
+    }
+
+    /// <summary>
     /// Progress towards achievement index, capped at its count (at 1 for a one-off).
     /// </summary>
     public int GetAchievementCount(int index)
@@ -96,13 +104,13 @@ public class ControllerAchievements : MonoBehaviour
             return 0;
         }
 
-        return Mathf.Min(GetStat(achievement._pAchievementType), Target(achievement));
+        return Mathf.Min(GetStat(achievement._pAchievementType), achievement._pTarget);
     }
 
     public bool GetAchievementComplete(int index)
     {
         Achievement achievement = GetAchievement(index);
-        return achievement != null && GetStat(achievement._pAchievementType) >= Target(achievement);
+        return achievement != null && GetStat(achievement._pAchievementType) >= achievement._pTarget;
     }
 
     public bool GetAchievementClaimed(int index)
@@ -152,21 +160,6 @@ public class ControllerAchievements : MonoBehaviour
     #endregion
 
     #region Private_Methods
-
-    private Achievement GetAchievement(int index)
-    {
-        if (GameData._pInstance == null || index < 0 || index >= _pNumAchievements)
-        {
-            return null;
-        }
-
-        return GameData._pInstance.GetAchievement(index);
-    }
-
-    private static int Target(Achievement achievement)
-    {
-        return Mathf.Max(1, achievement._pCount);
-    }
 
     private void AddStat(eAchievementType type, int amount)
     {

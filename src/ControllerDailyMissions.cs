@@ -114,7 +114,7 @@ public class ControllerDailyMissions : MonoBehaviour
     public bool GetMissionComplete(eDmType type)
     {
         DailyMission mission = GetMission(type);
-        return mission != null && GetMissionCount(type) >= Mathf.Max(1, mission._pCount);
+        return mission != null && GetMissionCount(type) >= mission._pTarget;
     }
 
     public bool GetMissionClaimed(eDmType type)
@@ -155,7 +155,7 @@ public class ControllerDailyMissions : MonoBehaviour
 
         CheckNewDay();
 
-        int target = Mathf.Max(1, mission._pCount);
+        int target = mission._pTarget;
         int before = GetMissionCount(type);
         if (before >= target)
         {

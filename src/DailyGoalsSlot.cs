@@ -44,15 +44,6 @@ public class DailyGoalsSlot : MonoBehaviour
 
     #endregion
 
-    #region MonoBehaviour
-
-    private void OnEnable()
-    {
-        Refresh();
-    }
-
-    #endregion
-
     #region Public_Methods
 
     /// <summary>
@@ -77,7 +68,7 @@ public class DailyGoalsSlot : MonoBehaviour
             }
 
             textKey = mission._pTextKey;
-            target = Mathf.Max(1, mission._pCount);
+            target = mission._pTarget;
             count = Mathf.Min(controller.GetMissionCount(type), target);
             complete = controller.GetMissionComplete(type);
             claimed = controller.GetMissionClaimed(type);
@@ -85,15 +76,14 @@ public class DailyGoalsSlot : MonoBehaviour
         else
         {
             ControllerAchievements controller = ControllerAchievements._pInstance;
-            Achievement achievement = (controller != null && GameData._pInstance != null && _index >= 0 && _index < controller._pNumAchievements)
-                ? GameData._pInstance.GetAchievement(_index) : null;
+            Achievement achievement = controller != null ? controller.GetAchievement(_index) : null;
             if (achievement == null)
             {
                 return;
             }
 
             textKey = achievement._pTextKey;
-            target = Mathf.Max(1, achievement._pCount);
+            target = achievement._pTarget;
             count = controller.GetAchievementCount(_index);
             complete = controller.GetAchievementComplete(_index);
             claimed = controller.GetAchievementClaimed(_index);

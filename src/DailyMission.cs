@@ -15,6 +15,10 @@ public class DailyMission
 
     public int _pCount { get { return _count; } }
     /// <summary>
+    /// The count to reach, at least 1.
+    /// </summary>
+    public int _pTarget { get { return Mathf.Max(1, _count); } }
+    /// <summary>
     /// The localisation key of its text; "(X)" in that text stands for the count.
     /// </summary>
     public string _pTextKey { get { return _textKey; } }
