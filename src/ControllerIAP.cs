@@ -235,17 +235,7 @@ public class ControllerIAP : MonoBehaviour
         }
 
         int level = Mathf.Max(0, ControllerLevel._pHighestMonsterIndexSeen + levelOffsetFromHighestSeen);
-        int placed = 0;
-        for (int i = 0; i < count; i++)
-        {
-            if (!MergeManager._pInstance.IsThereFreeMergeSlot())
-            {
-                break;
-            }
-
-            MergeManager._pInstance.ShopRewardNom(level);
-            placed++;
-        }
+        int placed = MergeManager._pInstance.RewardNoms(level, count);
 
         Debug.Log(DEBUG_LOG_PREFIX + "Gift nommies of level " + level + " placed: " + placed + "/" + count);
         if (placed < count)

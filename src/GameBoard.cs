@@ -153,14 +153,10 @@ public class GameBoard : MonoBehaviour
         }
 
         int level = Mathf.Max(0, ControllerLevel._pHighestMonsterIndexSeen + GameData._pInstance._storeLevelFromHighestDiscoveredForGold);
-        for (int i = 0; i < count; i++)
+        int placed = MergeManager._pInstance.RewardNoms(level, count);
+        if (placed < count)
         {
-            if (!MergeManager._pInstance.IsThereFreeMergeSlot())
-            {
-                Debug.LogWarning(DEBUG_LOG_PREFIX + "No free merge slot, " + (count - i) + " crates not given");
-                return;
-            }
-            MergeManager._pInstance.ShopRewardNom(level);
+            Debug.LogWarning(DEBUG_LOG_PREFIX + "No free merge slot, " + (count - placed) + " crates not given");
         }
     }
 

@@ -175,6 +175,21 @@ public class MergeManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Up to count free nommies of level (gifts, crates), while free slots last; returns how many
+	/// were placed.
+	/// </summary>
+	public int RewardNoms(int level, int count)
+	{
+		int placed = 0;
+		while (placed < count && IsThereFreeMergeSlot())
+		{
+			ShopRewardNom(level);
+			placed++;
+		}
+		return placed;
+	}
+
+	/// <summary>
 	/// Drops the nommie of slot from onto slot to: two different slots holding the same level below the
 	/// top level merge into one nommie of the next level in slot to, and slot from empties; their two
 	/// actors give way to one of the new level. A level never seen before opens the discovery screen.
@@ -197,7 +212,7 @@ public class MergeManager : MonoBehaviour
 		target.SetNommie(level);
 		_slotActors[from].ReturnActor();
 		_slotActors[to].ReturnActor();
-		OnNommieLevelPlaced(level);
+		ControllerLevel.SetHighestMonsterIndexSeen(level);
 		_slotActors[to] = CreateMonsterActor(level);
 		SaveBoard();
 		Debug.Log(DEBUG_LOG_PREFIX + "Merged slots " + from + " and " + to + " into level " + level);
@@ -345,21 +360,9 @@ public class MergeManager : MonoBehaviour
 		}
 
 		slot.SetNommie(level);
-		OnNommieLevelPlaced(level);
+		ControllerLevel.SetHighestMonsterIndexSeen(level);
 		_slotActors[Array.IndexOf(_mergeSlots, slot)] = CreateMonsterActor(level);
 		SaveBoard();
-	}
-
-	/// <summary>
-	/// A level on the board is a level seen: the highest one seen rises when this one is new.
-	/// </summary>
-	private void OnNommieLevelPlaced(int level)
-	{
-		if (level > ControllerLevel._pHighestMonsterIndexSeen)
-		{
-			Debug.Log(DEBUG_LOG_PREFIX + "New highest nommie level seen: " + level);
-			ControllerLevel.SetHighestMonsterIndexSeen(level);
-		}
 	}
 
 	/// <summary>
@@ -408,7 +411,7 @@ public class MergeManager : MonoBehaviour
 			if (level >= 0 && level <= maxLevel)
 			{
 				slot.SetNommie(level);
-				OnNommieLevelPlaced(level);
+				ControllerLevel.SetHighestMonsterIndexSeen(level);
 				_slotActors[i] = CreateMonsterActor(level);
 			}
 		}
