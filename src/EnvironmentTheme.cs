@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
+using MirevexEngine.BaaS;
 
 /// <summary>
 /// One level theme of ControllerEnviroMill: which theme it is, the levels of the theme cycle it is
@@ -16,7 +17,6 @@ public class EnvironmentTheme
 
     private const string DEBUG_LOG_PREFIX = "[EnvironmentTheme] ";
 
-    private const string KEY_PARAM_THEME_ID = "ThemeName";
     private const string KEY_PARAM_FIRST_LEVEL = "FirstLevelUsedIn";
     private const string KEY_PARAM_LAST_LEVEL = "LastLevelUsedIn";
     private const string KEY_PARAM_LIGHTING_DURATION = "LightingChangeDuration";
@@ -233,8 +233,8 @@ public class EnvironmentTheme
     #region Public_Methods
 
     /// <summary>
-    /// Applies one entry of the hosted theme data. Keys that are absent or of the wrong type leave
-    /// the scene's value.
+    /// Applies one entry of the hosted theme data (the caller picked this theme by its name). Keys
+    /// that are absent or not numbers leave the scene's value.
     /// </summary>
     public void ConfigureFromHostedData( JsonData json )
     {
@@ -244,18 +244,15 @@ public class EnvironmentTheme
             return;
         }
 
-        string themeName = json.TryGetString( KEY_PARAM_THEME_ID, "" );
-        eEnviroTheme hostedTheme;
-
-        if ( !string.IsNullOrEmpty( themeName ) && Enum.TryParse<eEnviroTheme>( themeName, out hostedTheme ) )
-        {
-            _theme = hostedTheme;
-        }
-
-        _firstLevelUsedIn = ReadInt( json, KEY_PARAM_FIRST_LEVEL, _firstLevelUsedIn );
-        _lastLevelUsedIn = ReadInt( json, KEY_PARAM_LAST_LEVEL, _lastLevelUsedIn );
-        _lightingChangeDuration = ReadFloat( json, KEY_PARAM_LIGHTING_DURATION, _lightingChangeDuration );
-        _lightIntensity = ReadFloat( json, KEY_PARAM_LIGHT_INTENSITY, _lightIntensity );
+        string logName = "EnvironmentTheme[" + _theme + "]";
+        RemoteConfigFacade.SetIntHelper( logName + "._firstLevelUsedIn", ref _firstLevelUsedIn,
+            json, KEY_PARAM_FIRST_LEVEL, int.MinValue, int.MaxValue );
+        RemoteConfigFacade.SetIntHelper( logName + "._lastLevelUsedIn", ref _lastLevelUsedIn,
+            json, KEY_PARAM_LAST_LEVEL, int.MinValue, int.MaxValue );
+        RemoteConfigFacade.SetFloatHelper( logName + "._lightingChangeDuration", ref _lightingChangeDuration,
+            json, KEY_PARAM_LIGHTING_DURATION, float.MinValue, float.MaxValue );
+        RemoteConfigFacade.SetFloatHelper( logName + "._lightIntensity", ref _lightIntensity,
+            json, KEY_PARAM_LIGHT_INTENSITY, float.MinValue, float.MaxValue );
 
         Debug.Log( DEBUG_LOG_PREFIX + "Configured from hosted data: " + _theme + " levels " + _firstLevelUsedIn + "-" + _lastLevelUsedIn
             + ", lighting change " + _lightingChangeDuration + "s, light intensity " + _lightIntensity );
@@ -335,8 +332,7 @@ public class EnvironmentTheme
         // A repeated request replaces the one before it.
         DetachBlend();
 
-        int from = _pieceIndexShown >= 0 ? _pieceIndexShown : _pieceIndexLastShown;
-        int index = ( from + 1 ) % _pieces.Count;
+        int index = ( _pieceIndexLastShown + 1 ) % _pieces.Count;
 
         if ( _pieceIndexNext >= 0 && _pieceIndexNext != index && _pieces[_pieceIndexNext] != null )
         {
@@ -562,44 +558,6 @@ public class EnvironmentTheme
         _blendAttached.transform.SetParent( pieceParent, true );
         _blendAttached.SetActive( false );
         _blendAttached = null;
-    }
-
-    private static int ReadInt( JsonData json, string key, int fallback )
-    {
-        JsonData value = json.TryGet( key, JsonType.Int );
-
-        if ( value != null )
-        {
-            return ( int ) value;
-        }
-
-        value = json.TryGet( key, JsonType.Double );
-
-        if ( value != null )
-        {
-            return Mathf.RoundToInt( ( float ) ( double ) value );
-        }
-
-        return fallback;
-    }
-
-    private static float ReadFloat( JsonData json, string key, float fallback )
-    {
-        JsonData value = json.TryGet( key, JsonType.Double );
-
-        if ( value != null )
-        {
-            return ( float ) ( double ) value;
-        }
-
-        value = json.TryGet( key, JsonType.Int );
-
-        if ( value != null )
-        {
-            return ( int ) value;
-        }
-
-        return fallback;
     }
 
     #endregion
