@@ -9,6 +9,28 @@ namespace _Scripts._Screens
     {
         #region Public_Methods
         /// <summary>
+        /// How many monsters are on the board: every active object directly under "Nommers".
+        /// </summary>
+        public static int CountMonsters()
+        {
+            Transform monstersTransform = ControllerWaves._pMonstersParentTrans;
+            if (monstersTransform == null)
+            {
+                return 0;
+            }
+
+            int count = 0;
+            foreach (Transform child in monstersTransform)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// The mean position of the active monsters; Vector3.zero when there are none.
         /// </summary>
         public static Vector3 GetAverageMonsterPosition()

@@ -21,7 +21,6 @@ public class MoveChestSpawn : MonoBehaviour
     private Vector3 _startPos;
     private Vector3 _targetPos;
     private float _timer;
-    private bool _moving;
     private bool _hasArrived;
 
     public static event Action _OnChestSpawned;
@@ -43,7 +42,6 @@ public class MoveChestSpawn : MonoBehaviour
         _startPos = _targetPos + _startOffset;
         _timer = 0f;
         _hasArrived = false;
-        _moving = true;
 
         transform.position = _startPos;
 
@@ -55,7 +53,7 @@ public class MoveChestSpawn : MonoBehaviour
 
     private void Update()
     {
-        if ( !_moving )
+        if ( _hasArrived )
         {
             return;
         }
@@ -80,7 +78,6 @@ public class MoveChestSpawn : MonoBehaviour
 
     private void Arrive()
     {
-        _moving = false;
         _hasArrived = true;
         transform.position = _targetPos;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using _Scripts._Screens;
 
 namespace Facades
 {
@@ -10,8 +11,6 @@ namespace Facades
     {
         private const string DEBUG_LOG_PREFIX = "[SquadController] ";
 
-        private const string NAME_GO_MONSTERS = "Nommers";
-
         private static SquadController _instance = null;
         private static Squad _squadEnemy = null;
         private static Squad _squadMonster = null;
@@ -20,8 +19,6 @@ namespace Facades
         private int _maxEnemies = 1;
         [SerializeField]
         private int _maxMonsters = 1;
-
-        private Transform _monstersTransform;
 
         #region Properties
         public static Squad _pSquadEnemy { get { return _squadEnemy; } }
@@ -41,7 +38,7 @@ namespace Facades
             _instance = this;
 
             _squadEnemy = new Squad(CountLiveEnemies, _maxEnemies);
-            _squadMonster = new Squad(CountMonsters, _maxMonsters);
+            _squadMonster = new Squad(ActorDataMonster.CountMonsters, _maxMonsters);
 
             Debug.Log(DEBUG_LOG_PREFIX + "Squads set up: enemies up to " + _maxEnemies + ", monsters up to " + _maxMonsters);
         }
@@ -65,32 +62,6 @@ namespace Facades
             {
                 ActorLogicEnemy enemy = ActorDataEnemy._pListEnemys[i];
                 if (enemy != null && enemy._pIsAlive)
-                {
-                    count++;
-                }
-            }
-            return count;
-        }
-
-        /// <summary>
-        /// Every active object directly under "Nommers" is one monster.
-        /// </summary>
-        private int CountMonsters()
-        {
-            if (_monstersTransform == null)
-            {
-                GameObject monstersGo = GameObject.Find(NAME_GO_MONSTERS);
-                if (monstersGo == null)
-                {
-                    return 0;
-                }
-                _monstersTransform = monstersGo.transform;
-            }
-
-            int count = 0;
-            foreach (Transform child in _monstersTransform)
-            {
-                if (child.gameObject.activeSelf)
                 {
                     count++;
                 }
