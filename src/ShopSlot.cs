@@ -780,6 +780,9 @@ public class ShopSlot : MonoBehaviour
 			return;
 		}
 
+		// Scheduled on every path that gets this far, whether the purchase succeeds or not.
+		Invoke("TransitionToNext", 3f);
+
 		bool isPurchaseSuccessful = false;
 		if (_shopSlotState == eShopSlotState.COIN_PURCHASE)
 		{
@@ -872,8 +875,8 @@ public class ShopSlot : MonoBehaviour
 			else
 			{
 				// When gems are short, the premium shop opens instead. This path returns early,
-				// after playing the fail sound and scheduling TransitionToNext here, so the shared
-				// sound and the reward animation are skipped.
+				// after playing the fail sound here, so the shared sound and the reward animation
+				// are skipped.
 				AnalyticsManager.OnGemsLacking(((int)gemCost), eEventReasonCurrencyHardSpend.NOMMIES);
 				SoundFacade._pInstance.PlayOneShotSFX("GuiPurchaseFail");
 
@@ -884,7 +887,6 @@ public class ShopSlot : MonoBehaviour
 					Facades<ScreenFacade>.Instance.ShowPopupOverlay(Screen_PremiumShop._pInstance);
 				}
 
-				Invoke("TransitionToNext", 3f);
 				return;
 			}
 		}
@@ -908,7 +910,6 @@ public class ShopSlot : MonoBehaviour
 							Facades<ScreenFacade>.Instance.ShowPopupOverlay(Screen_NoAdvert._pInstance);
 						}
 						// With no video ready, the method returns before the shared sound.
-						Invoke("TransitionToNext", 3f);
 						return;
 					}
 				}
@@ -965,10 +966,6 @@ public class ShopSlot : MonoBehaviour
 
 			HapticManager.DoHaptic(eHapticType.LIGHT_IMPACT);
 		}
-
-		// Scheduled on every path that gets this far, whether the purchase succeeded or not; the
-		// two early returns above schedule it themselves.
-		Invoke("TransitionToNext", 3f);
 	}
 
 	private void TransitionToNext()
