@@ -50,11 +50,6 @@ public class ControllerCurrency : MonoBehaviour
 			PlayerPrefs.Save();
 		}
 	}
-
-	private void OnApplicationQuit()
-	{
-		PlayerPrefs.Save();
-	}
 	#endregion
 
 	#region Public_Methods

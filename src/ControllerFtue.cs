@@ -82,7 +82,6 @@ public class ControllerFtue : MonoBehaviour
 	[SerializeField] private RectTransform _hookCenterPlayArea = null;
 
 	private FtueModBase _modRunning;
-	private bool _modulesInitialised;
 
 	#region Static_Properties
 
@@ -235,11 +234,10 @@ public class ControllerFtue : MonoBehaviour
 
 	private void InitialiseModules()
 	{
-		if (_modulesInitialised || _modules == null)
+		if (_modules == null)
 		{
 			return;
 		}
-		_modulesInitialised = true;
 
 		for (int i = 0; i < _modules.Length; i++)
 		{

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// Float helpers in the manner of Mathf, usable as static methods or as extension methods on float
@@ -7,11 +8,11 @@ using System;
 public static class MathProject
 {
 	/// <summary>
-	/// True when a and b are equal within a small relative tolerance (as Mathf.Approximately).
+	/// True when a and b are equal within a small relative tolerance (Mathf.Approximately).
 	/// </summary>
 	public static bool Approximately(this float a, float b)
 	{
-		return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+		return Mathf.Approximately(a, b);
 	}
 
 	/// <summary>
@@ -19,9 +20,7 @@ public static class MathProject
 	/// </summary>
 	public static float Clamp01(this float value)
 	{
-		if (value < 0f) { return 0f; }
-		if (value > 1f) { return 1f; }
-		return value;
+		return Mathf.Clamp01(value);
 	}
 
 	/// <summary>
