@@ -97,10 +97,9 @@ public class HostCommands
 	{
 		object instance;
 		Type type = Resolve(target, out instance, out string member);
-		MethodInfo method = type.GetMethods(ANY & ~BindingFlags.NonPublic).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Count
-			&& (instance != null || m.IsStatic))
-			?? type.GetMethods(ANY & ~BindingFlags.NonPublic).FirstOrDefault(m => m.Name == member && m.GetParameters().Count(p => !p.IsOptional) <= args.Count
-			&& m.GetParameters().Length >= args.Count && (instance != null || m.IsStatic));
+		MethodInfo[] candidates = type.GetMethods(ANY & ~BindingFlags.NonPublic).Where(m => m.Name == member && (instance != null || m.IsStatic)).ToArray();
+		MethodInfo method = candidates.FirstOrDefault(m => m.GetParameters().Length == args.Count)
+			?? candidates.FirstOrDefault(m => m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count);
 		object result;
 		if (method != null)
 		{

@@ -11,6 +11,7 @@ public partial class SceneBuilder
 	public Canvas UICanvas;
 	public Camera UICamera;
 	public ScreenFacade Facade;
+	public GameData Data;
 
 	readonly List<GameObject> _roots = new List<GameObject>();
 
@@ -47,6 +48,14 @@ public partial class SceneBuilder
 			go.transform.SetParent(parent, false);
 		}
 		return go;
+	}
+
+	/// <summary>A prefab waits switched off outside the scene's roots; the copies the game makes of it are live.</summary>
+	public static GameObject MakePrefab(string name)
+	{
+		GameObject prefab = new GameObject(name);
+		prefab.SetActive(false);
+		return prefab;
 	}
 
 	public T Add<T>(GameObject go) where T : Component

@@ -32,9 +32,8 @@ public partial class SceneBuilder
 
 	void BuildChestPrefab()
 	{
-		// Built inactive and out of the scene's roots: registering makes it a prefab, and CreateActor makes active copies.
-		GameObject chest = new GameObject(CHEST_PREFAB);
-		chest.SetActive(false);
+		// Registering makes it a prefab, and CreateActor makes active copies.
+		GameObject chest = MakePrefab(CHEST_PREFAB);
 
 		Animation animation = chest.AddComponent<Animation>();
 		AnimationClip drop = NamedClip("ChestDrop", CHEST_CLIP_DROP_SECONDS, "OnDroppedToGround", CHEST_EVENT_LANDED_SECONDS);
@@ -134,13 +133,7 @@ public partial class SceneBuilder
 
 		foreach (string field in new string[] { "_btnVideoAnim", "_btnGemsAnim", "_btnCollectAnim" })
 		{
-			Animation buttonAnimation = SerializedFields.Get(screen, field) as Animation;
-			if (buttonAnimation != null && buttonAnimation.clip == null)
-			{
-				AnimationClip press = NamedClip(field.TrimStart('_') + "Press", BUTTON_CLIP_SECONDS);
-				buttonAnimation.AddClip(press, press.name);
-				buttonAnimation.clip = press;
-			}
+			SetClip(SerializedFields.Get(screen, field) as Animation, field.TrimStart('_') + "Press", BUTTON_CLIP_SECONDS);
 		}
 
 		// The buttons' presses, as the scene's OnClick lists held them.
@@ -165,19 +158,11 @@ public partial class SceneBuilder
 
 	static void SetSprite(object target, string field, string spriteName)
 	{
-		if (SerializedFields.Get(target, field) as Sprite != null)
-		{
-			return;
-		}
 		SerializedFields.Set(target, field, NamedSprite(spriteName));
 	}
 
 	void SetShine(Screen_ChestNothingFree screen, string field, Transform button)
 	{
-		if (SerializedFields.Get(screen, field) as ShineController != null)
-		{
-			return;
-		}
 		SerializedFields.Set(screen, field, Make(field, button, true).AddComponent<ShineController>());
 	}
 

@@ -1,7 +1,8 @@
-// The game's data as the Unity scene held it: the GameData object with its inspector values (Data/GameData.json)
-// and its data assets (fruit numbers, enemies, bosses, monsters, nomballs, each a ScriptableObject filled from its
-// Data/*.json) with the engine references the data held (sprites, the monsters' level text materials); the
-// currency controller with its starting amounts and the feature permissions with the features allowed at start.
+// The game's data as the Unity scene held it: the GameData object with its inspector values (Data/GameData.json),
+// its gem shop, bundles and achievements, and its data assets (fruit numbers, enemies, bosses, monsters, nomballs,
+// each a ScriptableObject filled from its Data/*.json) with the engine references the data held (sprites, the
+// monsters' level text materials); the currency controller with its starting amounts and the feature permissions
+// with the features allowed at start.
 // AppVersionFacade is a static class (nothing to build); DeviceInfoFacade is a start-up step placed by BuildScreens.
 using GameDefines;
 using UnityEngine;
@@ -13,6 +14,10 @@ public partial class SceneBuilder
 		GameObject dataObject = Make("GameData");
 		GameData gameData = Add<GameData>(dataObject);
 		ApplyData(gameData, "GameData");
+		ApplyData(gameData._gemShop, "GemShop");
+		ApplyData(gameData._bundles, "Bundles");
+		ApplyData(gameData, "Achievements");
+		Data = gameData;
 
 		gameData._fruitNumbers = CreateDataAsset<FruitNumbers>("FruitNumbers");
 		gameData._enemyData = CreateDataAsset<EnemyData>("EnemyData");

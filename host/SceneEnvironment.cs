@@ -114,24 +114,14 @@ public partial class SceneBuilder
 	/// <summary>The season banner's label needs a text for MirevexNGUILocalize to write to; the banner's clips give the slide-ins a length.</summary>
 	void WireRewardBanner()
 	{
-		if (Facade == null)
-		{
-			return;
-		}
-		ScreenRewardBanner[] banners = Facade.GetComponentsInChildren<ScreenRewardBanner>(true);
-		if (banners.Length == 0)
+		ScreenRewardBanner banner = Find<ScreenRewardBanner>();
+		if (banner == null)
 		{
 			Debug.LogWarning(DEBUG_LOG_PREFIX_ENVIRONMENT + "No ScreenRewardBanner under the canvas");
 			return;
 		}
-		ScreenRewardBanner banner = banners[0];
 
 		MirevexNGUILocalize label = (MirevexNGUILocalize)SerializedFields.Get(banner, "_txtEnviroThemeName");
-		if (label == null)
-		{
-			label = Make("_txtEnviroThemeName", banner.transform, true).AddComponent<MirevexNGUILocalize>();
-			SerializedFields.Set(banner, "_txtEnviroThemeName", label);
-		}
 		if (label.GetComponent<TMP_Text>() == null)
 		{
 			label.gameObject.AddComponent<TextMeshProUGUI>();

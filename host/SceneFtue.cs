@@ -35,8 +35,7 @@ public partial class SceneBuilder
 	}
 
 	/// <summary>
-	/// The HUD's shop button, dust bar and play area; each is a HUD object of that name, made when the
-	/// HUD has none.
+	/// The HUD's shop button, dust bar and play area, each a HUD object of that name.
 	/// </summary>
 	void BuildFtueHooks(ControllerFtue controller)
 	{
@@ -54,13 +53,6 @@ public partial class SceneBuilder
 
 	RectTransform HudHook(ScreenInRoom hud, string name, Vector2 position)
 	{
-		foreach (RectTransform child in hud.GetComponentsInChildren<RectTransform>(true))
-		{
-			if (child.name == name)
-			{
-				return child;
-			}
-		}
 		RectTransform hook = (RectTransform)Make(name, hud.transform, true).transform;
 		hook.anchoredPosition = position;
 		return hook;

@@ -64,7 +64,7 @@ public partial class SceneBuilder
 	/// </summary>
 	void BuildSpawnBushPrefab()
 	{
-		GameObject prefab = LevelsPrefab("SpawnBush");
+		GameObject prefab = MakePrefab("SpawnBush");
 		Animator animator = prefab.AddComponent<Animator>();
 		animator.AddStateClip(LEVELS_BUSH_STATE_GROW, NamedClip("SpawnBush_Grow", LEVELS_BUSH_GROW_LENGTH, "StartSpawn", LEVELS_BUSH_GROW_SPAWN_TIME));
 		animator.AddStateClip(LEVELS_BUSH_STATE_LEAVE, NamedClip("SpawnBush_Leave", LEVELS_BUSH_LEAVE_LENGTH, "Dispose", LEVELS_BUSH_LEAVE_LENGTH));
@@ -75,7 +75,7 @@ public partial class SceneBuilder
 
 	void BuildBossPortalPrefab()
 	{
-		GameObject prefab = LevelsPrefab("BossPortal");
+		GameObject prefab = MakePrefab("BossPortal");
 		BossPortal portal = Add<BossPortal>(prefab);
 		ApplyData(portal, "BossPortal");
 		Resources.Register("BossPortal", prefab);
@@ -87,16 +87,9 @@ public partial class SceneBuilder
 	/// </summary>
 	void BuildEnemyPrefabs()
 	{
-		GameData data = Find<GameData>();
-		if (data == null)
-		{
-			Debug.LogWarning("[SceneLevels] No GameData; no enemy prefabs are made.");
-			return;
-		}
-
 		HashSet<string> registered = new HashSet<string>();
-		BuildEnemyPrefabs(data._enemyData, false, registered);
-		BuildEnemyPrefabs(data._bossData, true, registered);
+		BuildEnemyPrefabs(Data._enemyData, false, registered);
+		BuildEnemyPrefabs(Data._bossData, true, registered);
 	}
 
 	void BuildEnemyPrefabs(EnemyData table, bool boss, HashSet<string> registered)
@@ -115,7 +108,7 @@ public partial class SceneBuilder
 				continue;
 			}
 
-			GameObject prefab = LevelsPrefab(enemy._pPrefabName);
+			GameObject prefab = MakePrefab(enemy._pPrefabName);
 			if (boss)
 			{
 				EnemyMovementSystem movement = Add<EnemyMovementSystem>(prefab);
@@ -127,15 +120,5 @@ public partial class SceneBuilder
 			ApplyData(actor, "EnemyActor");
 			Resources.Register(enemy._pPrefabName, prefab);
 		}
-	}
-
-	/// <summary>
-	/// A prefab waits switched off outside the scene; the copies the game makes of it are live.
-	/// </summary>
-	static GameObject LevelsPrefab(string name)
-	{
-		GameObject prefab = new GameObject(name);
-		prefab.SetActive(false);
-		return prefab;
 	}
 }

@@ -177,8 +177,7 @@ public partial class SceneBuilder
 			Resources.Register(prefabName, prefab);
 
 			// The nommie's actor in the play area (MergeManager creates one for each nommie on the board).
-			GameObject actor = new GameObject(monsters[i]._pPrefabName);
-			actor.SetActive(false);
+			GameObject actor = MakePrefab(monsters[i]._pPrefabName);
 			SerializedFields.Set(actor.AddComponent<ActorLogicMonster>(), "_monsterLevel", i);
 			Resources.Register(monsters[i]._pPrefabName, actor);
 		}
@@ -186,12 +185,11 @@ public partial class SceneBuilder
 
 	Monster[] FindMonsters()
 	{
-		GameData data = Find<GameData>();
-		if (data == null || data._monsterData == null || data._monsterData._pMonsters == null)
+		if (Data._monsterData == null || Data._monsterData._pMonsters == null)
 		{
 			Debug.LogWarning("[SceneMerge] No monster data; the shop has no slots.");
 			return null;
 		}
-		return data._monsterData._pMonsters;
+		return Data._monsterData._pMonsters;
 	}
 }

@@ -1,8 +1,7 @@
 // The rewards and purchases as the Unity scene held them: the daily missions, achievements, the character's hats,
-// bundle, store, upgrades and advert controllers with their data; the gem shop, bundles and achievements put
-// onto GameData; the speed-boost reward panel under the canvas; and what the level-complete, hat-unlocked,
-// gem-purchase and bundle-offer screens need beyond the automatic wiring (goal slots, texts, curves, button
-// clips, the bundle reward elements).
+// bundle, store, upgrades and advert controllers with their data; the speed-boost reward panel under the canvas;
+// and what the level-complete, hat-unlocked, gem-purchase and bundle-offer screens need beyond the automatic
+// wiring (goal slots, texts, curves, button clips, the bundle reward elements).
 using System;
 using System.Reflection;
 using TMPro;
@@ -10,8 +9,6 @@ using UnityEngine;
 
 public partial class SceneBuilder
 {
-	const string DEBUG_LOG_PREFIX_REWARDS = "[SceneRewards] ";
-
 	/// <summary>Length of the scene's button press clips, which the screens wait for before fading.</summary>
 	const float REWARDS_BUTTON_CLIP_SECONDS = 0.25f;
 	/// <summary>Length of a bundle reward element's bounce.</summary>
@@ -32,38 +29,12 @@ public partial class SceneBuilder
 
 	public void BuildRewards()
 	{
-		BuildRewardsGameData();
 		BuildRewardsControllers();
 		BuildSpeedBoostReward();
 		WireLevelComplete();
 		WireHatUnlocked();
 		WireGemPurchasePopup();
 		WireBundleOffer();
-	}
-
-	/// <summary>The gem shop, bundles and achievements that GameData's inspector held.</summary>
-	void BuildRewardsGameData()
-	{
-		GameData gameData = Find<GameData>();
-		if (gameData == null)
-		{
-			Debug.LogWarning(DEBUG_LOG_PREFIX_REWARDS + "No GameData in the scene; no gem shop, bundles or achievements.");
-			return;
-		}
-
-		if (gameData._gemShop == null)
-		{
-			gameData._gemShop = new GemShop();
-		}
-		ApplyData(gameData._gemShop, "GemShop");
-
-		if (gameData._bundles == null)
-		{
-			gameData._bundles = new BundleData();
-		}
-		ApplyData(gameData._bundles, "Bundles");
-
-		ApplyData(gameData, "Achievements");
 	}
 
 	void BuildRewardsControllers()
@@ -95,12 +66,10 @@ public partial class SceneBuilder
 	/// </summary>
 	void BuildSpeedBoostReward()
 	{
-		Transform canvas = UICanvas != null ? UICanvas.transform : (Facade != null ? Facade.transform : null);
-		GameObject holder = Make("Screen_SpeedMultiplierBuff", canvas, true);
+		GameObject holder = Make("Screen_SpeedMultiplierBuff", UICanvas.transform, true);
 		holder.AddComponent<Screen_SpeedMultiplierBuff>();
 
 		ClaimRewardSpeedBuff claim = Add<ClaimRewardSpeedBuff>(Make("ClaimRewardSpeedBuff", holder.transform, true));
-		RewardsFillTexts(claim);
 
 		SerializedFields.Set(claim, "_rewardSmall", NamedSprite("RewardCoins"));
 		SerializedFields.Set(claim, "_rewardMedium", NamedSprite("RewardGoldenPresent"));
@@ -142,7 +111,6 @@ public partial class SceneBuilder
 		}
 		SerializedFields.Set(screen, "_dailyGoalsSlots", slots);
 
-		RewardsFillTexts(screen);
 		SetClip((Animation)SerializedFields.Get(screen, "_animation"), "LevelCompleteIn", REWARDS_BUTTON_CLIP_SECONDS);
 		SetClip((Animation)SerializedFields.Get(screen, "_animationBtnNextLevel"), "BtnNextLevel", REWARDS_BUTTON_CLIP_SECONDS);
 	}
@@ -170,7 +138,6 @@ public partial class SceneBuilder
 			return;
 		}
 
-		RewardsFillTexts(screen);
 		SetClip(screen._animation, "GemPopupIn", REWARDS_BUTTON_CLIP_SECONDS);
 		SetClip(screen._animationButton, "BtnBuy", REWARDS_BUTTON_CLIP_SECONDS);
 		SetClip(screen._animationCloseButton, "BtnClose", REWARDS_BUTTON_CLIP_SECONDS);
@@ -202,10 +169,7 @@ public partial class SceneBuilder
 		{
 			ControllerBundles.eBundleItem item = REWARDS_BUNDLE_ELEMENT_ORDER[i];
 			GameObject elementObj = Make(layout + "Element_" + item, contents, true);
-			Animation bounce = elementObj.AddComponent<Animation>();
-			AnimationClip clip = NamedClip("BundleElementBounce", REWARDS_ELEMENT_CLIP_SECONDS);
-			bounce.AddClip(clip, clip.name);
-			bounce.clip = clip;
+			SetClip(elementObj.AddComponent<Animation>(), "BundleElementBounce", REWARDS_ELEMENT_CLIP_SECONDS);
 			TMP_Text text = Make("Amount", elementObj.transform, true).AddComponent<TextMeshProUGUI>();
 			elementObj.SetActive(false);
 			elements[i] = new LevelBundleUIElement(item, elementObj, text);

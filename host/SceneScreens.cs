@@ -80,17 +80,7 @@ public partial class SceneBuilder
 	/// </summary>
 	void AddScreen(Type type)
 	{
-		if (Facade != null)
-		{
-			ScreenBase existing = Facade.GetComponentsInChildren<ScreenBase>(true).FirstOrDefault(s => s.GetType() == type);
-			if (existing != null)
-			{
-				return;
-			}
-		}
-
-		Transform canvas = UICanvas != null ? UICanvas.transform : Facade.transform;
-		GameObject go = Make(type.Name, canvas, true);
+		GameObject go = Make(type.Name, UICanvas.transform, true);
 		ScreenBase screen = (ScreenBase)go.AddComponent(type);
 		Wire(screen);
 
