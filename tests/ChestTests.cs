@@ -18,7 +18,7 @@ public class ChestTests
 	}
 
 	static S State(GameRun run) { return run.Get<S>("_state", TreasureChestController._activeChest); }
-	static string Shown(GameRun run) { return run.Get<TMPro.TMP_Text>("_itemAmountText", Screen_ChestNothingFree._pInstance).text; }
+	static string Shown(GameRun run) { return run.Text("_itemAmountText", Screen_ChestNothingFree._pInstance); }
 	static bool GemsButton(GameRun run) { return run.Get<GameObject>("_gameObjectGemsButton", Screen_ChestNothingFree._pInstance).activeInHierarchy; }
 
 	[Fact]
@@ -45,7 +45,7 @@ public class ChestTests
 			Assert.Equal(S.OPEN, State(run));
 			Assert.Contains("screen=ScreenInRoom level=1 coins=350", run.Do("wait 4", "where"));
 			Assert.False(TreasureChestController._pChestActive);
-			Assert.Equal(12, run.Log.Split("UI reward COINS arrived").Length - 1);
+			Assert.Equal(12, run.Count("UI reward COINS arrived"));
 		}
 	}
 

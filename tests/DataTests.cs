@@ -1,22 +1,14 @@
 using System;
-using System.IO;
 using GameDefines;
 using UnityEngine;
 using Xunit;
 
 public class DataTests
 {
-	static string Config(string json)
-	{
-		string path = Path.GetTempFileName();
-		File.WriteAllText(path, json);
-		return path;
-	}
-
 	[Fact]
 	public void RemoteConfigTunesTheLevelsFruitAndTheNommiePrice()
 	{
-		string config = Config("{\"FRUIT_NUMBERS\":{\"TOTAL_FRUIT_BASE\":30},\"NOMMIE_DATA\":[{\"Nommie_Level\":1,\"Nommie_Base_Cost\":33}]}");
+		string config = GameRun.RemoteConfig("{\"FRUIT_NUMBERS\":{\"TOTAL_FRUIT_BASE\":30},\"NOMMIE_DATA\":[{\"Nommie_Level\":1,\"Nommie_Base_Cost\":33}]}");
 		using (GameRun run = new GameRun(null, config))
 		{
 			string output = run.Do("wait 20", "where", "call MergeManager.GetPurchaseCost 0");
@@ -29,7 +21,7 @@ public class DataTests
 	[Fact]
 	public void RemoteConfigEntriesPickMonstersByLevelClampAndFillGaps()
 	{
-		string config = Config("{\"ENEMY_DATA\":[{\"BASE HP\":99}],\"BOSS_DATA\":{\"BASE HP\":1},\"NOMMIE_DATA\":[{\"Nommie_Level\":3,\"Gem_Cost\":0},{\"Gem_Cost\":9},{\"Nommie_Level\":13,\"Gem_Cost\":9}],"
+		string config = GameRun.RemoteConfig("{\"ENEMY_DATA\":[{\"BASE HP\":99}],\"BOSS_DATA\":{\"BASE HP\":1},\"NOMMIE_DATA\":[{\"Nommie_Level\":3,\"Gem_Cost\":0},{\"Gem_Cost\":9},{\"Nommie_Level\":13,\"Gem_Cost\":9}],"
 			+ "\"NOMMIE_PURCHASE_LEVELS\":[{\"Nommie_Level\":8,\"Quick_Buy_Nommie_Level\":2},{\"Nommie_Level\":9,\"Red_Ad_Gift_Level\":2}],"
 			+ "\"NOMBALL_RARITY_DATA\":[{\"Rarity\":\"RARE\",\"Time_As_Ball_s\":7},{\"Rarity\":\"SHINY\",\"Time_As_Ball_s\":1}]}");
 		using (GameRun run = new GameRun(null, config))

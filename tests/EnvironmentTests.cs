@@ -16,10 +16,7 @@ public class EnvironmentTests
 	{
 		JsonData config = JsonMapper.ToObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RemoteConfig.json")));
 		config["ENVIRO_THEME_DATA"] = JsonMapper.ToObject(themes);
-		string path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		File.WriteAllText(path, config.ToJson());
-		return path;
+		return GameRun.RemoteConfig(config.ToJson());
 	}
 
 	[Fact]
@@ -200,13 +197,8 @@ public class EnvironmentTests
 	[Fact]
 	public void RestartSetsUpTheSavedLevelsThemeAndTheCycleWrapsBackToSummer()
 	{
-		using (GameRun run = new GameRun())
+		using (GameRun run = GameRun.AtLevel(15))
 		{
-			for (int i = 0; i < 14; i++)
-			{
-				run.Do("call ControllerLevel.IncrementLevel");
-			}
-			run.Restart();
 			run.Do("wait 20");
 			Assert.Contains("Starting theme: WINTER_NIGHT", run.Log);
 			Assert.Equal(0.5f, Intensity(run));

@@ -10,16 +10,6 @@ public class LevelTests
 	// Remote config's fruit numbers: base 14, zone x2.5, set x3.5, min 8, max 45, big ratio 0.3.
 	// Level 1 (zone 1, set 1): 14 + 2 = 16 -> 12 unarmed + 3 armed = 15 fruit.
 
-	/// <summary>A run on the given level: a fresh start raised level by level, then started again.</summary>
-	static GameRun AtLevel(int level)
-	{
-		GameRun run = new GameRun();
-		for (int i = 1; i < level; i++) ControllerLevel._pInstance.IncrementLevel();
-		run.Restart();
-		run.Do("wait 0.1");
-		return run;
-	}
-
 	/// <summary>Kills fruit (never a boss) while the level runs, until it is cleared or max are killed.</summary>
 	static int Kill(GameRun run, int max = 99)
 	{
@@ -132,7 +122,7 @@ public class LevelTests
 	[Fact]
 	public void FruitCountGrowsWithZoneAndSetAndIsClampedToTheMaximum()
 	{
-		using (GameRun run = AtLevel(15))
+		using (GameRun run = GameRun.AtLevel(15))
 		{
 			// Level 15 is zone 3 of set 1: 14 + 7 = 21 -> 16 + 4; level 16 is zone 4 of set 2: 14 + 10 + 3 = 27 -> 20 + 6.
 			Assert.Contains("fruit=20", run.Do("where"));
@@ -147,7 +137,7 @@ public class LevelTests
 	[Fact]
 	public void SpawnBushShowsThemeVariantGrowsFruitBehindItThenLeavesAndIsDisposed()
 	{
-		using (GameRun run = AtLevel(5)) // level 5 is SUMMER_NIGHT
+		using (GameRun run = GameRun.AtLevel(5)) // level 5 is SUMMER_NIGHT
 		{
 			SpawnBush bush = null;
 			for (int t = 0; t < 200 && !bush; t++)
@@ -171,7 +161,7 @@ public class LevelTests
 	[Fact]
 	public void ClearingABossLevelSummonsTheBossWhomNommiesEatAndItsKillShowsHatUnlocked()
 	{
-		using (GameRun run = AtLevel(5))
+		using (GameRun run = GameRun.AtLevel(5))
 		{
 			run.Do("wait 20");
 			Kill(run);
@@ -190,7 +180,7 @@ public class LevelTests
 	[Fact]
 	public void BossTimerRunningOutDismissesTheBossAndReplaysTheLevelAndTheHintShowsOnce()
 	{
-		using (GameRun run = AtLevel(5))
+		using (GameRun run = GameRun.AtLevel(5))
 		{
 			run.Do("set GameData._showLevelCompleteMessage false", "wait 20");
 			Kill(run);
@@ -205,14 +195,14 @@ public class LevelTests
 			Kill(run);
 			run.Do("wait 4");
 			Assert.True(ControllerBoss._pIsBossActive);
-			Assert.Single(run.Log.Split("Message M_FRUIT_BOSS").Skip(1));
+			Assert.Equal(1, run.Count("Message M_FRUIT_BOSS"));
 		}
 	}
 
 	[Fact]
 	public void ADuplicateFruitBossHintLeavesTheFirstAndWithNoHintTheBossStillComesAndDies()
 	{
-		using (GameRun run = AtLevel(5))
+		using (GameRun run = GameRun.AtLevel(5))
 		{
 			FtueModFruitBoss hint = FtueModFruitBoss._pInstance;
 			new GameObject("FtueModFruitBoss").AddComponent<FtueModFruitBoss>();
@@ -227,7 +217,7 @@ public class LevelTests
 	[Fact]
 	public void DebugBossControlSummonsDismissesAndTurnsBossesOff()
 	{
-		using (GameRun run = AtLevel(5))
+		using (GameRun run = GameRun.AtLevel(5))
 		{
 			run.Do("wait 20", "debug \"BOSS CONTROL\" SUMMON", "wait 4");
 			Assert.True(ControllerBoss._pIsBossActive);
@@ -237,7 +227,7 @@ public class LevelTests
 			Assert.False(ControllerBoss._pBossActor);
 			run.Do("debug \"BOSS CONTROL\" \"TURN OFF\"", "debug \"BOSS CONTROL\" SUMMON", "wait 3");
 			Assert.False(ControllerBoss._pIsBossLevel);
-			Assert.Single(run.Log.Split("[BossPortal] Opening").Skip(1));
+			Assert.Equal(1, run.Count("[BossPortal] Opening"));
 		}
 	}
 

@@ -1,6 +1,5 @@
 using Facades;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,8 +9,6 @@ public class MergeShopTests
 	static MergeSlot[] Slots(GameRun run) { return run.Get<MergeSlot[]>("_mergeSlots", MergeManager._pInstance); }
 	static ShopSlot[] Shop(GameRun run) { return run.Get<ShopSlot[]>("_shopSlots", ScreenShop._pInstance); }
 	static string State(GameRun run, int i) { return run.Get<ShopSlot.eShopSlotState>("_shopSlotState", Shop(run)[i]).ToString(); }
-	static string Text(GameRun run, int i, string f) { return run.Get<TMPro.TMP_Text>(f, Shop(run)[i]).text; }
-	static int Count(string log, string text) { return Regex.Matches(log, Regex.Escape(text)).Count; }
 	// Sent before the first frame: the level gets no fruit, so the nommies placed eat nothing and coins change only by the shop.
 	const string NO_FRUIT = "call GameFeaturePermissions.SetPermission SPAWN_FRUIT false";
 
@@ -26,10 +23,10 @@ public class MergeShopTests
 			Assert.Equal("COIN_PURCHASE", State(run, 0));
 			Assert.Equal("COIN_PURCHASE", State(run, 1));
 			Assert.Equal("LOCKED", State(run, 2));
-			Assert.Equal("Sproutling", Text(run, 0, "_nameText"));
-			Assert.Equal("1", Text(run, 0, "_monsterLevelText"));
-			Assert.Contains("8", Text(run, 0, "_costText"));
-			Assert.Equal("?????", Text(run, 2, "_nameText"));
+			Assert.Equal("Sproutling", run.Text("_nameText", Shop(run)[0]));
+			Assert.Equal("1", run.Text("_monsterLevelText", Shop(run)[0]));
+			Assert.Contains("8", run.Text("_costText", Shop(run)[0]));
+			Assert.Equal("?????", run.Text("_nameText", Shop(run)[2]));
 			string where = run.Do("call ShopSlot[0].OnBtnPurchase", "wait 0.1", "where");
 			Assert.Contains("coins=42", where);
 			Assert.Equal(0, bought);
@@ -133,7 +130,7 @@ public class MergeShopTests
 			run.Do("wait 0.4");
 			Assert.Contains("MergeSlot0 shine pulse", run.Log);
 			run.Do("wait 4");
-			Assert.Equal(2, Count(run.Log, "MergeSlot1 shine pulse"));
+			Assert.Equal(2, run.Count("MergeSlot1 shine pulse"));
 			Assert.DoesNotContain("Exception", run.Log);
 		}
 	}
@@ -219,9 +216,9 @@ public class MergeShopTests
 			Assert.Equal(new[] { -1, 1, 0, 0 }, Slots(run).Take(4).Select(slot => slot._pLevel));
 			// A second level 1 is no discovery; the two level 1s give level 2, which is.
 			run.Do("call MergeManager.MergeNommies 2 3", "wait 1.5");
-			Assert.Equal(1, Count(run.Log, "Show ScreenNommieDiscovered"));
+			Assert.Equal(1, run.Count("Show ScreenNommieDiscovered"));
 			run.Do("call MergeManager.MergeNommies 1 3", "wait 1.5");
-			Assert.Equal(2, Count(run.Log, "Show ScreenNommieDiscovered"));
+			Assert.Equal(2, run.Count("Show ScreenNommieDiscovered"));
 			Assert.Equal(2, Slots(run)[3]._pLevel);
 			Assert.Equal(1, SquadController._pSquadMonster._pNumMembers);
 			int mark = run.Log.Length;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MirevexEngine.Purchasing;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,10 +9,8 @@ public class RewardTests
 {
 	static readonly string[] Boss = { "set GameData._bossesEveryXLevel 1", "debug \"BOSS CONTROL\" SUMMON", "wait 8", "debug \"BOSS CONTROL\" KILL", "wait 2" };
 
-	static string Txt(object o, string f) { return ((TMP_Text)SerializedFields.Get(o, f)).text; }
-	static bool On(object o, string f) { return ((GameObject)SerializedFields.Get(o, f)).activeSelf; }
-	static string Sprite(object o, string f) { return ((Image)SerializedFields.Get(o, f)).sprite.name; }
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+	static bool On(GameRun run, object o, string f) { return run.Get<GameObject>(f, o).activeSelf; }
+	static string Sprite(GameRun run, object o, string f) { return run.Get<Image>(f, o).sprite.name; }
 
 	static string Goals(GameRun run)
 	{
@@ -35,9 +32,9 @@ public class RewardTests
 		{
 			run.Do("wait 20", "set ControllerWaves._numEnemiesKilledInLevel 99", "wait 1");
 			Assert.Contains("screen=ScreenLevelComplete level=1", run.Do("where"));
-			Assert.Equal("Level 1 Complete!", Txt(ScreenLevelComplete._pInstance, "_textBanner"));
+			Assert.Equal("Level 1 Complete!", run.Text("_textBanner", ScreenLevelComplete._pInstance));
 			Assert.Equal("d0,d1", Goals(run));
-			Assert.Equal("Defeat 100 enemies today", Txt(Find<DailyGoalsSlot>(), "_goalText"));
+			Assert.Equal("Defeat 100 enemies today", run.Text("_goalText", UnityEngine.Object.FindObjectOfType<DailyGoalsSlot>()));
 			run.Do("call ScreenLevelComplete.onBtnExit", "wait 3");
 			Assert.Contains("interstitial_watched {trigger=stage_complete", run.Log);
 			Assert.Contains("EndFlow ScreenLevelComplete", run.Log);
@@ -65,8 +62,8 @@ public class RewardTests
 			for (int i = 0; i < 10; i++) PlayerPrefs.SetInt("CACH_CLAIMED_" + i, 1);
 			run.Do("back", "wait 3", end);
 			Assert.Equal("", Goals(run));
-			Assert.False(On(ScreenLevelComplete._pInstance, "_gameObjectGoals"));
-			Assert.Equal("All goals done! Keep Playing!", Txt(ScreenLevelComplete._pInstance, "_textKeepPlaying"));
+			Assert.False(On(run, ScreenLevelComplete._pInstance, "_gameObjectGoals"));
+			Assert.Equal("All goals done! Keep Playing!", run.Text("_textKeepPlaying", ScreenLevelComplete._pInstance));
 		}
 	}
 
@@ -80,9 +77,9 @@ public class RewardTests
 			Hat.eHatType hat = OmNomController._pLastRandomUnlockedHatType;
 			Assert.Contains("screen=Screen_HatUnlocked", run.Do("where"));
 			Screen_HatUnlocked screen = Screen_HatUnlocked._pInstance;
-			Assert.True(On(screen, "_hatUnlockedObj"));
-			Assert.Equal("'" + LocalisationFacade.Instance.GetString("HAT_NAME_" + hat) + "'", Txt(screen, "_hatNameText"));
-			Assert.Equal("Hat_" + hat, Sprite(screen, "_hatImage"));
+			Assert.True(On(run, screen, "_hatUnlockedObj"));
+			Assert.Equal("'" + LocalisationFacade.Instance.GetString("HAT_NAME_" + hat) + "'", run.Text("_hatNameText", screen));
+			Assert.Equal("Hat_" + hat, Sprite(run, screen, "_hatImage"));
 			run.Do("call Screen_HatUnlocked.OnEquipNowBtn", "wait 3");
 			Assert.Contains("[OmNomController] Wearing hat " + hat, run.Log);
 			Assert.Contains("trigger=popup_closed, location=hat_unlocked", run.Log);
@@ -100,13 +97,13 @@ public class RewardTests
 			run.Do("wait 20", "set GameData._omNomActive false");
 			run.Do(Boss);
 			Assert.Equal(Hat.eHatType.INVALID, OmNomController._pLastRandomUnlockedHatType);
-			Assert.True(On(Screen_HatUnlocked._pInstance, "_coinsAwardedObj"));
+			Assert.True(On(run, Screen_HatUnlocked._pInstance, "_coinsAwardedObj"));
 			double reward = GameData._pInstance.GetBossRewardValue();
 			run.Do("call Screen_HatUnlocked.OnClaimBtn", "wait 4", "set GameData._omNomActive true");
 			Assert.True(reward > 0);
 			Assert.Equal(50 + reward, ControllerCurrency._pCoins);
 			run.Do(Boss);
-			Assert.True(On(Screen_HatUnlocked._pInstance, "_hatUnlockedObj"));
+			Assert.True(On(run, Screen_HatUnlocked._pInstance, "_hatUnlockedObj"));
 			run.Do("call Screen_HatUnlocked.OnClaimBtn", "wait 4");
 			Assert.Equal(50 + reward, ControllerCurrency._pCoins);
 			run.Do(Boss);
@@ -120,21 +117,21 @@ public class RewardTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			ClaimRewardSpeedBuff c = Find<ClaimRewardSpeedBuff>();
+			ClaimRewardSpeedBuff c = UnityEngine.Object.FindObjectOfType<ClaimRewardSpeedBuff>();
 			run.Do("wait 20", "call ClaimRewardSpeedBuff.Show SMALL 500", "wait 1");
-			Assert.Contains("500", Txt(c, "_rewardScreenAmountText"));
-			Assert.Equal("RewardCoins", Sprite(c, "_rewardScreenRewardImage"));
+			Assert.Contains("500", run.Text("_rewardScreenAmountText", c));
+			Assert.Equal("RewardCoins", Sprite(run, c, "_rewardScreenRewardImage"));
 			Assert.Equal(1f, run.Get<CanvasGroup>("_rewardScreenCanvasGroup", c).alpha);
 			run.Do("call ClaimRewardSpeedBuff.OnClaimPressed", "wait 2");
 			Assert.Contains("coins=550", run.Do("where"));
 			Assert.Contains("[SpeedBoostController] Prize claimed: SMALL", run.Log);
 			Assert.Equal(0f, run.Get<CanvasGroup>("_rewardScreenCanvasGroup", c).alpha);
 			run.Do("call ClaimRewardSpeedBuff.Show MEDIUM 3", "wait 1");
-			Assert.Equal("3 Golden Presents", Txt(c, "_rewardScreenAmountText"));
-			Assert.Equal("RewardGoldenPresent", Sprite(c, "_rewardScreenRewardImage"));
+			Assert.Equal("3 Golden Presents", run.Text("_rewardScreenAmountText", c));
+			Assert.Equal("RewardGoldenPresent", Sprite(run, c, "_rewardScreenRewardImage"));
 			run.Do("call ClaimRewardSpeedBuff.OnClaimPressed", "wait 2");
 			Assert.Contains("coins=550", run.Do("where"));
-			Assert.Equal(4, run.Log.Split("GOLDGIFT (GIFT)").Length);
+			Assert.Equal(3, run.Count("GOLDGIFT (GIFT)"));
 		}
 	}
 
@@ -145,9 +142,9 @@ public class RewardTests
 		{
 			run.Do("wait 20", "show Screen_GemPurchasePopup", "call Screen_GemPurchasePopup.ShowBundle 30");
 			Screen_GemPurchasePopup p = Screen_GemPurchasePopup._pInstance;
-			Assert.Equal("80", Txt(p, "_gemAmountText"));
-			Assert.Equal("£0.99", Txt(p, "_purchaseCostText"));
-			Assert.False(On(p, "_bonusAmountLabelObj"));
+			Assert.Equal("80", run.Text("_gemAmountText", p));
+			Assert.Equal("£0.99", run.Text("_purchaseCostText", p));
+			Assert.False(On(run, p, "_bonusAmountLabelObj"));
 			run.Do("call Screen_GemPurchasePopup.OnBtnBuyBundle", "wait 0.5");
 			Assert.Contains("screen=Screen_PurchaseSpinner", run.Do("where"));
 			run.Do("wait 3");
@@ -164,8 +161,8 @@ public class RewardTests
 		using (GameRun run = new GameRun())
 		{
 			run.Do("wait 20", "show Screen_GemPurchasePopup", "call Screen_GemPurchasePopup.ShowBundle 80");
-			Assert.Equal("500", Txt(Screen_GemPurchasePopup._pInstance, "_gemAmountText"));
-			Assert.Equal("+25%", Txt(Screen_GemPurchasePopup._pInstance, "_bonusAmountText"));
+			Assert.Equal("500", run.Text("_gemAmountText", Screen_GemPurchasePopup._pInstance));
+			Assert.Equal("+25%", run.Text("_bonusAmountText", Screen_GemPurchasePopup._pInstance));
 			Paid(run, "call Screen_GemPurchasePopup.OnBtnBuyBundle", "wait 3");
 			Assert.Contains("Play GuiPurchaseSuccess", run.Log);
 			Assert.Contains("gems=520", run.Do("where"));
@@ -178,12 +175,12 @@ public class RewardTests
 		using (GameRun run = new GameRun())
 		{
 			run.Do("wait 20", "set Screen_BundleOffer._pBundleToShow LEVEL_BUNDLE", "show Screen_BundleOffer", "wait 1");
-			Screen_BundleOffer o = Find<Screen_BundleOffer>();
-			Assert.Equal("Level 1 Bundle", Txt(o, "_levelBundleTitle"));
-			Assert.Equal("£4.99", Txt(o, "_levelBundleCost"));
-			Assert.Equal("19.96", Txt(o, "_levelBundlePrevCost"));
-			Assert.Equal("3x", Txt(o, "_levelBundleValue"));
-			Assert.StartsWith("47:59:", Txt(o, "_levelBundleTimer"));
+			Screen_BundleOffer o = UnityEngine.Object.FindObjectOfType<Screen_BundleOffer>();
+			Assert.Equal("Level 1 Bundle", run.Text("_levelBundleTitle", o));
+			Assert.Equal("£4.99", run.Text("_levelBundleCost", o));
+			Assert.Equal("19.96", run.Text("_levelBundlePrevCost", o));
+			Assert.Equal("3x", run.Text("_levelBundleValue", o));
+			Assert.StartsWith("47:59:", run.Text("_levelBundleTimer", o));
 			Assert.Equal("100|3|1|2 Hours of Earnings", string.Join("|", run.Get<LevelBundleUIElement[]>("_levelBundleUIElements", o)
 				.Where(e => e._pElementObj.activeSelf).Select(e => e._pElementText.text)));
 			run.Do("call Screen_BundleOffer.BtnOnLevelBundlePurchase", "wait 3");
@@ -191,7 +188,7 @@ public class RewardTests
 			Assert.Contains("screen=ScreenInRoom level=1 coins=50 gems=20", run.Do("where"));
 			Assert.Equal("level_bundle_1", ControllerBundles._pInstance._pCurrentLevelBundle._pProductId);
 			run.Do("set Screen_BundleOffer._pBundleToShow GOLDEN_STATUE_BUNDLE", "show Screen_BundleOffer", "wait 1");
-			Assert.Equal("£2.99", Txt(o, "_goldenStatueBundleCost"));
+			Assert.Equal("£2.99", run.Text("_goldenStatueBundleCost", o));
 			run.Do("back", "wait 2");
 			Assert.Contains("screen=ScreenInRoom", run.Do("where"));
 		}
@@ -216,9 +213,9 @@ public class RewardTests
 		using (GameRun run = new GameRun())
 		{
 			run.Do("wait 20", "set Screen_BundleOffer._pBundleToShow WELCOME_BUNDLE", "show Screen_BundleOffer", "wait 1");
-			Screen_BundleOffer o = Find<Screen_BundleOffer>();
-			Assert.Equal("£1.99", Txt(o, "_welcomeBundleCost"));
-			Assert.StartsWith("71:59:", Txt(o, "_welcomeBundleTimer"));
+			Screen_BundleOffer o = UnityEngine.Object.FindObjectOfType<Screen_BundleOffer>();
+			Assert.Equal("£1.99", run.Text("_welcomeBundleCost", o));
+			Assert.StartsWith("71:59:", run.Text("_welcomeBundleTimer", o));
 			Assert.Contains("No Ads", run.Get<LevelBundleUIElement[]>("_welcomeBundleUIElements", o).Select(e => e._pElementText.text));
 			PlayerPrefs.SetString("CBUN_WELCOME1_START", DateTime.UtcNow.AddHours(-72).Ticks.ToString());
 			run.Do("wait 2");
