@@ -234,6 +234,7 @@ public partial class SceneBuilder
 		if (SerializedFields.Get(darken, "_ftueWatchAdsHand") as FtueWatchAdsHand == null)
 		{
 			FtueWatchAdsHand hand = Add<FtueWatchAdsHand>(Make("FtueWatchAdsHand", darken.transform, true));
+			hand.gameObject.SetActive(false);
 			SerializedFields.Set(darken, "_ftueWatchAdsHand", hand);
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The hand of the watch-ads tutorial, on the darken layer: when active it stands on the target
-/// button and taps at it; when inactive it is hidden.
+/// button and taps at it; when inactive it is hidden (as the scene holds it at start).
 /// </summary>
 public class FtueWatchAdsHand : MonoBehaviour
 {
@@ -27,20 +27,10 @@ public class FtueWatchAdsHand : MonoBehaviour
     private float _tapRate = 1.5f;
 
     private eState _state = eState.IN_ACTIVE;
-    private bool _stateSet;
     private RectTransform _target;
     private float _timer;
 
     #region MonoBehaviour
-
-    private void Awake()
-    {
-        // Hidden until asked for, unless a state was set before the hand first woke.
-        if ( !_stateSet )
-        {
-            gameObject.SetActive( false );
-        }
-    }
 
     private void Update()
     {
@@ -62,7 +52,6 @@ public class FtueWatchAdsHand : MonoBehaviour
 
     public void SetState( eState state, RectTransform target )
     {
-        _stateSet = true;
         _state = state;
         _target = target;
         _timer = 0f;
