@@ -66,7 +66,7 @@ namespace UnityEngine
                 if (s != state && s.m_Playing)
                     s.Halt();
             if (!state.m_Playing)
-                state.Begin(false);
+                state.Begin();
             EngineLoop.AddTicker(this);
             return true;
         }

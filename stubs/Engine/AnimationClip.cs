@@ -14,27 +14,16 @@ namespace UnityEngine
         {
             if (evt == null)
                 return;
-            m_Events.Add(evt);
-            Sort();
+            // In time order; events at the same time keep the order they were added in.
+            int i = m_Events.Count;
+            while (i > 0 && m_Events[i - 1].time > evt.time)
+                i--;
+            m_Events.Insert(i, evt);
         }
 
         internal List<AnimationEvent> EventList
         {
             get { return m_Events; }
-        }
-
-        void Sort()
-        {
-            // Stable: events at the same time keep the order they were added in.
-            List<AnimationEvent> sorted = new List<AnimationEvent>(m_Events);
-            m_Events.Clear();
-            foreach (AnimationEvent e in sorted)
-            {
-                int i = m_Events.Count;
-                while (i > 0 && m_Events[i - 1].time > e.time)
-                    i--;
-                m_Events.Insert(i, e);
-            }
         }
     }
 }

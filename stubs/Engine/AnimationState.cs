@@ -18,10 +18,8 @@ namespace UnityEngine
 
         internal float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
 
-        internal void Begin(bool rewind)
+        internal void Begin()
         {
-            if (rewind)
-                m_Time = 0f;
             m_Playing = true;
             m_Version++;
         }

@@ -44,7 +44,7 @@ namespace UnityEngine
                 return;
             }
             m_Current = new AnimationState(clip, stateName);
-            m_Current.Begin(true);
+            m_Current.Begin();
             EngineLoop.AddTicker(this);
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: the player loop (stand-in only API). It keeps the scene's live objects in
 // creation order and runs each frame as Unity does: Start, Update, Invoke, the engine's own components
-// (animation, video, particles), LateUpdate, then the deferred Destroy calls. Quit() closes the
-// game as the engine does on exit; Reset() empties everything so a test can build a fresh scene.
+// (animation, video, particles), then the deferred Destroy calls. Quit() closes the game as the engine
+// does on exit (between frames); Reset() empties everything so a test can build a fresh scene.
 using System;
 using System.Collections.Generic;
 
@@ -33,12 +33,12 @@ namespace UnityEngine
         static readonly Queue<Object> s_DestroyQueue = new Queue<Object>();
         static readonly List<TimedDestroy> s_TimedDestroys = new List<TimedDestroy>();
         static long s_InvokeOrder;
-        static bool s_InStep;
-        static bool s_QuitRequested;
         static bool s_HasQuit;
+        // Set when an object is destroyed or leaves the scene: the lists hold entries to drop.
+        internal static bool s_HasRemovedEntries;
 
         /// <summary>Game seconds per frame (Time.unscaledDeltaTime of every Step).</summary>
-        public static float FixedDeltaTime { get; set; } = 1f / 30f;
+        public const float FixedDeltaTime = 1f / 30f;
 
         /// <summary>The live GameObjects of the scene, in creation order (prefabs excluded).</summary>
         public static IEnumerable<GameObject> AllObjects
@@ -59,30 +59,20 @@ namespace UnityEngine
         {
             if (s_HasQuit)
                 return;
-            s_InStep = true;
-            try
-            {
-                Time.Advance(FixedDeltaTime);
-                RunStarts();
-                RunUpdates(false);
-                RunInvokes();
-                RunTickers();
-                RunUpdates(true);
-                ProcessDestroys();
+            Time.Advance(FixedDeltaTime);
+            RunStarts();
+            RunUpdates();
+            RunInvokes();
+            RunTickers();
+            ProcessDestroys();
+            if (s_HasRemovedEntries)
                 Compact();
-            }
-            finally
-            {
-                s_InStep = false;
-            }
-            if (s_QuitRequested)
-                Quit();
         }
 
         public static void Run(float seconds)
         {
-            double end = Time.s_UnscaledTime + seconds - 1e-6;
-            while (Time.s_UnscaledTime < end && !s_HasQuit)
+            double end = Time.s_Time + seconds - 1e-6;
+            while (Time.s_Time < end && !s_HasQuit)
                 Step();
         }
 
@@ -90,12 +80,6 @@ namespace UnityEngine
         {
             if (s_HasQuit)
                 return;
-            if (s_InStep)
-            {
-                s_QuitRequested = true;
-                return;
-            }
-            s_QuitRequested = false;
             foreach (MonoBehaviour mb in LiveAwokenBehaviours())
             {
                 System.Reflection.MethodInfo pause = Messages.For(mb.GetType()).OnApplicationPause;
@@ -112,8 +96,6 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            s_InStep = false;
-            s_QuitRequested = false;
             DestroyEverything();
             s_Objects.Clear();
             s_Components.Clear();
@@ -167,14 +149,14 @@ namespace UnityEngine
             }
         }
 
-        static void RunUpdates(bool late)
+        static void RunUpdates()
         {
             int count = s_Components.Count;
             for (int i = 0; i < count; i++)
             {
                 if (!(s_Components[i] is MonoBehaviour mb) || !mb.m_Started || !mb.m_EnabledState || mb.m_Destroyed)
                     continue;
-                mb.SendFrameMessage(late);
+                mb.SendFrameMessage();
             }
         }
 
@@ -250,6 +232,7 @@ namespace UnityEngine
 
         static void Compact()
         {
+            s_HasRemovedEntries = false;
             s_Objects.RemoveAll(go => go.m_Destroyed || !go.m_InScene);
             s_Components.RemoveAll(c => c.m_Destroyed || c.m_GameObject == null || !c.m_GameObject.m_InScene);
             s_ScriptableObjects.RemoveAll(so => so.m_Destroyed);
@@ -279,6 +262,7 @@ namespace UnityEngine
         internal static void RemoveFromScene(GameObject go)
         {
             go.m_InScene = false;
+            s_HasRemovedEntries = true;
             foreach (Component c in go.m_Components)
                 CancelAll(c);
             foreach (Transform child in go.m_Transform.m_Children)
@@ -300,21 +284,6 @@ namespace UnityEngine
         {
             if (name == null)
                 return null;
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject go in s_Objects)
-                {
-                    if (go.m_Destroyed || !go.m_InScene || go.m_Transform.m_Parent != null || go.m_Name != rootName)
-                        continue;
-                    Transform t = slash < 0 ? go.m_Transform : go.m_Transform.Find(path.Substring(slash + 1));
-                    if (t != null && t.m_GameObject.activeInHierarchy)
-                        return t.m_GameObject;
-                }
-                return null;
-            }
             foreach (GameObject go in s_Objects)
                 if (!go.m_Destroyed && go.m_InScene && go.m_Name == name && go.activeInHierarchy)
                     return go;
@@ -379,6 +348,7 @@ namespace UnityEngine
         {
             if (obj.m_Destroyed)
                 return;
+            s_HasRemovedEntries = true;
             if (obj is GameObject go)
             {
                 if (go.m_InScene && go.activeInHierarchy)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Serialization.FormerlySerializedAsAttribute, an older name of a
-// serialized field; JsonUtility also accepts data under that name.
+// serialized field (kept for the game's scripts; the stand-in reads data only under the current name).
 using System;
 
 namespace UnityEngine.Serialization

@@ -19,22 +19,15 @@ namespace UnityEngine
         {
         }
 
+        // The game passes at most typeof(RectTransform), which makes the object's Transform a RectTransform.
         public GameObject(string name, params Type[] components)
         {
             m_Name = name ?? "";
-            bool rect = false;
-            if (components != null)
-                foreach (Type t in components)
-                    if (t == typeof(RectTransform))
-                        rect = true;
+            bool rect = components != null && Array.IndexOf(components, typeof(RectTransform)) >= 0;
             m_Transform = rect ? new RectTransform() : new Transform();
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             EngineLoop.RegisterGameObject(this);
-            if (components != null)
-                foreach (Type t in components)
-                    if (!typeof(Transform).IsAssignableFrom(t))
-                        AddComponent(t);
         }
 
         // Used by Instantiate: an empty object that is not yet part of the scene.
@@ -45,12 +38,6 @@ namespace UnityEngine
         #endregion
 
         #region Properties
-
-        public override string name
-        {
-            get { return m_Name; }
-            set { m_Name = value; }
-        }
 
         public Transform transform
         {
@@ -238,7 +225,10 @@ namespace UnityEngine
             m_Transform = rt;
             old.m_Destroyed = true;
             if (m_InScene)
+            {
                 EngineLoop.RegisterComponent(rt);
+                EngineLoop.s_HasRemovedEntries = true;
+            }
         }
 
         #endregion

@@ -41,13 +41,10 @@ namespace UnityEngine.UI
             set { m_RaycastTarget = value; }
         }
 
+        // [RequireComponent] gave the object a RectTransform when the Graphic was added.
         public RectTransform rectTransform
         {
-            get
-            {
-                RectTransform rt = transform as RectTransform;
-                return rt != null ? rt : gameObject.AddComponent<RectTransform>();
-            }
+            get { return (RectTransform)transform; }
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.JsonUtility, JSON read into the fields Unity serializes (public
 // and [SerializeField], base classes included): primitives, strings, enums (by name or number), nested
 // [Serializable] classes and structs (Color, Vector2/3...), arrays and List<T>. Fields holding
-// UnityEngine.Object references are left alone. Older names from [FormerlySerializedAs] are accepted.
+// UnityEngine.Object references are left alone.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
-using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
@@ -49,21 +48,11 @@ namespace UnityEngine
             {
                 if (!IsSupported(f.FieldType))
                     continue;
-                if (!TryGetProperty(element, f, out JsonElement value))
+                if (!element.TryGetProperty(f.Name, out JsonElement value))
                     continue;
                 f.SetValue(target, ReadValue(value, f.FieldType, f.GetValue(target), depth + 1));
             }
             return target;
-        }
-
-        static bool TryGetProperty(JsonElement element, FieldInfo f, out JsonElement value)
-        {
-            if (element.TryGetProperty(f.Name, out value))
-                return true;
-            foreach (FormerlySerializedAsAttribute old in f.GetCustomAttributes(typeof(FormerlySerializedAsAttribute), false))
-                if (element.TryGetProperty(old.oldName, out value))
-                    return true;
-            return false;
         }
 
         static object ReadValue(JsonElement el, Type t, object existing, int depth)

@@ -11,36 +11,31 @@ namespace UnityEngine
     {
         internal sealed class MessageSet
         {
-            public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit;
+            public MethodInfo Awake, OnEnable, Start, Update, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit;
         }
 
         const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         static readonly Dictionary<Type, MessageSet> s_Sets = new Dictionary<Type, MessageSet>();
-        static readonly Dictionary<(Type, string), MethodInfo[]> s_ByName = new Dictionary<(Type, string), MethodInfo[]>();
-        static readonly object s_Lock = new object();
+        static readonly Dictionary<(Type, string), MethodInfo> s_NoArgs = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MessageSet For(Type type)
         {
-            lock (s_Lock)
-            {
-                if (s_Sets.TryGetValue(type, out MessageSet set))
-                    return set;
-                set = new MessageSet
-                {
-                    Awake = Find(type, "Awake", Type.EmptyTypes),
-                    OnEnable = Find(type, "OnEnable", Type.EmptyTypes),
-                    Start = Find(type, "Start", Type.EmptyTypes),
-                    Update = Find(type, "Update", Type.EmptyTypes),
-                    LateUpdate = Find(type, "LateUpdate", Type.EmptyTypes),
-                    OnDisable = Find(type, "OnDisable", Type.EmptyTypes),
-                    OnDestroy = Find(type, "OnDestroy", Type.EmptyTypes),
-                    OnApplicationPause = Find(type, "OnApplicationPause", new[] { typeof(bool) }),
-                    OnApplicationQuit = Find(type, "OnApplicationQuit", Type.EmptyTypes),
-                };
-                s_Sets[type] = set;
+            if (s_Sets.TryGetValue(type, out MessageSet set))
                 return set;
-            }
+            set = new MessageSet
+            {
+                Awake = Find(type, "Awake", Type.EmptyTypes),
+                OnEnable = Find(type, "OnEnable", Type.EmptyTypes),
+                Start = Find(type, "Start", Type.EmptyTypes),
+                Update = Find(type, "Update", Type.EmptyTypes),
+                OnDisable = Find(type, "OnDisable", Type.EmptyTypes),
+                OnDestroy = Find(type, "OnDestroy", Type.EmptyTypes),
+                OnApplicationPause = Find(type, "OnApplicationPause", new[] { typeof(bool) }),
+                OnApplicationQuit = Find(type, "OnApplicationQuit", Type.EmptyTypes),
+            };
+            s_Sets[type] = set;
+            return set;
         }
 
         static bool IsEngineBase(Type t)
@@ -61,38 +56,15 @@ namespace UnityEngine
             return null;
         }
 
-        // Every method with that name declared by the most derived class that declares one.
-        internal static MethodInfo[] FindByName(Type type, string name)
-        {
-            lock (s_Lock)
-            {
-                if (s_ByName.TryGetValue((type, name), out MethodInfo[] found))
-                    return found;
-                found = Array.Empty<MethodInfo>();
-                for (Type t = type; !IsEngineBase(t); t = t.BaseType)
-                {
-                    List<MethodInfo> list = new List<MethodInfo>();
-                    foreach (MethodInfo m in t.GetMethods(FLAGS))
-                        if (m.Name == name && !m.IsGenericMethodDefinition)
-                            list.Add(m);
-                    if (list.Count > 0)
-                    {
-                        found = list.ToArray();
-                        break;
-                    }
-                }
-                s_ByName[(type, name)] = found;
-                return found;
-            }
-        }
-
-        // A method taking no parameter, used by Invoke.
+        // Find for a method taking no parameter (Invoke, animation events), cached per type and name.
         internal static MethodInfo FindNoArgs(Type type, string name)
         {
-            foreach (MethodInfo m in FindByName(type, name))
-                if (m.GetParameters().Length == 0)
-                    return m;
-            return null;
+            if (!s_NoArgs.TryGetValue((type, name), out MethodInfo m))
+            {
+                m = Find(type, name, Type.EmptyTypes);
+                s_NoArgs[(type, name)] = m;
+            }
+            return m;
         }
 
         internal static object Send(object target, MethodInfo method)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.MonoBehaviour, the base of game scripts. The engine sends it
-// Awake/OnEnable/Start/Update/LateUpdate/OnDisable/OnDestroy/OnApplicationPause/OnApplicationQuit found by
-// reflection (private and inherited methods too); Invoke* run in game time through EngineLoop.
+// Awake/OnEnable/Start/Update/OnDisable/OnDestroy/OnApplicationPause/OnApplicationQuit found by reflection
+// (private and inherited methods too); Invoke* run in game time through EngineLoop.
 using System.Reflection;
 
 namespace UnityEngine
@@ -40,24 +40,20 @@ namespace UnityEngine
 
         bool m_FrameCallsResolved;
         System.Action m_Update;
-        System.Action m_LateUpdate;
 
-        // Update/LateUpdate as delegates bound to this instance (resolved once), called with exceptions logged.
-        internal void SendFrameMessage(bool late)
+        // Update as a delegate bound to this instance (resolved once), called with exceptions logged.
+        internal void SendFrameMessage()
         {
             if (!m_FrameCallsResolved)
             {
                 m_FrameCallsResolved = true;
-                Messages.MessageSet set = Messages.For(GetType());
-                m_Update = Bind(set.Update);
-                m_LateUpdate = Bind(set.LateUpdate);
+                m_Update = Bind(Messages.For(GetType()).Update);
             }
-            System.Action call = late ? m_LateUpdate : m_Update;
-            if (call == null)
+            if (m_Update == null)
                 return;
             try
             {
-                call();
+                m_Update();
             }
             catch (System.Exception e)
             {
@@ -76,7 +72,6 @@ namespace UnityEngine
         {
             m_FrameCallsResolved = false;
             m_Update = null;
-            m_LateUpdate = null;
         }
 
         internal override void OnEngineAwake()

@@ -81,22 +81,22 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return ObjectCloner.Clone(original, null, false, null, null);
+            return ObjectCloner.Clone(original, null, null, null);
         }
 
         public static Object Instantiate(Object original, Transform parent)
         {
-            return ObjectCloner.Clone(original, parent, false, null, null);
+            return ObjectCloner.Clone(original, parent, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)ObjectCloner.Clone(original, parent, false, null, null);
+            return (T)ObjectCloner.Clone(original, parent, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)ObjectCloner.Clone(original, null, true, position, rotation);
+            return (T)ObjectCloner.Clone(original, null, position, rotation);
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (ReferenceEquals(original, null))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -28,24 +28,15 @@ namespace UnityEngine
             GameObject srcGo = original as GameObject;
             if (srcGo == null && original is Component comp)
                 srcGo = comp.m_GameObject;
+            if (srcGo == null)
+                throw new ArgumentException("The stand-in instantiates only GameObjects and Components, not " + original.GetType().Name + ".");
 
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (srcGo == null)
-            {
-                Object copy = original.ShallowCopy();
-                copy.m_Name = original.m_Name + "(Clone)";
-                CopyFields(copy, map);
-                copy.OnCloned();
-                if (copy is ScriptableObject so)
-                    so.Created();
-                return copy;
-            }
-
             GameObject clone = CloneHierarchy(srcGo, null, map);
             foreach (object key in new List<object>(map.Keys))
                 if (map[key] is Component c)
                 {
-                    CopyFields(c, map);
+                    CopyFields(c, map, 0);
                     c.OnCloned();
                 }
             clone.m_Name = srcGo.m_Name + "(Clone)";
@@ -61,14 +52,7 @@ namespace UnityEngine
                 t.rotation = rotation.Value;
             }
             else if (!ReferenceEquals(parent, null))
-            {
                 Attach(t, parent);
-                if (worldSpace)
-                {
-                    t.rotation = src.rotation;
-                    t.position = src.position;
-                }
-            }
             else
             {
                 t.m_LocalPosition = src.position;
@@ -139,35 +123,32 @@ namespace UnityEngine
 
         static FieldInfo[] FieldsOf(Type type)
         {
-            lock (s_Fields)
-            {
-                if (s_Fields.TryGetValue(type, out FieldInfo[] fields))
-                    return fields;
-                List<FieldInfo> list = new List<FieldInfo>();
-                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-                {
-                    if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)
-                        || t == typeof(Transform) || t == typeof(GameObject))
-                        continue;
-                    foreach (FieldInfo f in t.GetFields(FIELD_FLAGS))
-                        if (!f.IsLiteral)
-                            list.Add(f);
-                }
-                fields = list.ToArray();
-                s_Fields[type] = fields;
+            if (s_Fields.TryGetValue(type, out FieldInfo[] fields))
                 return fields;
+            List<FieldInfo> list = new List<FieldInfo>();
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)
+                    || t == typeof(Transform) || t == typeof(GameObject))
+                    continue;
+                foreach (FieldInfo f in t.GetFields(FIELD_FLAGS))
+                    if (!f.IsLiteral)
+                        list.Add(f);
             }
+            fields = list.ToArray();
+            s_Fields[type] = fields;
+            return fields;
         }
 
-        // Copies/remaps every field of an already memberwise-copied object.
-        static void CopyFields(object target, Dictionary<object, object> map)
+        // Copies/remaps every field of an already memberwise-copied object; depth is how deep it lies in the copy.
+        static void CopyFields(object target, Dictionary<object, object> map, int depth)
         {
             foreach (FieldInfo f in FieldsOf(target.GetType()))
             {
                 object value = f.GetValue(target);
                 if (value == null)
                     continue;
-                object copy = CopyValue(value, SerializedFields.IsSerialized(f), map, 0);
+                object copy = CopyValue(value, SerializedFields.IsSerialized(f), map, depth);
                 if (!ReferenceEquals(copy, value))
                     f.SetValue(target, copy);
             }
@@ -223,15 +204,7 @@ namespace UnityEngine
             {
                 object copy = s_MemberwiseClone.Invoke(value, null);
                 map[value] = copy;
-                foreach (FieldInfo f in FieldsOf(type))
-                {
-                    object v = f.GetValue(copy);
-                    if (v == null)
-                        continue;
-                    object c = CopyValue(v, SerializedFields.IsSerialized(f), map, depth + 1);
-                    if (!ReferenceEquals(c, v))
-                        f.SetValue(copy, c);
-                }
+                CopyFields(copy, map, depth + 1);
                 return copy;
             }
             return value;

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         const string FILE_NAME = "PlayerPrefs.json";
         static Dictionary<string, object> s_Values;
-        static readonly object s_Lock = new object();
 
         static string Folder
         {
@@ -34,58 +33,50 @@ namespace UnityEngine
             }
         }
 
-        public static void SetInt(string key, int value) { lock (s_Lock) Values[key] = value; }
-        public static void SetString(string key, string value) { lock (s_Lock) Values[key] = value ?? ""; }
+        public static void SetInt(string key, int value) { Values[key] = value; }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
 
         public static int GetInt(string key, int defaultValue)
         {
-            lock (s_Lock)
-                return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+            return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue)
         {
-            lock (s_Lock)
-                return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+            return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
         public static bool HasKey(string key)
         {
-            lock (s_Lock)
-                return Values.ContainsKey(key);
+            return Values.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
         {
-            lock (s_Lock)
-                Values.Remove(key);
+            Values.Remove(key);
         }
 
         public static void Save()
         {
-            lock (s_Lock)
+            JsonObject root = new JsonObject();
+            JsonObject ints = new JsonObject(), strings = new JsonObject();
+            foreach (KeyValuePair<string, object> kv in Values)
             {
-                JsonObject root = new JsonObject();
-                JsonObject ints = new JsonObject(), strings = new JsonObject();
-                foreach (KeyValuePair<string, object> kv in Values)
-                {
-                    if (kv.Value is int i) ints[kv.Key] = i;
-                    else strings[kv.Key] = (string)kv.Value;
-                }
-                root["ints"] = ints;
-                root["strings"] = strings;
-                Directory.CreateDirectory(Folder);
-                File.WriteAllText(Path.Combine(Folder, FILE_NAME), root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+                if (kv.Value is int i) ints[kv.Key] = i;
+                else strings[kv.Key] = (string)kv.Value;
             }
+            root["ints"] = ints;
+            root["strings"] = strings;
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(Path.Combine(Folder, FILE_NAME), root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
         }
 
         /// <summary>Stand-in only: forgets unsaved values and reads the file again on next use.</summary>
         public static void ReloadFromDisk()
         {
-            lock (s_Lock)
-                s_Values = null;
+            s_Values = null;
         }
 
         static Dictionary<string, object> LoadFile()

@@ -5,13 +5,10 @@ namespace UnityEngine
     public static class Random
     {
         static readonly System.Random s_Random = new System.Random();
-        static readonly object s_Lock = new object();
 
         public static float Range(float minInclusive, float maxInclusive)
         {
-            float value;
-            lock (s_Lock)
-                value = s_Random.Next(0, 0x1000001) / (float)0x1000000;
+            float value = s_Random.Next(0, 0x1000001) / (float)0x1000000;
             return minInclusive + (maxInclusive - minInclusive) * value;
         }
 
@@ -19,12 +16,9 @@ namespace UnityEngine
         {
             if (minInclusive == maxExclusive)
                 return minInclusive;
-            lock (s_Lock)
-            {
-                if (maxExclusive > minInclusive)
-                    return minInclusive + (int)(s_Random.NextDouble() * ((long)maxExclusive - minInclusive));
-                return minInclusive - (int)(s_Random.NextDouble() * ((long)minInclusive - maxExclusive));
-            }
+            if (maxExclusive > minInclusive)
+                return minInclusive + (int)(s_Random.NextDouble() * ((long)maxExclusive - minInclusive));
+            return minInclusive - (int)(s_Random.NextDouble() * ((long)minInclusive - maxExclusive));
         }
     }
 }

@@ -10,39 +10,35 @@ namespace UnityEngine
 {
     public static class SerializedFields
     {
-        const BindingFlags ALL = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        const BindingFlags INSTANCE = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<Type, FieldInfo[]> s_Cache = new Dictionary<Type, FieldInfo[]>();
 
         public static void Set(object target, string field, object value)
         {
             FieldInfo f = FindField(target, field);
-            f.SetValue(f.IsStatic ? null : target, Convert(value, f.FieldType));
+            f.SetValue(target, Convert(value, f.FieldType));
         }
 
         public static object Get(object target, string field)
         {
-            FieldInfo f = FindField(target, field);
-            return f.GetValue(f.IsStatic ? null : target);
+            return FindField(target, field).GetValue(target);
         }
 
         public static IEnumerable<FieldInfo> Fields(Type type)
         {
-            lock (s_Cache)
-            {
-                if (s_Cache.TryGetValue(type, out FieldInfo[] cached))
-                    return cached;
-                List<Type> chain = new List<Type>();
-                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-                    chain.Insert(0, t);
-                List<FieldInfo> list = new List<FieldInfo>();
-                foreach (Type t in chain)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (IsSerialized(f))
-                            list.Add(f);
-                cached = list.ToArray();
-                s_Cache[type] = cached;
+            if (s_Cache.TryGetValue(type, out FieldInfo[] cached))
                 return cached;
-            }
+            List<Type> chain = new List<Type>();
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                chain.Insert(0, t);
+            List<FieldInfo> list = new List<FieldInfo>();
+            foreach (Type t in chain)
+                foreach (FieldInfo f in t.GetFields(INSTANCE))
+                    if (IsSerialized(f))
+                        list.Add(f);
+            cached = list.ToArray();
+            s_Cache[type] = cached;
+            return cached;
         }
 
         internal static bool IsSerialized(FieldInfo f)
@@ -56,10 +52,10 @@ namespace UnityEngine
         {
             if (target == null)
                 throw new ArgumentNullException(nameof(target));
-            Type type = target as Type ?? target.GetType();
+            Type type = target.GetType();
             for (Type t = type; t != null; t = t.BaseType)
             {
-                FieldInfo f = t.GetField(field, ALL);
+                FieldInfo f = t.GetField(field, INSTANCE);
                 if (f != null)
                     return f;
             }

@@ -16,28 +16,22 @@ namespace UnityEngine
 
         public static int PropertyToID(string name)
         {
-            lock (s_Ids)
+            if (!s_Ids.TryGetValue(name, out int id))
             {
-                if (!s_Ids.TryGetValue(name, out int id))
-                {
-                    id = s_Ids.Count + 1;
-                    s_Ids[name] = id;
-                }
-                return id;
+                id = s_Ids.Count + 1;
+                s_Ids[name] = id;
             }
+            return id;
         }
 
         public static Shader Find(string name)
         {
-            lock (s_Shaders)
+            if (!s_Shaders.TryGetValue(name, out Shader shader))
             {
-                if (!s_Shaders.TryGetValue(name, out Shader shader))
-                {
-                    shader = new Shader(name);
-                    s_Shaders[name] = shader;
-                }
-                return shader;
+                shader = new Shader(name);
+                s_Shaders[name] = shader;
             }
+            return shader;
         }
     }
 }

@@ -8,6 +8,7 @@ public class InitialisationObject : MonoBehaviour
 
     // Every step that woke, in wake order (creation order in the scene).
     static readonly List<InitialisationObject> _steps = new List<InitialisationObject>();
+    // True once every step has finished; a step that wakes later clears it, so the steps run again.
     static bool _allFinishedLogged;
 
     protected InitialisationState _currentState = InitialisationState.NOT_STARTED;
@@ -46,7 +47,6 @@ public class InitialisationObject : MonoBehaviour
             {
                 step._started = true;
                 Debug.Log(DEBUG_LOG_PREFIX + "Step " + (i + 1) + "/" + _steps.Count + " started: " + step.GetType().Name + " (" + step.name + ")");
-                _allFinishedLogged = false;
                 step.startInitialising();
             }
 
@@ -74,12 +74,16 @@ public class InitialisationObject : MonoBehaviour
     protected virtual void Awake()
     {
         if (!_steps.Contains(this))
+        {
             _steps.Add(this);
+            _allFinishedLogged = false;
+        }
     }
 
     protected virtual void Update()
     {
-        RunSteps();
+        if (!_allFinishedLogged)
+            RunSteps();
     }
 
     #endregion

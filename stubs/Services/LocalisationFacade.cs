@@ -51,27 +51,17 @@ public class LocalisationFacade
 
     void LoadStrings(string path)
     {
-        if (!File.Exists(path))
-        {
-            Debug.LogWarning(DEBUG_LOG_PREFIX + "No string table at " + path);
+        JsonData table = JsonFiles.ReadObject(path, DEBUG_LOG_PREFIX, "No string table at " + path);
+        if (table == null)
             return;
-        }
 
-        try
+        foreach (string key in table.Keys)
         {
-            JsonData table = JsonMapper.ToObject(File.ReadAllText(path));
-            foreach (string key in table.Keys)
-            {
-                JsonData text = table[key];
-                if (text != null && text.IsString)
-                    _strings[key] = (string)text;
-            }
-            Debug.Log(DEBUG_LOG_PREFIX + "Loaded " + _strings.Count + " strings from " + path);
+            JsonData text = table[key];
+            if (text != null && text.IsString)
+                _strings[key] = (string)text;
         }
-        catch (Exception e)
-        {
-            Debug.LogError(DEBUG_LOG_PREFIX + "Cannot read " + path + ": " + e.Message);
-        }
+        Debug.Log(DEBUG_LOG_PREFIX + "Loaded " + _strings.Count + " strings from " + path);
     }
 
     #endregion

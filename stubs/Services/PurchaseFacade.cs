@@ -98,28 +98,21 @@ namespace MirevexEngine.Purchasing
 
         void LoadListedPrices()
         {
-            string path = Path.Combine(Path.GetDirectoryName(typeof(PurchaseFacade).Assembly.Location), PRODUCTS_FILE);
-            if (!File.Exists(path))
-            {
-                Debug.LogWarning(DEBUG_LOG_PREFIX + "No " + path + "; every product costs " + DEFAULT_PRICE.ToString(CultureInfo.InvariantCulture));
+            string path = Path.Combine(AppContext.BaseDirectory, PRODUCTS_FILE);
+            JsonData prices = JsonFiles.ReadObject(path, DEBUG_LOG_PREFIX,
+                "No " + path + "; every product costs " + DEFAULT_PRICE.ToString(CultureInfo.InvariantCulture));
+            if (prices == null)
                 return;
-            }
 
-            try
+            foreach (string id in prices.Keys)
             {
-                JsonData prices = JsonMapper.ToObject(File.ReadAllText(path));
-                foreach (string id in prices.Keys)
-                {
-                    JsonData price = prices[id];
-                    if (price.IsDouble)
-                        _listedPrices[id] = (decimal)(double)price;
-                    else if (price.IsInt)
-                        _listedPrices[id] = (int)price;
-                }
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(DEBUG_LOG_PREFIX + "Cannot read " + path + ": " + e.Message);
+                JsonData price = prices[id];
+                if (price == null)
+                    continue;
+                if (price.IsDouble)
+                    _listedPrices[id] = (decimal)(double)price;
+                else if (price.IsInt)
+                    _listedPrices[id] = (int)price;
             }
         }
 

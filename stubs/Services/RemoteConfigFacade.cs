@@ -18,7 +18,7 @@ namespace MirevexEngine.BaaS
 
         /// <summary>
         /// The whole config, read from the file named by GAME_REMOTE_CONFIG (default:
-        /// RemoteConfig.json beside the Stubs assembly). Read again when that setting changes.
+        /// RemoteConfig.json beside the program). Read again when that setting changes.
         /// </summary>
         public static JsonData _pConfig
         {
@@ -39,12 +39,7 @@ namespace MirevexEngine.BaaS
         public static JsonData GetSection(string key)
         {
             JsonData config = _pConfig;
-            if (!config.Contains(key))
-            {
-                Debug.Log(DEBUG_LOG_PREFIX + "No section " + key);
-                return null;
-            }
-            return config[key];
+            return config.Contains(key) ? config[key] : null;
         }
 
         /// <summary>
@@ -83,36 +78,21 @@ namespace MirevexEngine.BaaS
         {
             string path = Environment.GetEnvironmentVariable(ENV_CONFIG_PATH);
             if (string.IsNullOrEmpty(path))
-                path = Path.Combine(Path.GetDirectoryName(typeof(RemoteConfigFacade).Assembly.Location), DEFAULT_CONFIG_FILE);
+                path = Path.Combine(AppContext.BaseDirectory, DEFAULT_CONFIG_FILE);
             return path;
         }
 
         static void Load(string path)
         {
             _configPath = path;
-            _config = new JsonData();
-            _config.SetJsonType(JsonType.Object);
-
-            if (!File.Exists(path))
+            _config = JsonFiles.ReadObject(path, DEBUG_LOG_PREFIX, "No config file at " + path + "; every value keeps its default");
+            if (_config != null)
             {
-                Debug.LogWarning(DEBUG_LOG_PREFIX + "No config file at " + path + "; every value keeps its default");
+                Debug.Log(DEBUG_LOG_PREFIX + "Loaded " + path + " (" + _config.Count + " sections)");
                 return;
             }
-
-            try
-            {
-                JsonData read = JsonMapper.ToObject(File.ReadAllText(path));
-                if (read != null && read.IsObject)
-                    _config = read;
-                else
-                    Debug.LogError(DEBUG_LOG_PREFIX + "Config file " + path + " is not a JSON object");
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(DEBUG_LOG_PREFIX + "Cannot read config file " + path + ": " + e.Message);
-            }
-
-            Debug.Log(DEBUG_LOG_PREFIX + "Loaded " + path + " (" + _config.Count + " sections)");
+            _config = new JsonData();
+            _config.SetJsonType(JsonType.Object);
         }
 
         /// <summary>
